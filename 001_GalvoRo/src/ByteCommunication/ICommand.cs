@@ -1,0 +1,8 @@
+namespace GalvoRo.ByteCommunication
+{
+    public interface ICommand
+    {
+        string Description { get; }        
+        byte[] GetBytes();
+    }
+}

@@ -1,0 +1,7 @@
+namespace GalvoRo.ByteCommunication
+{
+    public interface IPlayoutCommand : ICommand
+    {
+        void ExecutePlayoutCommand(IPlayoutObserver observer);
+    }
+}

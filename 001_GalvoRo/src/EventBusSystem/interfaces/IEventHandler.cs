@@ -1,0 +1,7 @@
+namespace GalvoRo.EventBusSystem.interfaces
+{
+    public interface IEventHandler
+    {
+        void EventBusReceived(IEvent @event);
+    }
+}

@@ -1,0 +1,8 @@
+namespace GalvoRo.Logger.interfaces
+{
+    public interface ILoggerAppender
+    {
+        void AppendLog(LogEntry log);
+        void Flush();
+    }
+}

@@ -1,0 +1,13 @@
+namespace GalvoRo
+{
+    public enum MessageBoxType
+    {
+        info,
+        error,
+        warning,
+        wait,
+        knob,
+        wheel,
+        twoKnobs
+    }
+}

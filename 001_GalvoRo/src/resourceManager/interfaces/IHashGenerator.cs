@@ -1,0 +1,7 @@
+namespace GalvoRo.resourceManager.interfaces
+{
+    public interface IHashGenerator
+    {
+        string CalculateHash(string sInput);
+    }
+}

@@ -1,0 +1,7 @@
+namespace GalvoRo.resourceManager.interfaces
+{
+    public interface IThumbnailCreator
+    {
+        string CreateThumbnail(IResourceEntry e);
+    }
+}

@@ -1,0 +1,9 @@
+namespace OxygenEngine.Model
+{
+    public class BusSingleSelectionDirectOut : BusSingleSelection
+    {
+        public BusSingleSelectionDirectOut(string name) : base(name)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace OxygenEngine.Model
+{
+    public class ExternalPlugin: AbstractMixerEntity
+    {
+        public string FilePath { get; set; }
+
+        public int Handle { get; set; }
+    }
+}

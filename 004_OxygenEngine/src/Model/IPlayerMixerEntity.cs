@@ -1,0 +1,10 @@
+using OxygenProxy;
+using OxygenProxy.Models.Interfaces;
+
+namespace OxygenEngine.Model
+{
+    public interface IPlayerMixerEntity : IMixerEntity
+    {
+        void SetTrackState(int index, TrackState state);
+    }
+}

@@ -1,0 +1,6 @@
+using OxygenProxy.Models.Interfaces;
+
+namespace OxygenEngine.Model
+{
+    public delegate void InputChangeDelegate();
+}

@@ -1,0 +1,9 @@
+namespace OxygenEngine.Model.Sources
+{
+    public enum BluetoothCommand
+    {
+        discoverable,
+        accept_call,
+        force_disconnect
+    }
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel;
+using OxygenProxy;
+using OxygenUpdater;
+
+namespace OxygenEngine.Model.Sources
+{
+    public enum F1ModesAutomix : long
+    {
+        [Description("NONE")]
+        none = 0,
+        [OxygenIgnore(Product.Acanto_4)]
+        [OxygenIgnore(Product.Acanto_5)]
+        [Description("TB1")]
+        tb1 = 12,
+        [OxygenIgnore(Product.Acanto_4)]
+        [OxygenIgnore(Product.Acanto_5)]
+        [Description("TB2")]
+        tb2 = 13,
+        [OxygenIgnore(Product.Acanto_4)]
+        [OxygenIgnore(Product.Acanto_5)]
+        [Description("TB1+TB2")]
+        tb1_2 = 14,
+        [Description("DUCKING")]
+        ducking = 10
+    }
+}

@@ -1,0 +1,7 @@
+namespace OxygenEngine.Model.Sources
+{
+    public enum GpioState
+    {
+        off,blinking,on
+    }
+}

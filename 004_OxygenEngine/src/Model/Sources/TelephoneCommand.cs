@@ -1,0 +1,8 @@
+namespace OxygenEngine.Model.Sources
+{
+    public enum TelephoneCommand
+    {
+        hook = 0,
+        telset
+    }
+}

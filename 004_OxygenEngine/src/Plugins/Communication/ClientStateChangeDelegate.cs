@@ -1,0 +1,6 @@
+using System.Net;
+
+namespace OxygenEngine.Plugins.Communication
+{
+    public delegate void ClientStateChangeDelegate(EndPoint ep, int index, bool connect);
+}

@@ -1,0 +1,7 @@
+namespace OxygenEngine.Plugins.Communication
+{
+    public interface IOxygenClientCommunication
+    {
+        ClientStats Stats { get; }
+    }
+}

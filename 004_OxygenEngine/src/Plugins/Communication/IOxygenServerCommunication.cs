@@ -1,0 +1,14 @@
+using OxygenEngine.Plugins;
+
+namespace OxygenEngine.Plugins.Communication
+{
+    public interface IOxygenServerCommunication
+    {
+        event ClientConnectingDelegate ClientConnecting;
+        event ClientStateChangeDelegate ClientConnected;
+        event ClientActivityDelegate ClientPacketReceived;
+
+        int ConnectedClientsCount { get; }
+
+    }
+}

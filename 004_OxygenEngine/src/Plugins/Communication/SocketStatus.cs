@@ -1,0 +1,9 @@
+namespace OxygenEngine.Plugins.Communication
+{
+    public enum SocketStatus
+    {
+        Idle,
+        Open,
+        Closed
+    }
+}

@@ -1,0 +1,9 @@
+namespace OxygenEngine.Plugins.Display
+{
+    public enum DisplayOutput
+    {
+        surface_lcd,
+        hdmi_out
+    }
+
+}

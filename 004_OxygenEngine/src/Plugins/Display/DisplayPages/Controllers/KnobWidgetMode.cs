@@ -1,0 +1,8 @@
+namespace OxygenEngine.Plugins.Display.DisplayPages.Controllers
+{
+    public enum KnobWidgetMode
+    {
+        instantValue,
+        confirmedValue
+    }
+}

@@ -1,0 +1,10 @@
+namespace OxygenEngine.Plugins.Display.DisplayPages.Controllers
+{
+    public enum WheelWidgetMode
+    {
+        singleSelection,
+        multiselection,
+        stringBuilder,
+        singleSelectionInstantOnly
+    }
+}

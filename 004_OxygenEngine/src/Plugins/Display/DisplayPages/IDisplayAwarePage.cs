@@ -1,0 +1,7 @@
+namespace OxygenEngine.Plugins.Display.DisplayPages
+{
+    public interface IDisplayAwarePage
+    {
+        IDisplay Display { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using OxygenEngine.Model.Sources;
+
+namespace OxygenEngine.Plugins.Display.DisplayPages.Interfaces
+{
+    public interface ISourcePage
+    {
+        Source Source { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
+{
+    internal enum BallDirection
+    {
+        still = 0,
+        right = 1,
+        left = -1
+    }
+}

@@ -1,0 +1,9 @@
+namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages
+{
+    public enum CodeInputMode
+    {
+        input,
+        editCode1,
+        editCode2
+    }
+}

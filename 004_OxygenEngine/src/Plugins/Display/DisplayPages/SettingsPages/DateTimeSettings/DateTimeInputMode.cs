@@ -1,0 +1,8 @@
+namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.DateTimeSettings
+{
+    public enum DateTimeInputMode
+    {
+        date,
+        time
+    }
+}

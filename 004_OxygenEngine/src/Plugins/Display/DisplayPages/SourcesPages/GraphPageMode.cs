@@ -1,0 +1,9 @@
+namespace OxygenEngine.Plugins.Display.DisplayPages.SourcesPages
+{
+    public enum GraphPageMode
+    {
+        eq,
+        compressor,
+        noise_gate
+    }
+}

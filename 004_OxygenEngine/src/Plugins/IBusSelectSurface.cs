@@ -1,0 +1,13 @@
+using OxygenEngine.Model;
+using OxygenEngine.Model.Sources;
+using OxygenEngine.Model.Surface;
+using System.Drawing;
+
+namespace OxygenEngine.Plugins
+{
+    public interface IBusSelectSurface : IBasicSurface
+    {
+        void SetBusLed(int id, Bus bus, Source src, FaderChannelState value);
+        void SetBusButtonLed(int id, string busId, Color color, ButtonLedState ledState);
+    }
+}

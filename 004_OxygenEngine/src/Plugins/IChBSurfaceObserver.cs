@@ -1,0 +1,9 @@
+using OxygenEngine.Model.Surface;
+
+namespace OxygenEngine.Plugins
+{
+    public interface IChBSurfaceObserver
+    {
+        void ButtonChBPress(int index);
+    }
+}

@@ -1,0 +1,7 @@
+namespace OxygenEngine.Plugins
+{
+    public interface IEqChannelSurfaceObserver
+    {
+        void ChannelEqButtonPress(int channelIndex);
+    }
+}

@@ -1,0 +1,7 @@
+namespace OxygenEngine.Plugins
+{
+    public interface ITouchFadersSurfaceObserver
+    {
+        void FaderTouched(int channelId, bool touch);
+    }
+}

@@ -1,0 +1,12 @@
+using OxygenEngine.Model;
+using OxygenEngine.Model.Sources;
+using OxygenEngine.Plugins.Surface.Interfaces;
+using OxygenEngine.Scripting;
+
+namespace OxygenEngine.Plugins.Sources
+{
+  public interface ISourceNameSurface : ISurface, IGainChangerSurface
+  {
+    void SetSourceName (Source source);
+  }
+}

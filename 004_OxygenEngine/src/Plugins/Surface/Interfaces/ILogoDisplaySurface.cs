@@ -1,0 +1,9 @@
+using System;
+
+namespace OxygenEngine.Plugins.Surface.Interfaces
+{
+    public interface ILogoDisplaySurface : ISurface, IDisposable, IGainChangerSurface
+    {
+        void RefreshLogo();
+    }
+}

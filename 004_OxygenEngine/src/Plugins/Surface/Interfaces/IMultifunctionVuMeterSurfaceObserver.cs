@@ -1,0 +1,7 @@
+namespace OxygenEngine.Plugins.Surface.Interfaces
+{
+    public interface IMultifunctionVuMeterSurfaceObserver
+    {
+        void MultifunctionVuMeterButtonPress();
+    }
+}

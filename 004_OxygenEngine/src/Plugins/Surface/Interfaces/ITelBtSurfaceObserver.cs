@@ -1,0 +1,9 @@
+namespace OxygenEngine.Plugins.Surface.Interfaces
+{
+    public interface ITelBtSurfaceObserver
+    {
+        void BluetoothPress();
+        void BluetoothLongPress();
+        void TelephonePress();
+    }
+}

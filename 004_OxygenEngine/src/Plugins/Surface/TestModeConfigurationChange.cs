@@ -1,0 +1,14 @@
+using System.ComponentModel;
+
+namespace OxygenEngine.Plugins.Surface
+{
+    public enum TestModeConfigurationChange
+    {
+        [Description("none")]
+        none,
+        [Description("dynamic compressor")]
+        compressor,
+        [Description("equalizer")]
+        eq
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace OxygenProxy
+{
+    public class PathIgnoreAttribute : Attribute
+    {
+        public PathIgnoreAttribute()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace OxygenProxy
+{
+    public class WcfIgnoreAttribute : Attribute
+    {
+        public WcfIgnoreAttribute()
+        {
+        }
+    }
+}
