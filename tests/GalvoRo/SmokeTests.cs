@@ -1,0 +1,13 @@
+using Xunit;
+
+namespace Oxygen.Tests.GalvoRo
+{
+    public class SmokeTests
+    {
+        [Fact]
+        public void Runs()
+        {
+            Assert.True(true);
+        }
+    }
+}
