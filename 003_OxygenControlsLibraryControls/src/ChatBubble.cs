@@ -138,7 +138,7 @@ public class ChatBubble : Panel
 			return;
 		// Allows 22 pixels per message line plus one extra line for the sender. A one-line message
 		// gives 2 x 22 = 44, and the message area starts 14 pixels down and is 30 high.
-		int newLinesCount = this.message.Split(Environment.NewLine, StringSplitOptions.None).Length + 1;
+		int newLinesCount = this.message.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length + 1;
 		int space = 0x1A; //26
 		int height = 22 * newLinesCount;
 		this.corners = RectangleCorners.BottomLeft | RectangleCorners.BottomRight;
