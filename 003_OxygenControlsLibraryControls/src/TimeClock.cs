@@ -596,7 +596,7 @@ namespace OxygenControlsLibrary.Controls
                 return;
             using (SolidBrush sBrush = new SolidBrush(_colorTextTime))
             {
-                // HHmmss shows H:M with seconds below, mmssff shows M.S with milliseconds below,
+                // HHmmss shows H:M with seconds below, mmssff shows M.S with hundredths below,
                 // and any other format shows no separator and zeros.
                 string sDP = _TimeFormat == ClockTimeFormat.HHmmss ? ":" : _TimeFormat == ClockTimeFormat.mmssff ? "." : string.Empty;
                 if (!string.IsNullOrEmpty(sDP)) g.DrawString(sDP, _fontTextTime, sBrush, _rectDigitDP, sf);
@@ -619,12 +619,12 @@ namespace OxygenControlsLibrary.Controls
                 g.DrawString(stmpData, _fontTextTime, sBrush, _rectDigit4, sf);
             }
             // The small pair uses its own font and colour and is skipped when that font has not
-            // been built.
+            // been built. In mmssff it shows hundredths: 420 ms gives "42" and 50 ms gives "05".
             if (_fontTextSeconds == null)
                 return;
             using (SolidBrush sBrush = new SolidBrush(_colorTextSeconds))
             {
-                int iData = _TimeFormat == ClockTimeFormat.HHmmss ? _TimeSpan.Seconds : _TimeFormat == ClockTimeFormat.mmssff ? _TimeSpan.Milliseconds : 0;
+                int iData = _TimeFormat == ClockTimeFormat.HHmmss ? _TimeSpan.Seconds : _TimeFormat == ClockTimeFormat.mmssff ? _TimeSpan.Milliseconds / 10 : 0;
                 string s = string.Format("{0:d2}", iData);
                 string stmpData = s.Substring(0, 1);
                 g.DrawString(stmpData, _fontTextSeconds, sBrush, _rectDigitSec1, sf);
