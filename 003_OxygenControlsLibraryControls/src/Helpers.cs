@@ -35,15 +35,12 @@ namespace OxygenControlsLibrary.Controls
             if (!(Control.FromHandle(hWnd) is ScrollableControl control))
                 return false;
 
-            // An auto-scrolling control ignores Visible, so auto-scroll is paused while the bar is
-            // switched and then restored; the control shows its bars again on its next layout.
-            bool autoScroll = control.AutoScroll;
-            control.AutoScroll = false;
+            // As with the Win32 call, an auto-scrolling control brings its bars back on its next
+            // layout when its content needs them.
             if (wBar == SB_HORZ || wBar == SB_BOTH)
                 control.HorizontalScroll.Visible = bShow;
             if (wBar == SB_VERT || wBar == SB_BOTH)
                 control.VerticalScroll.Visible = bShow;
-            control.AutoScroll = autoScroll;
             return true;
         }
     }

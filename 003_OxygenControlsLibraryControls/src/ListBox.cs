@@ -927,7 +927,10 @@ namespace OxygenControlsLibrary.Controls
 
             if (Font == null) return;
 
-            float dpi = Font.SizeInPoints * DeviceDpi / 72;
+            // The screen's DPI, which Control.DeviceDpi gives on .NET but Mono's Windows Forms lacks.
+            float dpi;
+            using (Graphics screen = Graphics.FromHwnd(IntPtr.Zero))
+                dpi = Font.SizeInPoints * screen.DpiY / 72;
 
             int widthMax = 0;
 
