@@ -333,6 +333,29 @@ namespace Oxygen.Tests.Controls
         }
 
         [Fact]
+        public void ComboBoxSelectsFromItsDataSourceAndDropsDown()
+        {
+            var combo = new ComboBox { Size = new Size(140, 23) };
+            int changes = 0;
+            combo.SelectedIndexChanged += (s, e) => changes++;
+            using (Host(combo))
+            {
+                // Binding selects the first row, as FrmConnection relies on.
+                combo.DataSource = new List<string> { "127.0.0.1", "10.0.0.2" };
+                Assert.Equal("127.0.0.1", combo.SelectedItem);
+                combo.SelectedIndex = 1;
+                Assert.Equal("10.0.0.2", combo.SelectedItem);
+                Assert.Equal(2, changes);
+                // A bound combo keeps a selection.
+                combo.SelectedIndex = -1;
+                Assert.Equal(1, combo.SelectedIndex);
+                combo.IsDroppedDown = true;
+                Assert.True(combo.IsDroppedDown);
+                combo.IsDroppedDown = false;
+            }
+        }
+
+        [Fact]
         public void PanelPassesItsColoursToItsChildren()
         {
             var panel = new Panel { Size = new Size(200, 200) };
