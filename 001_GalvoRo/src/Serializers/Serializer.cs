@@ -38,7 +38,7 @@ namespace GalvoRo.Serializers
             return JsonSerializer.Deserialize<T>(byteArray, GetJsonSerializerOptions());
         }
 
-        private static JsonSerializerOptions GetJsonSerializerOptions()
+        internal static JsonSerializerOptions GetJsonSerializerOptions()
         {
             return new JsonSerializerOptions
             {

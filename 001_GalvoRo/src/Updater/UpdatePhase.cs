@@ -10,6 +10,16 @@ namespace GalvoRo.Updater
         cancelled,
         error,
         checking,
-        reading_usb
+        reading_usb,
+
+        #region Aliases (other spellings used by the callers)
+
+        extractingFile = unzipping,
+        readingUSB = reading_usb,
+        preparingToExecute = ready_to_install,
+        Ready = ready_to_install,
+        Restart = installing
+
+        #endregion
     }
 }

@@ -472,7 +472,7 @@ namespace GalvoRo.Protocols.Easy
 
                 byte[] data = buffer;
                     
-                List<Protocols.Easy.Commands.IEasyCommand> cmds = null;
+                List<IEasyCommand> cmds = null;
 
                 try
                 {   
