@@ -44,13 +44,11 @@ namespace QuaraTo
             IPList = new List<byte[]>();
         }
 
-        public static string MultiCastAddress
-        {
-            get
-            {
-                return "224.100.0.1";
-            }
-        }
+        /// <summary>
+        /// Group address that packets are sent to and received on; a unicast address (such as
+        /// 127.0.0.1) sends them to that machine alone.
+        /// </summary>
+        public static string MultiCastAddress { get; set; } = "224.100.0.1";
 
         public static int Port
         {

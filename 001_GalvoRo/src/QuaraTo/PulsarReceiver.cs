@@ -57,7 +57,8 @@ namespace QuaraTo
                     ip = addressInfo.Address;
                     break;
                 }
-                if (ip == null) continue;
+                // A unicast address set as MultiCastAddress has no group to join.
+                if (ip == null || !PulsarReceiver.IsMulticast(PulsarPacket.MultiCastAddress)) continue;
                 receiver.JoinMulticastGroup(IPAddress.Parse(PulsarPacket.MultiCastAddress), ip);
             }
             // The base work starts only after the group has been joined on each interface.
@@ -74,6 +75,12 @@ namespace QuaraTo
                 receiver = null;
             }
             base.Stop();
+        }
+
+        internal static bool IsMulticast(string address)
+        {
+            byte first = IPAddress.Parse(address).GetAddressBytes()[0];
+            return first >= 224 && first <= 239;
         }
 
         public void ResetCache()

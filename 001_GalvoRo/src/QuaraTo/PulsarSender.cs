@@ -228,7 +228,8 @@ namespace QuaraTo {
                         IPEndPoint endPoint = new IPEndPoint(addr, iPort);
 
                         
-                        udpClient.JoinMulticastGroup(addr, IPAddress.Any);
+                        if (PulsarReceiver.IsMulticast(PulsarPacket.MultiCastAddress))
+                            udpClient.JoinMulticastGroup(addr, IPAddress.Any);
                         udpClient.Send(data, data.Length, endPoint);
                         udpClient.Close();
                     }

@@ -29,6 +29,10 @@ namespace GalvoRo.TaltavioQuasar
         public DateTime ExpirationDate { get; set; }
 
         public string MachineID { get; set; }
+        /// <summary>
+        /// Address that the telemetry is posted to; this machine unless set.
+        /// </summary>
+        public string ApiUrl { get; set; } = "http://localhost:5000/api/sendqsr";
         int IntervalTimeInMinute = 60;
         int startDelayInSec = 30;
         public int StartDelayInSec
@@ -159,10 +163,7 @@ namespace GalvoRo.TaltavioQuasar
                 var clientHandler = new HttpClientHandler();
                 using (HttpClient httpClient = new HttpClient(clientHandler))
                 {
-                    string apiUrl = "";
-                    if (System.Diagnostics.Debugger.IsAttached)
-                        apiUrl = "http://localhost:5000/api/sendqsr";
-                    else apiUrl = "http://203.0.113.10:5000/api/sendqsr";
+                    string apiUrl = this.ApiUrl;
 
                    
                     var request = new HttpRequestMessage(HttpMethod.Post, apiUrl);

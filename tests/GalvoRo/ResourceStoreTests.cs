@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Linq;
+using GalvoRo.resourceManager;
+using GalvoRo.resourceManager.dbStores;
+using GalvoRo.resourceManager.interfaces;
+using Xunit;
+
+namespace Oxygen.Tests.GalvoRo
+{
+    public class ResourceStoreTests
+    {
+        [Fact]
+        public void StoreSavesAndReloadsAnEntry()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "galvoro-db-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string db = Path.Combine(folder, "db.json");
+
+            FileDBStore store = new FileDBStore { Filename = db };
+            store.Load();
+            ResourceEntry entry = new ResourceEntry { ID = 7, Root = folder, Filename = "jingle.wav", OriginalFilename = "jingle.wav", Title = "Jingle", Tags = "news", Type = ResourceType.AUDIO };
+            store.AddResource(entry);
+            CollectionNode root = new CollectionNode("ROOT");
+            root.AddResource(entry);
+            store.AddCollection(null, root);
+
+            FileDBStore reloaded = new FileDBStore { Filename = db };
+            reloaded.Load();
+
+            IResourceEntry loaded = Assert.Single(reloaded.GetResources());
+            Assert.Equal(7, loaded.ID);
+            Assert.Equal("Jingle", loaded.Title);
+            Assert.Equal("news", loaded.Tags);
+            Assert.Equal(ResourceType.AUDIO, loaded.Type);
+            Assert.Equal(Path.Combine(folder, "jingle.wav"), ((ResourceEntry)loaded).CompletePath);
+            CollectionNode collection = Assert.Single(reloaded.Collections);
+            Assert.Equal(7, Assert.Single(collection.Resources).ID);
+        }
+    }
+}
