@@ -70,7 +70,25 @@ namespace MidiDevices.Devices
         knobPush13 = 0x0c,
         knobPush14 = 0x0d,
         knobPush15 = 0x0e,
-        knobPush16 = 0x0f
+        knobPush16 = 0x0f,
+        Encoder_1 = knobPush1,
+        Encoder_8 = knobPush8,
+        Button_0 = knobPush9,
+        Button_1 = knobPush10,
+        Button_2 = knobPush11,
+        Button_3 = knobPush12,
+        Button_4 = knobPush13,
+        Button_5 = knobPush14,
+        Button_6 = knobPush15,
+        Button_7 = knobPush16,
+        PGM_1 = row1_1,
+        PGM_8 = row1_8,
+        SUB_1 = row2_1,
+        SUB_8 = row2_8,
+        AUX1_1 = row3_1,
+        AUX1_8 = row3_8,
+        OnStart_1 = row4_1,
+        OnStart_8 = row4_8
     }
 
     /// <summary>
@@ -81,7 +99,10 @@ namespace MidiDevices.Devices
     {
         off = 0x00,
         on = 0x01,
-        blink = 0x02
+        blink = 0x02,
+        Off = off,
+        On = on,
+        Flash = blink
     }
 
     /// <summary>
@@ -123,7 +144,18 @@ namespace MidiDevices.Devices
         faderTouch6 = 0x6a,
         faderTouch7 = 0x6b,
         faderTouch8 = 0x6c,
-        faderTouch9 = 0x6d
+        faderTouch9 = 0x6d,
+        Slider_1 = faderMove1,
+        Slider_8 = faderMove8,
+        Touch_1 = faderTouch1,
+        Touch_9 = faderTouch9,
+        Vpot_1 = knobTurn1,
+        Vpot_8 = knobTurn8,
+        Vpot_1_top = knobTurn9,
+        Vpot_2_top = knobTurn10,
+        Vpot_4_top = knobTurn12,
+        Vpot_6_top = knobTurn14,
+        Vpot_8_top = knobTurn16
     }
 
     /// <summary>
@@ -209,6 +241,7 @@ namespace MidiDevices.Devices
         led12Blink = 0x19,
         led13Blink = 0x1a,
         allOn = 0x1b,
-        allBlink = 0x1c
+        allBlink = 0x1c,
+        Off = allOff
     }
 }

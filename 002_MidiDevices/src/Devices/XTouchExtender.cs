@@ -62,7 +62,10 @@ namespace MidiDevices.Devices
     {
         off = 0x00,
         on = 0x7f,
-        blink = 0x40
+        blink = 0x40,
+        Off = off,
+        On = on,
+        Blink = blink
     }
 
     /// <summary>
@@ -78,7 +81,15 @@ namespace MidiDevices.Devices
         blue = 0x04,
         magenta = 0x05,
         cyan = 0x06,
-        white = 0x07
+        white = 0x07,
+        Black = black,
+        Red = red,
+        Green = green,
+        Yellow = yellow,
+        Blue = blue,
+        Magenta = magenta,
+        Cyan = cyan,
+        White = white
     }
 
     public enum XTouchExtenderControl

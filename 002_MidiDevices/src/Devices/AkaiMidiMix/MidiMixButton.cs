@@ -27,6 +27,7 @@ namespace MidiDevices.Devices.AkaiMidiMix
     public enum MidiMixButtonLed
     {
         off = 0,
-        on = 1
+        on = 1,
+        Red = on
     }
 }

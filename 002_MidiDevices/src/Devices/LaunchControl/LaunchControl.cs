@@ -16,7 +16,8 @@ namespace MidiDevices.Devices.LaunchControl
         FullAmber = 0x3f,
         Yellow = 0x3e,
         LowGreen = 0x1c,
-        FullGreen = 0x3c
+        FullGreen = 0x3c,
+        Green = FullGreen
     }
 
     public enum ButtonBrightness
@@ -24,7 +25,9 @@ namespace MidiDevices.Devices.LaunchControl
         Off = 0x00,
         Low = 0x01,
         Medium = 0x02,
-        Full = 0x03
+        Full = 0x03,
+        Dominant = Full,
+        Weak = Low
     }
 
     public enum ButtonPressState
@@ -43,6 +46,10 @@ namespace MidiDevices.Devices.LaunchControl
         OnOff = 0x05,
         NavigatorLR = 0x06,
         NavigatorUD = 0x07,
-        Effect = 0x08
+        Effect = 0x08,
+        Start = OnOff,
+        Up = NavigatorUD,
+        Left = NavigatorLR,
+        Pfl = PFL
     }
 }

@@ -7,8 +7,6 @@
  * every send.
  */
 using System;
-using AxelLibrary.SIMA;
-using AxelLibrary.Multimedia.Midi.Keyboard;
 
 namespace MidiDevices.Devices.LaunchControl
 {
