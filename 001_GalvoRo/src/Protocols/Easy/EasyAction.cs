@@ -11,6 +11,12 @@ namespace GalvoRo.Protocols.Easy
         [Description("+")]
         Subscribe,
         [Description("-")]
-        Unsubscribe
+        Unsubscribe,
+
+        #region Aliases (other spellings used by the callers)
+
+        SUBSCRIBE = Subscribe
+
+        #endregion
     }
 }
