@@ -14,7 +14,7 @@ namespace GalvoRo
         #region Private members
 
         private Thread thread;
-        private readonly ManualResetEvent wakeUp = new ManualResetEvent(false);
+        private CancellationTokenSource cancellation;
 
         #endregion
 
@@ -43,9 +43,17 @@ namespace GalvoRo
         public bool IsBusy { get; set; }
 
         /// <summary>
-        /// Set to ask the loop to end after the current run.
+        /// True once the loop has been asked to end; setting it to true asks the loop to end after the current run.
         /// </summary>
-        public bool Cancel { get; set; }
+        public bool Cancel
+        {
+            get { return this.cancellation != null && this.cancellation.IsCancellationRequested; }
+            set
+            {
+                if (value && this.cancellation != null)
+                    this.cancellation.Cancel();
+            }
+        }
 
         #endregion
 
@@ -61,15 +69,15 @@ namespace GalvoRo
         /// </summary>
         public virtual void Start(object o)
         {
-            if (this.IsActive)
+            if (this.IsActive && !this.Cancel)
                 return;
 
-            this.Cancel = false;
-            this.wakeUp.Reset();
-            this.thread = new Thread(this.Run);
+            CancellationTokenSource run = new CancellationTokenSource();
+            this.cancellation = run;
+            this.thread = new Thread(() => this.Run(o, run.Token));
             this.thread.Name = this.ThreadName;
             this.thread.IsBackground = this.IsBackground;
-            this.thread.Start(o);
+            this.thread.Start();
         }
 
         /// <summary>
@@ -78,7 +86,6 @@ namespace GalvoRo
         public virtual void Stop()
         {
             this.Cancel = true;
-            this.wakeUp.Set();
 
             Thread t = this.thread;
             if (t != null && t != Thread.CurrentThread && t.IsAlive)
@@ -105,9 +112,9 @@ namespace GalvoRo
 
         #region Private methods
 
-        private void Run(object o)
+        private void Run(object o, CancellationToken token)
         {
-            while (!this.Cancel)
+            while (!token.IsCancellationRequested)
             {
                 this.IsBusy = true;
                 try
@@ -123,10 +130,10 @@ namespace GalvoRo
                     this.IsBusy = false;
                 }
 
-                if (this.Cancel)
+                if (token.IsCancellationRequested)
                     break;
 
-                this.wakeUp.WaitOne(Math.Max(this.Interval, 0));
+                token.WaitHandle.WaitOne(Math.Max(this.Interval, 0));
             }
         }
 

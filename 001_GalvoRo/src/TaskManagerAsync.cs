@@ -48,7 +48,7 @@ namespace GalvoRo
         /// </summary>
         public virtual void Start(object o)
         {
-            if (this.task != null && !this.task.IsCompleted)
+            if (this.task != null && !this.task.IsCompleted && !this.cancellation.IsCancellationRequested)
                 return;
 
             this.cancellation = new CancellationTokenSource();

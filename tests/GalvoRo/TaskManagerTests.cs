@@ -34,6 +34,11 @@ namespace Oxygen.Tests.GalvoRo
             int runs = loop.Runs;
             Thread.Sleep(50);
             Assert.Equal(runs, loop.Runs);
+
+            loop.Start();
+            Assert.True(SpinWait.SpinUntil(() => loop.Runs > runs, 5000), "the loop must start again after Stop");
+            loop.Stop();
+            Assert.False(loop.IsActive);
         }
     }
 }
