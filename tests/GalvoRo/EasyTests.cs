@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Oxygen.Tests.GalvoRo
 {
+    [Collection("Easy TCP 93")]
     public class EasyTests
     {
         private class TestClient : EasyClient

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Oxygen.Tests.GalvoRo
 {
+    [Collection("Pulsar UDP 10777")]
     public class PulsarTests
     {
         [Fact]
