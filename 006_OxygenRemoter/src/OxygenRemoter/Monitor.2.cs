@@ -56,24 +56,5 @@ namespace OxygenRemoter
         }
 
         #endregion [VuMeters] Inner Class
-
-       
-        #region Public Delegates
-
-        public delegate void OnEmptyButtonCallback();
-
-        public delegate void OnMacroClickCallback(int index);
-
-        public delegate void OnMonitoringButtonClickCallback(MonitoringOutput output, MonitoringFunction func);
-
-        public delegate void OnMonitoringChangeCallback(int index, bool pressed);
-
-        public delegate void OnMonitoringGainChangeCallback(MonitoringOutput output, MonitoringType type, double dbLevel);
-
-        public delegate void OnMonitoringMuteClickCallback(MonitoringOutput output, MonitoringType type);
-
-        public delegate void OnMonitoringSelectionCallback(MonitoringOutput output);
-        
-        #endregion Public Delegates
     }
 }
