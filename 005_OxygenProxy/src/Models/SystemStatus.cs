@@ -1,3 +1,4 @@
+using GalvoRo.Updater;
 using Newtonsoft.Json;
 
 namespace OxygenProxy.Models

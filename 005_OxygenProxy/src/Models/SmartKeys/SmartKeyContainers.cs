@@ -1,6 +1,6 @@
 namespace OxygenProxy.Models.SmartKeys {
-    using OxygenProxy.Common;
-    using OxygenProxy.Models.SmartKeys.Devices;
+    using global::OxygenProxy.Common;
+    using global::OxygenProxy.Models.SmartKeys.Devices;
     using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;

@@ -1,7 +1,7 @@
 namespace OxygenProxy.Models.SmartKeys {
-    using OxygenProxy.Common;
-    using OxygenProxy.Models.SmartKeys.Commands;
-    using OxygenProxy.Models.SmartKeys.Devices;
+    using global::OxygenProxy.Common;
+    using global::OxygenProxy.Models.SmartKeys.Commands;
+    using global::OxygenProxy.Models.SmartKeys.Devices;
     using Newtonsoft.Json;
     using System;
     using System.Linq;

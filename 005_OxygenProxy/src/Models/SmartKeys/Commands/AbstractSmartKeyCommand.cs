@@ -1,5 +1,5 @@
 namespace OxygenProxy.Models.SmartKeys.Commands {
-    using OxygenProxy.Models.SmartKeys.Devices;
+    using global::OxygenProxy.Models.SmartKeys.Devices;
     using Newtonsoft.Json;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,5 +1,5 @@
 namespace OxygenProxy.Models.SmartKeys.Devices {
-    using OxygenProxy.Models.SmartKeys.Commands;
+    using global::OxygenProxy.Models.SmartKeys.Commands;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -1,0 +1,7 @@
+namespace OxygenProxy.Models
+{
+    public enum SnapshotType
+    {
+        FaderChannel
+    }
+}

@@ -1,0 +1,7 @@
+namespace OxygenProxy.Models
+{
+    public enum VersionType
+    {
+        debug
+    }
+}

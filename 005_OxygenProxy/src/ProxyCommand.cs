@@ -1,0 +1,8 @@
+namespace OxygenProxy
+{
+    public enum ProxyCommand
+    {
+        Get,
+        Set
+    }
+}
