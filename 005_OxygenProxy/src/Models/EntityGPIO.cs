@@ -26,6 +26,21 @@ namespace OxygenProxy.Models
             set => gPO = value;
         }
 
+        [JsonIgnore]
+        public bool GPI1 => GetState(gPI, 1);
+
+        [JsonIgnore]
+        public bool GPI2 => GetState(gPI, 2);
+
+        [JsonIgnore]
+        public bool GPO1 => GetState(gPO, 1);
+
+        private static bool GetState(Dictionary<int, bool> states, int index)
+        {
+            bool state;
+            return states != null && states.TryGetValue(index, out state) && state;
+        }
+
         public IData Parse(string reply)
         {
             return JsonConvert.DeserializeObject<EntityGPIO>(reply);
@@ -80,6 +95,16 @@ namespace OxygenProxy.Models
 
         [Description("GUEST")]
         public EntityGPIO Guest { get; set; }
+
+        /// <summary>
+        /// Bit n is the state of GPI n.
+        /// </summary>
+        public int GPIStatus { get; set; }
+
+        /// <summary>
+        /// Bit n is the state of GPO n.
+        /// </summary>
+        public int GPOStatus { get; set; }
 
         public EntityGPIO GetEntity(Dictionary<int, EntityGPIO> dicEntity, int index)
         {
