@@ -32,7 +32,7 @@ namespace OxygenProxy.Logger
         /// <summary>
         /// Timeout of a message that stays on screen until it is hidden.
         /// </summary>
-        public const int PersistentMessageTimeoutMsec = 0;
+        public const int PersistentMessageTimeoutMsec = -1;
 
         public const int LastLogEntriesMaxCount = 200;
 
@@ -81,7 +81,7 @@ namespace OxygenProxy.Logger
         #region Public methods
 
         /// <summary>
-        /// Only entries whose type shares a bit with the filter are written (NONE and persistent ones always are).
+        /// Only entries whose type shares a bit with the filter are written (NONE and full system log ones always are).
         /// </summary>
         public static void SetLogFilter(int filter)
         {
@@ -93,20 +93,20 @@ namespace OxygenProxy.Logger
             AddLog(type, text, false, false);
         }
 
-        public static void AddLog(ENUM_LogType type, string text, bool persistent)
+        public static void AddLog(ENUM_LogType type, string text, bool isFullSystemLog)
         {
-            AddLog(type, text, persistent, false);
+            AddLog(type, text, isFullSystemLog, false);
         }
 
         /// <summary>
-        /// Writes an entry; a persistent one passes the filter, and showMessage puts the text on screen too.
+        /// Writes an entry; one of the full system log passes the filter, and showMessage puts the text on screen too.
         /// </summary>
-        public static void AddLog(ENUM_LogType type, string text, bool persistent, bool showMessage)
+        public static void AddLog(ENUM_LogType type, string text, bool isFullSystemLog, bool showMessage)
         {
             if (type == ENUM_LogType.ERROR || type == ENUM_LogType.EXCEPTION)
                 LastError = text;
 
-            if (persistent || type == ENUM_LogType.NONE || ((int)type & logFilter) != 0)
+            if (isFullSystemLog || type == ENUM_LogType.NONE || ((int)type & logFilter) != 0)
             {
                 LogEntry entry = new LogEntry(type, DateTime.UtcNow, text);
 
@@ -147,9 +147,9 @@ namespace OxygenProxy.Logger
             ShowMessageAndAddLog(type, text, timeoutMsec, false);
         }
 
-        public static void ShowMessageAndAddLog(MessageBoxType type, string text, int timeoutMsec, bool persistent)
+        public static void ShowMessageAndAddLog(MessageBoxType type, string text, int timeoutMsec, bool isFullSystemLog)
         {
-            AddLog(GetLogType(type), text, persistent);
+            AddLog(GetLogType(type), text, isFullSystemLog);
             ShowMessage(type, text, timeoutMsec);
         }
 
