@@ -92,6 +92,28 @@ namespace OxygenRemoter
         }
 
         /// <summary>
+        /// Led colour of smart key K1..K8.
+        /// </summary>
+        public void SetSmartKeyColor(int index, Color value)
+        {
+            Button[] keys = { K1, K2, K3, K4, K5, K6, K7, K8 };
+            if (index < 1 || index > keys.Length) return;
+            Button k = keys[index - 1];
+            switch (index)
+            {
+                case 1: oK1PressedColor = value; break;
+                case 2: oK2PressedColor = value; break;
+                case 3: oK3PressedColor = value; break;
+                case 4: oK4PressedColor = value; break;
+                case 5: oK5PressedColor = value; break;
+                case 6: oK6PressedColor = value; break;
+                case 7: oK7PressedColor = value; break;
+                case 8: oK8PressedColor = value; break;
+            }
+            k.PressedColor = value == noColor ? k.BackColor : FillBrightness(value);
+        }
+
+        /// <summary>
         /// Called by the main window's timer: blinks the leds and moves the counters on.
         /// </summary>
         public void Timer(DateTime utc)
@@ -234,6 +256,9 @@ namespace OxygenRemoter
             v.Minimum = -60;
             v.Maximum = 20;
             v.Value = -60;
+            v.Peak = -60;
+            v.Threshold = 0;
+            v.Brightness = 40;
             v.Location = new Point(x, 426);
             v.Size = new Size(14, 150);
             v.Click += (s, e) => OnMultiMeterButtonClick?.Invoke();

@@ -129,7 +129,7 @@ namespace OxygenRemoter
             AppVersion = Assembly.GetExecutingAssembly()?.GetName()?.Version?.ToString();
             AppFirstRelease = "2017";
 
-            String fullPath = Environment.ProcessPath;
+            String fullPath = Assembly.GetEntryAssembly()?.Location;
             if (String.IsNullOrEmpty(fullPath)) fullPath = Assembly.GetExecutingAssembly().Location;
             AppPluginFolder = Path.Combine(Path.GetDirectoryName(fullPath), "Plugin");
 

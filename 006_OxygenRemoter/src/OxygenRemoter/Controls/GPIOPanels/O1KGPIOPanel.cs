@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using Label = OxygenControlsLibrary.Controls.Label;
 
 namespace OxygenRemoter.Controls.GPIOPanels
 {
@@ -37,11 +38,11 @@ namespace OxygenRemoter.Controls.GPIOPanels
 
                 gpi1Mic2.LedOn = gpio != null && gpio.SourcesMics != null && gpio.SourcesMics.ContainsKey(2) && gpio.SourcesMics[2].GPI1;
                 gpi2Mic2.LedOn = gpio != null && gpio.SourcesMics != null && gpio.SourcesMics.ContainsKey(2) && gpio.SourcesMics[2].GPI2;
-                gpoMic2.LedOn = gpio != null && gpio.SourcesMics != null && gpio.SourcesMics.ContainsKey(2) && gpio.SourcesMics[2].GPO;
+                gpoMic2.LedOn = gpio != null && gpio.SourcesMics != null && gpio.SourcesMics.ContainsKey(2) && gpio.SourcesMics[2].GPO1;
 
                 gpi1Mic3.LedOn = gpio != null && gpio.SourcesMics != null && gpio.SourcesMics.ContainsKey(3) && gpio.SourcesMics[3].GPI1;
                 gpi2Mic3.LedOn = gpio != null && gpio.SourcesMics != null && gpio.SourcesMics.ContainsKey(3) && gpio.SourcesMics[3].GPI2;
-                gpoMic3.LedOn = gpio != null && gpio.SourcesMics != null && gpio.SourcesMics.ContainsKey(3) && gpio.SourcesMics[3].GPO;
+                gpoMic3.LedOn = gpio != null && gpio.SourcesMics != null && gpio.SourcesMics.ContainsKey(3) && gpio.SourcesMics[3].GPO1;
             }
         }
 
