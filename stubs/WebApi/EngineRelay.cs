@@ -48,11 +48,6 @@ namespace WebApi
 
         public int TimeoutMsec { get; set; }
 
-        /// <summary>
-        /// Raised with the messages the engine pushes by itself (property change notifications).
-        /// </summary>
-        public event Action<ProxyMessage> Notification;
-
         #endregion
 
         #region Public
@@ -150,11 +145,10 @@ namespace WebApi
                 if (message == null || string.IsNullOrEmpty(message.Id))
                     continue;
 
+                // Messages with other ids are the engine's change notifications, which no route uses.
                 TaskCompletionSource<ProxyMessage> tcs;
                 if (this.pending.TryGetValue(message.Id, out tcs))
                     tcs.TrySetResult(message);
-                else
-                    this.Notification?.Invoke(message);
             }
         }
 
