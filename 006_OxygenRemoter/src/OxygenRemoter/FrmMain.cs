@@ -578,7 +578,7 @@ namespace OxygenRemoter
             this.Icon = OxygenRemoterCore.Properties.Resources.remoter_icon;
             this.Name = "FrmMain";
             this.StartPosition = FormStartPosition.CenterScreen;
-            this.Text = Program.AppName;
+            this.Text = Program.AppInstance;
             this.ResumeLayout(false);
         }
 
