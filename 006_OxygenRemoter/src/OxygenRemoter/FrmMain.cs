@@ -341,7 +341,7 @@ namespace OxygenRemoter
                 {
                     IMidiSurface surface = MidiSurfaceFactory.CreateMidiSurface(ms.ToMidiDeviceData());
                     if (surface == null) continue;
-                    surface.Initialize(surfaceObserver);
+                    (surface as IInputSurface)?.Initialize(surfaceObserver);
                     midiSurfaces.Add(surface);
                 }
                 catch (Exception ex)
