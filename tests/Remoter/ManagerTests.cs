@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using OxygenRemoter;
+using Xunit;
+
+namespace Oxygen.Tests.Remoter
+{
+    /// <summary>
+    /// A real engine (1000D) on loopback with its stand-ins, as the README starts them: the bridge
+    /// and surface stand-in, the engine, the web API stand-in. The engine's remote-surface server
+    /// (:26000) and the web API (:5000) have fixed ports.
+    /// </summary>
+    public class EngineFixture : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "remoter-engine-" + Guid.NewGuid().ToString("N"));
+
+        public Process Bridge { get; private set; }
+
+        public Process Engine { get; private set; }
+
+        public Process WebApi { get; private set; }
+
+        public EngineFixture()
+        {
+            Directory.CreateDirectory(folder);
+            Bridge = Start("MixerInterface.exe", "product=1000D");
+            Engine = Start("OxygenEngine.exe", "product=1000D settings=" + Path.Combine(folder, "settings") + " snapshots=" + Path.Combine(folder, "snapshots") +
+                " templates=" + Path.Combine(folder, "templates") + " logs=" + Path.Combine(folder, "logs"));
+            WebApi = Start("WebApi.exe", string.Empty);
+
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!Listening(26000) || !Listening(5000))
+            {
+                if (sw.ElapsedMilliseconds > 60000) throw new TimeoutException("The engine did not start");
+                Thread.Sleep(250);
+            }
+        }
+
+        private static bool Listening(int port)
+        {
+            try
+            {
+                using (TcpClient c = new TcpClient())
+                {
+                    c.Connect("127.0.0.1", port);
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
+        private static Process Start(string exe, string args)
+        {
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe);
+            bool mono = Type.GetType("Mono.Runtime") != null;
+            ProcessStartInfo psi = new ProcessStartInfo(mono ? "mono" : path, (mono ? "\"" + path + "\" " : string.Empty) + args)
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory
+            };
+            Process p = Process.Start(psi);
+            p.OutputDataReceived += (s, e) => { };
+            p.BeginOutputReadLine();
+            return p;
+        }
+
+        public void Dispose()
+        {
+            foreach (Process p in new[] { WebApi, Engine, Bridge })
+            {
+                try { if (!p.HasExited) p.Kill(); }
+                catch { }
+                p.Dispose();
+            }
+            try { Directory.Delete(folder, true); }
+            catch { }
+        }
+    }
+
+    public class ManagerTests : IClassFixture<EngineFixture>
+    {
+        private readonly EngineFixture engine;
+
+        public ManagerTests(EngineFixture engine)
+        {
+            this.engine = engine;
+        }
+
+        private static bool WaitFor(BlockingCollection<Tuple<int, double>> levels, int channel, double db)
+        {
+            Tuple<int, double> level;
+            while (levels.TryTake(out level, 10000))
+            {
+                if (level.Item1 == channel && Math.Abs(level.Item2 - db) < 0.5) return true;
+            }
+            return false;
+        }
+
+        [Fact]
+        public void ConnectsWithTheMixersPasswordAndFadersMoveBothWays()
+        {
+            using (Manager remoter = new Manager())
+            using (Manager other = new Manager())
+            {
+                string message;
+                Assert.True(remoter.Connect("127.0.0.1", "admin", string.Empty, out message), message);
+                Assert.True(other.Connect("127.0.0.1", "admin", string.Empty, out message), message);
+                Assert.True(remoter.IsConnected);
+
+                BlockingCollection<Tuple<int, double>> seenByRemoter = new BlockingCollection<Tuple<int, double>>();
+                BlockingCollection<Tuple<int, double>> seenByOther = new BlockingCollection<Tuple<int, double>>();
+                remoter.Client.FaderLevelChange += (i, db) => seenByRemoter.Add(Tuple.Create(i, db));
+                other.Client.FaderLevelChange += (i, db) => seenByOther.Add(Tuple.Create(i, db));
+
+                // A fader moved on the mixer's surface moves the Remoter's strip.
+                engine.Bridge.StandardInput.WriteLine("fader 2 -10");
+                Assert.True(WaitFor(seenByRemoter, 2, -10));
+
+                // A fader moved on the Remoter moves the channel on the mixer, which every remote shows.
+                remoter.FaderLevelChanged(3, -20);
+                Assert.True(WaitFor(seenByOther, 3, -20));
+            }
+        }
+
+        [Fact]
+        public void AWrongPasswordIsRefusedWithTheMixersMessage()
+        {
+            using (Manager remoter = new Manager())
+            {
+                string message;
+                Assert.False(remoter.Connect("127.0.0.1", "admin", "not-the-password", out message));
+                Assert.Contains("Wrong username or password", message);
+                Assert.Null(remoter.Client);
+            }
+        }
+
+        [Fact]
+        public void ALinkWithoutAValidTokenIsRefused()
+        {
+            using (Manager remoter = new Manager() { ConnectTimeout = 3000 })
+            {
+                string message;
+                Assert.False(remoter.Open("127.0.0.1", -1, out message));
+                Assert.False(remoter.IsConnected);
+                Assert.Null(remoter.Client);
+            }
+        }
+    }
+}
