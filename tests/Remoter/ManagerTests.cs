@@ -32,8 +32,10 @@ namespace Oxygen.Tests.Remoter
                 " templates=" + Path.Combine(folder, "templates") + " logs=" + Path.Combine(folder, "logs"));
             WebApi = Start("WebApi.exe", string.Empty);
 
+            // Ready when the remote-surface server listens and the web API gets answers from the engine.
             Stopwatch sw = Stopwatch.StartNew();
-            while (!Listening(26000) || !Listening(5000))
+            OxygenProxy.Models.MessageResponse reply;
+            while (!Listening(26000) || !new WebRequestAPI("127.0.0.1", 2000).Send("Help", "GET", null, out reply))
             {
                 if (sw.ElapsedMilliseconds > 60000) throw new TimeoutException("The engine did not start");
                 Thread.Sleep(250);

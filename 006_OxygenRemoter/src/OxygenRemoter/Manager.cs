@@ -50,9 +50,10 @@ namespace OxygenRemoter
         }
 
         /// <summary>
-        /// Milliseconds that Open waits for the mixer to accept the link.
+        /// Milliseconds that Open waits for the mixer to accept the link (the link retries every
+        /// 5 seconds).
         /// </summary>
-        public int ConnectTimeout { get; set; } = 5000;
+        public int ConnectTimeout { get; set; } = 12000;
 
         #endregion Properties
 
