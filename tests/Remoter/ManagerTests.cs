@@ -32,13 +32,21 @@ namespace Oxygen.Tests.Remoter
                 " templates=" + Path.Combine(folder, "templates") + " logs=" + Path.Combine(folder, "logs"));
             WebApi = Start("WebApi.exe", string.Empty);
 
-            // Ready when the remote-surface server listens and the web API gets answers from the engine.
+            // Ready when the remote-surface server listens and a Remoter can log in and link.
             Stopwatch sw = Stopwatch.StartNew();
-            OxygenProxy.Models.MessageResponse reply;
-            while (!Listening(26000) || !new WebRequestAPI("127.0.0.1", 2000).Send("Help", "GET", null, out reply))
+            while (!Listening(26000) || !CanConnect())
             {
                 if (sw.ElapsedMilliseconds > 60000) throw new TimeoutException("The engine did not start");
                 Thread.Sleep(250);
+            }
+        }
+
+        private static bool CanConnect()
+        {
+            using (Manager m = new Manager())
+            {
+                string message;
+                return m.Connect("127.0.0.1", "admin", string.Empty, out message);
             }
         }
 
