@@ -26,6 +26,19 @@ namespace Oxygen.Tests.Remoter
 
         public EngineFixture()
         {
+            try
+            {
+                StartAll();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        private void StartAll()
+        {
             Directory.CreateDirectory(folder);
             Bridge = Start("MixerInterface.exe", "product=1000D");
             Engine = Start("OxygenEngine.exe", "product=1000D settings=" + Path.Combine(folder, "settings") + " snapshots=" + Path.Combine(folder, "snapshots") +
@@ -87,6 +100,7 @@ namespace Oxygen.Tests.Remoter
         {
             foreach (Process p in new[] { WebApi, Engine, Bridge })
             {
+                if (p == null) continue;
                 try { if (!p.HasExited) p.Kill(); }
                 catch { }
                 p.Dispose();
