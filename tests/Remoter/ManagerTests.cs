@@ -45,7 +45,7 @@ namespace Oxygen.Tests.Remoter
                 " templates=" + Path.Combine(folder, "templates") + " logs=" + Path.Combine(folder, "logs"));
             WebApi = Start("WebApi.exe", string.Empty);
 
-            // Ready when the remote-surface server listens and a Remoter can log in and link.
+            // Ready when the remote-surface server listens and the web API logs a Remoter in.
             Stopwatch sw = Stopwatch.StartNew();
             while (!Listening(26000) || !CanConnect())
             {
@@ -56,11 +56,9 @@ namespace Oxygen.Tests.Remoter
 
         private static bool CanConnect()
         {
-            using (Manager m = new Manager())
-            {
-                string message;
-                return m.Connect("127.0.0.1", "admin", string.Empty, out message);
-            }
+            OxygenProxy.Models.MessageResponse reply;
+            string body = "{\"Data\":{\"Username\":\"admin\",\"Password\":\"\"}}";
+            return new WebRequestAPI("127.0.0.1", 2000).Send("Login", "POST", body, out reply);
         }
 
         private static bool Listening(int port)
@@ -147,11 +145,11 @@ namespace Oxygen.Tests.Remoter
 
                 // A fader moved on the mixer's surface moves the Remoter's strip.
                 engine.Bridge.StandardInput.WriteLine("fader 2 -10");
-                Assert.True(WaitFor(seenByRemoter, 2, -10));
+                Assert.True(WaitFor(seenByRemoter, 2, -10), "surface fader not shown");
 
                 // A fader moved on the Remoter moves the channel on the mixer, which every remote shows.
                 remoter.FaderLevelChanged(3, -20);
-                Assert.True(WaitFor(seenByOther, 3, -20));
+                Assert.True(WaitFor(seenByOther, 3, -20), "remote fader not applied");
             }
         }
 
