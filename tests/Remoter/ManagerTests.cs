@@ -4,6 +4,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading;
+using Newtonsoft.Json;
+using OxygenProxy.Models;
+using OxygenProxy.Models.SmartKeys;
+using OxygenProxy.Models.SmartKeys.Commands;
+using OxygenProxy.Models.SmartKeys.Devices;
 using OxygenRemoter;
 using Xunit;
 
@@ -150,6 +155,32 @@ namespace Oxygen.Tests.Remoter
                 // A fader moved on the Remoter moves the channel on the mixer, which every remote shows.
                 remoter.FaderLevelChanged(3, -20);
                 Assert.True(WaitFor(seenByOther, 3, -20), "remote fader not applied");
+            }
+        }
+
+        [Fact]
+        public void AMacroCommandIsSavedOnTheMixer()
+        {
+            using (Manager remoter = new Manager())
+            {
+                string message;
+                Assert.True(remoter.Connect("127.0.0.1", "admin", string.Empty, out message), message);
+
+                // A device that the commands can address, added on the mixer as its web pages do.
+                NetworkRemoteDevice playout = new NetworkRemoteDevice("Playout", "127.0.0.1", 9000);
+                MessageResponse reply;
+                string body = JsonConvert.SerializeObject(new MessageRequestRemoteDevice() { Token = remoter.Api.Token, Data = SmartKeysManager.RemoteDeviceToEntity(playout) });
+                Assert.True(remoter.Api.Send("RemoteDevices", "POST", body, out reply), reply.Message);
+
+                IRemoteDevice device = Assert.Single(remoter.GetRemoteDevices(), d => d.Name == "Playout");
+                TcpCommand command = new TcpCommand() { Name = "Start", Parameters = "PLAY", Device = device };
+                Assert.True(remoter.SaveMacroCommand(new SmartKeyEntityMacro() { Name = "Show" }, command, out message), message);
+
+                SmartKeyEntityMacro saved = Assert.Single(remoter.GetMacros(), m => m.Name == "Show");
+                SmartKeyEntityCommand held = Assert.Single(saved.Commands);
+                Assert.Equal("TcpCommand", held.TypeName);
+                Assert.Equal(device.Guid, held.DeviceGuid);
+                Assert.Equal("PLAY", held.Properties["Parameters"].ToString());
             }
         }
 

@@ -12,8 +12,6 @@ using System.Linq;
 using System.Windows.Forms;
 using GalvoRo;
 using GalvoRo.Logger;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Surface;
 using OxygenEngine.Plugins.Surface.Interfaces;
@@ -384,49 +382,42 @@ namespace OxygenRemoter
         #region Macros
 
         /// <summary>
-        /// Lists the mixer's macros; each item adds a command to its macro.
+        /// Lists the mixer's macros: each item adds a command to its macro, the last one makes a
+        /// new macro with the command.
         /// </summary>
         private void mnuMacros_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
             mnuMacros.Items.Clear();
-            List<SmartKeyEntityMacro> macros = GetList<SmartKeyEntityMacro>("Macros");
+            List<SmartKeyEntityMacro> macros = manager.GetMacros();
             if (macros == null) { e.Cancel = true; return; }
             foreach (SmartKeyEntityMacro m in macros)
             {
                 SmartKeyEntityMacro macro = m;
                 mnuMacros.Items.Add("Add a command to " + macro.Name, null, (s, a) => AddMacroCommand(macro));
             }
-            e.Cancel = mnuMacros.Items.Count == 0;
-        }
-
-        private List<T> GetList<T>(string url)
-        {
-            MessageResponse reply;
-            if (manager.Api == null || !manager.Api.Send(url + "?token=" + manager.Api.Token, "GET", null, out reply)) return null;
-            JToken value = reply.Data == null ? null : JToken.FromObject(reply.Data)["Value"];
-            return value == null ? null : JsonConvert.DeserializeObject<List<T>>(value.ToString(), new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
+            mnuMacros.Items.Add("New macro...", null, (s, a) => AddMacroCommand(new SmartKeyEntityMacro() { Name = "Macro " + (macros.Count + 1) }));
         }
 
         private void AddMacroCommand(SmartKeyEntityMacro macro)
         {
-            List<SmartKeyEntityRemoteDevice> entities = GetList<SmartKeyEntityRemoteDevice>("RemoteDevices") ?? new List<SmartKeyEntityRemoteDevice>();
-            List<IRemoteDevice> devices = entities.Select(SmartKeysManager.EntityToRemoteDevice).Where(d => d != null).ToList();
+            List<IRemoteDevice> devices = manager.GetRemoteDevices();
+            if (devices.Count == 0)
+            {
+                MessageBox.Show(this, "The mixer has no remote device for a command.", Program.AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
 
+            ISmartKeyCommand cmd;
             using (FrmMacroCommands f = new FrmMacroCommands(RESTAction.Add, devices))
             {
                 f.Command = null;
                 if (f.ShowDialog(this) != DialogResult.OK) return;
-
-                ISmartKeyCommand cmd = f.Command;
-                if (cmd == null) return;
-                if (macro.Commands == null) macro.Commands = new List<SmartKeyEntityCommand>();
-                macro.Commands.Add(SmartKeysManager.SmartKeyCommandToEntity(cmd));
+                cmd = f.Command;
             }
 
-            MessageResponse reply;
-            string body = JsonConvert.SerializeObject(new MessageRequestMacro() { Token = manager.Api.Token, Data = macro });
-            if (!manager.Api.Send("Macros", "POST", body, out reply))
-                MessageBox.Show(this, "The macro was not saved: " + reply?.Message, Program.AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            string message;
+            if (!manager.SaveMacroCommand(macro, cmd, out message))
+                MessageBox.Show(this, "The macro was not saved: " + message, Program.AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
 
         #endregion Macros

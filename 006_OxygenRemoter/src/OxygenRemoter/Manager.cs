@@ -5,7 +5,9 @@
  * actions; the mixer's state comes back as the events of Client.
  */
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using GalvoRo;
 using Newtonsoft.Json;
@@ -14,6 +16,9 @@ using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Communication;
 using OxygenEngine.Plugins.Surface;
 using OxygenProxy.Models;
+using OxygenProxy.Models.SmartKeys;
+using OxygenProxy.Models.SmartKeys.Commands;
+using OxygenProxy.Models.SmartKeys.Devices;
 using OxygenRemoter.Common.MixersModel;
 
 namespace OxygenRemoter
@@ -240,5 +245,54 @@ namespace OxygenRemoter
         }
 
         #endregion Master section
+
+        #region Macros
+
+        /// <summary>
+        /// The smart-key macros that the mixer holds, or null when it does not answer.
+        /// </summary>
+        public List<SmartKeyEntityMacro> GetMacros()
+        {
+            return GetList<SmartKeyEntityMacro>("Macros");
+        }
+
+        /// <summary>
+        /// The remote devices that the mixer's macro commands can address.
+        /// </summary>
+        public List<IRemoteDevice> GetRemoteDevices()
+        {
+            List<SmartKeyEntityRemoteDevice> entities = GetList<SmartKeyEntityRemoteDevice>("RemoteDevices");
+            if (entities == null) return new List<IRemoteDevice>();
+            return entities.Select(SmartKeysManager.EntityToRemoteDevice).Where(d => d != null).ToList();
+        }
+
+        /// <summary>
+        /// Adds a command to a macro and saves the macro on the mixer; a macro without Guid is a
+        /// new one.
+        /// </summary>
+        public bool SaveMacroCommand(SmartKeyEntityMacro macro, ISmartKeyCommand command, out string message)
+        {
+            message = "Not connected.";
+            if (Api == null || macro == null || command == null) return false;
+
+            if (macro.Commands == null) macro.Commands = new List<SmartKeyEntityCommand>();
+            macro.Commands.Add(SmartKeysManager.SmartKeyCommandToEntity(command));
+
+            MessageResponse reply;
+            string body = JsonConvert.SerializeObject(new MessageRequestMacro() { Token = Api.Token, Data = macro });
+            bool saved = Api.Send("Macros", "POST", body, out reply);
+            message = reply != null ? reply.Message : string.Empty;
+            return saved;
+        }
+
+        private List<T> GetList<T>(string url)
+        {
+            MessageResponse reply;
+            if (Api == null || !Api.Send(url + "?token=" + Api.Token, "GET", null, out reply)) return null;
+            JToken value = reply.Data == null ? null : JToken.FromObject(reply.Data)["Value"];
+            return value == null ? null : JsonConvert.DeserializeObject<List<T>>(value.ToString(), new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
+        }
+
+        #endregion Macros
     }
 }
