@@ -113,6 +113,16 @@ namespace Oxygen.Tests.Remoter
         }
     }
 
+    /// <summary>
+    /// The engine's fixed ports (26000, 5000, 25002/25003, 30000...) are bound by other tests too:
+    /// these run alone.
+    /// </summary>
+    [CollectionDefinition("Remoter engine", DisableParallelization = true)]
+    public class RemoterEngineCollection
+    {
+    }
+
+    [Collection("Remoter engine")]
     public class ManagerTests : IClassFixture<EngineFixture>
     {
         private readonly EngineFixture engine;
@@ -168,8 +178,10 @@ namespace Oxygen.Tests.Remoter
 
                 // A device that the commands can address, added on the mixer as its web pages do.
                 NetworkRemoteDevice playout = new NetworkRemoteDevice("Playout", "127.0.0.1", 9000);
+                SmartKeyEntityRemoteDevice entity = SmartKeysManager.RemoteDeviceToEntity(playout);
+                entity.Guid = string.Empty;
                 MessageResponse reply;
-                string body = JsonConvert.SerializeObject(new MessageRequestRemoteDevice() { Token = remoter.Api.Token, Data = SmartKeysManager.RemoteDeviceToEntity(playout) });
+                string body = JsonConvert.SerializeObject(new MessageRequestRemoteDevice() { Token = remoter.Api.Token, Data = entity });
                 Assert.True(remoter.Api.Send("RemoteDevices", "POST", body, out reply), reply.Message);
 
                 IRemoteDevice device = Assert.Single(remoter.GetRemoteDevices(), d => d.Name == "Playout");
