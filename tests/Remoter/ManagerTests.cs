@@ -169,6 +169,27 @@ namespace Oxygen.Tests.Remoter
         }
 
         [Fact]
+        public void AFaderOfALocalMidiSurfaceMovesTheMixersChannel()
+        {
+            VirtualMidi.VirtualMidiDevice midiMix = VirtualMidi.VirtualMidiDevices.Find("MIDI Mix") ?? VirtualMidi.VirtualMidiDevices.Plug("MIDI Mix");
+            using (Manager remoter = new Manager())
+            using (Manager other = new Manager())
+            {
+                string message;
+                Assert.True(remoter.Connect("127.0.0.1", "admin", string.Empty, out message), message);
+                Assert.True(other.Connect("127.0.0.1", "admin", string.Empty, out message), message);
+                BlockingCollection<Tuple<int, double>> seen = new BlockingCollection<Tuple<int, double>>();
+                other.Client.FaderLevelChange += (i, db) => seen.Add(Tuple.Create(i, db));
+
+                // The surface's first strip starts at channel 4; its fader is control 0x13.
+                remoter.StartMidiSurfaces(new[] { new MidiSurface() { DeviceName = "MIDI Mix", StartingChannel = 4 } });
+                midiMix.Feed(new byte[] { 0xB0, 0x13, 64 });
+
+                Assert.True(WaitFor(seen, 4, OxygenEngine.Model.EngineHelper.GetGaindBFromFaderMidiValue(64)), "MIDI fader not applied");
+            }
+        }
+
+        [Fact]
         public void AMacroCommandIsSavedOnTheMixer()
         {
             using (Manager remoter = new Manager())

@@ -14,8 +14,6 @@ using GalvoRo;
 using GalvoRo.Logger;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Surface;
-using OxygenEngine.Plugins.Surface.Interfaces;
-using OxygenEngine.Plugins.Surface.Midi;
 using OxygenProxy.Models;
 using OxygenProxy.Models.SmartKeys;
 using OxygenProxy.Models.SmartKeys.Commands;
@@ -33,8 +31,6 @@ namespace OxygenRemoter
         private readonly Settings settings = new Settings();
         private readonly Manager manager = new Manager();
         private readonly Dictionary<int, ChannelStrip> strips = new Dictionary<int, ChannelStrip>();
-        private readonly List<IMidiSurface> midiSurfaces = new List<IMidiSurface>();
-        private RemoterSurfaceObserver surfaceObserver = null;
         private MixerConfig mixer = null;
         private Point dragStart = Point.Empty;
 
@@ -104,12 +100,11 @@ namespace OxygenRemoter
             btnBrightness.Image = mixer.UseFullBrightness ? OxygenRemoterCore.Properties.Resources.BrighnessOn : OxygenRemoterCore.Properties.Resources.BrighnessOff;
             lblTitle.Text = Program.AppInstance + " - " + (string.IsNullOrEmpty(mixer.Alias) ? mixer.IpAddress : mixer.Alias);
             AttachClient(manager.Client);
-            StartMidiSurfaces();
+            manager.StartMidiSurfaces(settings.SurfaceConfig.MidiSurfaces);
         }
 
         private void Disconnect()
         {
-            StopMidiSurfaces();
             manager.Disconnect();
             foreach (ChannelStrip strip in strips.Values) strip.Dispose();
             strips.Clear();
@@ -329,38 +324,6 @@ namespace OxygenRemoter
 
         #region MIDI surfaces
 
-        private void StartMidiSurfaces()
-        {
-            StopMidiSurfaces();
-            surfaceObserver = new RemoterSurfaceObserver(manager);
-            foreach (MidiSurface ms in settings.SurfaceConfig.MidiSurfaces)
-            {
-                try
-                {
-                    IMidiSurface surface = MidiSurfaceFactory.CreateMidiSurface(ms.ToMidiDeviceData());
-                    if (surface == null) continue;
-                    (surface as IInputSurface)?.Initialize(surfaceObserver);
-                    midiSurfaces.Add(surface);
-                }
-                catch (Exception ex)
-                {
-                    LoggerEngine.Instance.AppendLog("MIDI surface " + ms.DeviceName + " failed: " + ex.Message, ENUM_LogType.ERROR);
-                }
-            }
-        }
-
-        private void StopMidiSurfaces()
-        {
-            foreach (IMidiSurface surface in midiSurfaces)
-            {
-                try { surface.Dispose(); }
-                catch { }
-            }
-            midiSurfaces.Clear();
-            surfaceObserver?.Dispose();
-            surfaceObserver = null;
-        }
-
         private void EditSurfaces()
         {
             using (Form f = new Form())
@@ -374,7 +337,7 @@ namespace OxygenRemoter
                 f.ShowDialog(this);
             }
             SaveSettings();
-            if (manager.IsConnected) StartMidiSurfaces();
+            if (manager.IsConnected) manager.StartMidiSurfaces(settings.SurfaceConfig.MidiSurfaces);
         }
 
         #endregion MIDI surfaces

@@ -15,6 +15,8 @@ using Newtonsoft.Json.Linq;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Communication;
 using OxygenEngine.Plugins.Surface;
+using OxygenEngine.Plugins.Surface.Interfaces;
+using OxygenEngine.Plugins.Surface.Midi;
 using OxygenProxy.Models;
 using OxygenProxy.Models.SmartKeys;
 using OxygenProxy.Models.SmartKeys.Commands;
@@ -65,6 +67,8 @@ namespace OxygenRemoter
         #region Fields
 
         private IOxygenCommunication communication = null;
+        private readonly List<IMidiSurface> midiSurfaces = new List<IMidiSurface>();
+        private RemoterSurfaceObserver surfaceObserver = null;
 
         #endregion Fields
 
@@ -136,6 +140,7 @@ namespace OxygenRemoter
 
         public void Disconnect()
         {
+            StopMidiSurfaces();
             if (Client != null)
             {
                 Client.Dispose();
@@ -245,6 +250,46 @@ namespace OxygenRemoter
         }
 
         #endregion Master section
+
+        #region MIDI surfaces
+
+        /// <summary>
+        /// Opens the MIDI surfaces of the settings; their faders and buttons act on the mixer
+        /// through RemoterSurfaceObserver.
+        /// </summary>
+        public void StartMidiSurfaces(IEnumerable<MidiSurface> surfaces)
+        {
+            StopMidiSurfaces();
+            surfaceObserver = new RemoterSurfaceObserver(this);
+            foreach (MidiSurface ms in surfaces)
+            {
+                try
+                {
+                    IMidiSurface surface = MidiSurfaceFactory.CreateMidiSurface(ms.ToMidiDeviceData());
+                    if (surface == null) continue;
+                    (surface as IInputSurface)?.Initialize(surfaceObserver);
+                    midiSurfaces.Add(surface);
+                }
+                catch (Exception ex)
+                {
+                    RaiseAddLog(ENUM_LogType.ERROR, "MIDI surface " + ms.DeviceName + " failed: " + ex.Message);
+                }
+            }
+        }
+
+        public void StopMidiSurfaces()
+        {
+            foreach (IMidiSurface surface in midiSurfaces)
+            {
+                try { surface.Dispose(); }
+                catch { }
+            }
+            midiSurfaces.Clear();
+            surfaceObserver?.Dispose();
+            surfaceObserver = null;
+        }
+
+        #endregion MIDI surfaces
 
         #region Macros
 
