@@ -267,7 +267,8 @@ namespace OxygenRemoter
                 {
                     IMidiSurface surface = MidiSurfaceFactory.CreateMidiSurface(ms.ToMidiDeviceData());
                     if (surface == null) continue;
-                    (surface as IInputSurface)?.Initialize(surfaceObserver);
+                    // Every MIDI surface has Initialize(ISurfaceObserver), not all through an interface.
+                    surface.GetType().GetMethod("Initialize", new[] { typeof(ISurfaceObserver) })?.Invoke(surface, new object[] { surfaceObserver });
                     midiSurfaces.Add(surface);
                 }
                 catch (Exception ex)
