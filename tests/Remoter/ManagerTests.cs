@@ -190,6 +190,25 @@ namespace Oxygen.Tests.Remoter
         }
 
         [Fact]
+        public void AMonitoringSourceButtonSelectsTheSourceOnTheMixer()
+        {
+            using (Manager remoter = new Manager())
+            {
+                string message;
+                Assert.True(remoter.Connect("127.0.0.1", "admin", string.Empty, out message), message);
+                ManualResetEventSlim subLit = new ManualResetEventSlim();
+                remoter.Client.ButtonMonitoringStudioOutputChange += (f, c, s) =>
+                {
+                    if (f == OxygenEngine.Plugins.OxygenProtocolOutputFunction3000plusLed.button_sub && s == OxygenEngine.Model.ButtonLedState.on) subLit.Set();
+                };
+
+                remoter.MonitoringButton(OxygenRemoter.Common.MixersModel.MixerType.Studio, OxygenEngine.Plugins.OxygenProtocolOutputFunction3000plusButton.button_sub);
+
+                Assert.True(subLit.Wait(10000), "studio SUB not selected");
+            }
+        }
+
+        [Fact]
         public void AMacroCommandIsSavedOnTheMixer()
         {
             using (Manager remoter = new Manager())
