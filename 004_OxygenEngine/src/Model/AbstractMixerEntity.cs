@@ -4,7 +4,6 @@
  * listeners only hear real changes, and EnabledByEngine also drives Enabled. Two entities count as
  * the same when both guid and name match.
  */
-using OxygenProxy.Models.Entities;
 using OxygenProxy.Models.Interfaces;
 
 using System;
@@ -14,9 +13,7 @@ using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 
 using OxygenEngine.Plugins;
-using OxygenEngine.Processors;
 using OxygenProxy;
-using OxygenProxy.Models.Entities.Clip;
 
 
 namespace OxygenEngine.Model {

@@ -7,9 +7,7 @@
  * and shown shifted by 80. CopyFrom and CompareTo copy and match saved settings by guid, with mode
  * set before the PFL override is resolved.
  */
-using NetworkUtils;
 
-using OxygenEngine.Estorage;
 using OxygenEngine.Plugins;
 using OxygenEngine.Model.Monitoring;
 using OxygenProxy;
@@ -22,7 +20,6 @@ using System.Linq;
 
 using Newtonsoft.Json;
 using System.ComponentModel;
-using OxygenProxy.Models.Entities;
 
 namespace OxygenEngine.Model {
     /// <summary>

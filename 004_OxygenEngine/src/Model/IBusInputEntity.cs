@@ -1,6 +1,5 @@
 using OxygenProxy;
 using OxygenProxy.Models.Interfaces;
-using OxygenEngine.Model.Channels;
 using OxygenEngine.Plugins;
 using Newtonsoft.Json;
 

@@ -1,6 +1,5 @@
 using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
-using OxygenEngine.Model.Surface;
 using System.Drawing;
 
 namespace OxygenEngine.Plugins

@@ -1,4 +1,3 @@
-using OxygenEngine.Model.Surface;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Surface.Interfaces;

@@ -1,4 +1,3 @@
-using OxygenEngine.Model.Surface;
 
 namespace OxygenEngine.Plugins
 {

@@ -1,6 +1,4 @@
 using OxygenEngine.Model;
-using OxygenEngine.Model.Surface;
-using OxygenEngine.Model.Communication;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Communication;
 using OxygenEngine.Plugins.Surface.Interfaces;

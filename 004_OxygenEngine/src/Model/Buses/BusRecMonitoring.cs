@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using OxygenEngine.Model.Channels;
 using OxygenEngine.Plugins;
 using OxygenProxy;
 using System;

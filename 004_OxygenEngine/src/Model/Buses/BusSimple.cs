@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using OxygenProxy;
-using OxygenEngine.Model.Channels;
 using OxygenEngine.Model.Eq;
 using OxygenEngine.Model.Compressor;
 using OxygenProxy.Models.Interfaces;

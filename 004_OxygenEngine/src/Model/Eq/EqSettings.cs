@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Newtonsoft.Json;
 using OxygenEngine.Plugins;
-using OxygenEngine.Views;
 using OxygenProxy;
 
 namespace OxygenEngine.Model.Eq

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Taltavio.Core;
 
 namespace OxygenEngine.Model.Settings
 {

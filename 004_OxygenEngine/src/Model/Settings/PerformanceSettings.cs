@@ -4,7 +4,7 @@ using System.Text.Json;
 using QuaraTo;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Surface.Interfaces;
-using OxygenEngine.Plugins.SystemHelper;
+using static OxygenEngine.Plugins.SystemHelper;
 using OxygenProxy;
 using OxygenProxy.Models;
 using OxygenUpdater;

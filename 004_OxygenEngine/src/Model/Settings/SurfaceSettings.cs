@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Text.Json;
 using System.Threading.Tasks;
 using OxygenEngine.Plugins;
-using OxygenEngine.Plugins.SystemHelper;
+using static OxygenEngine.Plugins.SystemHelper;
 using OxygenProxy;
 using OxygenUpdater;
 

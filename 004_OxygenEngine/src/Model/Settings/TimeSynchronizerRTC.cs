@@ -5,10 +5,9 @@ using OxygenProxy;
 using OxygenProxy.Logger;
 using OxygenProxy.Common;
 using OxygenProxy.Attributes;
-using OxygenProxy.Models.Collections;
 using OxygenProxy.Models.Interfaces;
 using OxygenEngine.Plugins;
-using OxygenEngine.Plugins.Engine.AxelDSP;
+using OxygenEngine.Plugins.Engine.TaltavioDSP;
 
 using System;
 using System.Collections.Generic;
@@ -312,7 +311,7 @@ namespace OxygenEngine.Model.Settings
 
         private void SetSysTimeWithRTC()
         {
-            bool isVjPro = OxygenEngine.Plugins.AbstractEngine.Instance != null && OxygenEngine.Plugins.AbstractEngine.Instance is AxelDSPEngine3000D;
+            bool isVjPro = OxygenEngine.Plugins.AbstractEngine.Instance != null && OxygenEngine.Plugins.AbstractEngine.Instance is TaltavioDSPEngine3000D;
 
             if (!isVjPro)
                 return;

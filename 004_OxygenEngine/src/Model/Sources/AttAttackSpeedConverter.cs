@@ -6,7 +6,6 @@
  * setting from the given component.
  */
 using OxygenProxy.Common;
-using OxygenTranslate.Utilities;
 using System;
 using System.ComponentModel;
 using System.Globalization;

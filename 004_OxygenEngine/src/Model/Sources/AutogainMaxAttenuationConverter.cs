@@ -6,7 +6,6 @@
  * the component it is handed.
  */
 using OxygenProxy.Common;
-using OxygenTranslate.Utilities;
 using System;
 using System.ComponentModel;
 using System.Globalization;

@@ -6,7 +6,6 @@
  * from the component passed in.
  */
 using OxygenProxy.Common;
-using OxygenTranslate.Utilities;
 using System;
 using System.ComponentModel;
 using System.Globalization;

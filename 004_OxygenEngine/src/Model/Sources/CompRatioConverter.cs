@@ -6,7 +6,6 @@
  * setting from the component it is given.
  */
 using OxygenProxy.Common;
-using OxygenTranslate.Utilities;
 using System;
 using System.ComponentModel;
 using System.Globalization;

@@ -6,7 +6,6 @@
  * the setting from its component.
  */
 using OxygenProxy.Common;
-using OxygenTranslate.Utilities;
 using System;
 using System.ComponentModel;
 using System.Globalization;

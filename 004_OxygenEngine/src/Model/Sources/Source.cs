@@ -10,7 +10,6 @@ using OxygenProxy.Attributes;
 using OxygenProxy.Logger;
 using OxygenProxy.Models;
 using OxygenProxy.Models.Interfaces;
-using OxygenProxy.Tools;
 using GalvoRo;
 using Newtonsoft.Json;
 using OxygenProxy;

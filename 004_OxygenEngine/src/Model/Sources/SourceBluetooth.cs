@@ -5,7 +5,6 @@ namespace OxygenEngine.Model.Sources
   using OxygenEngine.Plugins;
   using OxygenEngine.Plugins.Engine.TaltavioDSP;
   using OxygenEngine.Plugins.Engine.Interfaces;
-  using OxygenEngine.Plugins.Engine.Midas;
   using OxygenProxy.Common;
   using OxygenProxy.Logger;
   using OxygenProxy.Models.Interfaces;

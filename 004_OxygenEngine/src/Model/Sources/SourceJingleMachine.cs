@@ -1,10 +1,6 @@
-using GalvoRo.Utils;
 using Newtonsoft.Json;
-using OxygenEngine.Configuration;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Engine.Interfaces;
-using OxygenEngine.Updater;
-using OxygenEngine.Updater.Configuration;
 using OxygenProxy.Logger;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using OxygenEngine.Model.Common;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Plugins;
 using OxygenProxy;

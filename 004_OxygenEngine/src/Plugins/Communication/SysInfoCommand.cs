@@ -1,6 +1,5 @@
 namespace OxygenEngine.Plugins.Communication
 {
-    using GalvoRo.Network.HTTPS;
     using GalvoRo.Protocols.Easy;
     using System;
     using System.Collections.Generic;

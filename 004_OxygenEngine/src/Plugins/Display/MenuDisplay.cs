@@ -2,7 +2,6 @@ using OxygenEngine.Plugins.Display.DisplayPages;
 using OxygenEngine.Plugins.Display.DisplayPages.EqPages;
 using OxygenEngine.Plugins.Display.DisplayPages.HomePages;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
-using OxygenEngine.Plugins.Display.DisplayPages.Logs;
 using OxygenEngine.Plugins.Display.DisplayPages.Misc;
 using OxygenEngine.Plugins.Display.DisplayPages.OutputsPages;
 using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages;
@@ -14,8 +13,6 @@ using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.DateTimeSettings;
 using OxygenEngine.Plugins.Display.DisplayPages.SourcesPages;
 using OxygenEngine.Plugins.Engine.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces;
-using OxygenEngine.Plugins.Surface.PowerSettings;
-using OxygenEngine.Plugins.Surface.SEL;
 using System;
 using System.Collections.Generic;
 using OxygenEngine.Model;
@@ -24,19 +21,13 @@ using OxygenEngine.Model.Eq;
 using OxygenEngine.Model.Outputs;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Model.Sources;
-using OxygenEngine.Model.Surface;
-using OxygenWebControl.Models;
-using OxygenMC500.Models;
-using OxygenMC500.Enums;
 using GalvoRo;
 using OxygenProxy.Logger;
 using OxygenProxy.Common;
 using OxygenProxy.Models;
 using OxygenProxy.Models.Interfaces;
 using OxygenUpdater;
-using OxygenWebControl.Enums;
 using OxygenEngine.Model.Compressor;
-using OxygenLib.Engine.ControlPage;
 
 namespace OxygenEngine.Plugins.Display
 {

@@ -1,10 +1,8 @@
 using OxygenEngine.Plugins.Display.DisplayPages;
-using OxygenEngine.Plugins.Display.SharedPageClasses;
 using OxygenProxy.Logger;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Timers;
-using OxygenEngine.Devices;
 using OxygenEngine;
 
 namespace OxygenEngine.Plugins.Display

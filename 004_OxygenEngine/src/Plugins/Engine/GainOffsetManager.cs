@@ -1,5 +1,4 @@
 using GalvoRo;
-using OxygenEngine.Model.Output;
 using OxygenEngine.Model.Sources;
 using OxygenProxy.Logger;
 using OxygenProxy.Models.Interfaces;

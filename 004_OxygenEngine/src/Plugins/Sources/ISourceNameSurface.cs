@@ -1,7 +1,6 @@
 using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Surface.Interfaces;
-using OxygenEngine.Scripting;
 
 namespace OxygenEngine.Plugins.Sources
 {

@@ -4,7 +4,7 @@ using OxygenEngine.Model.Buses;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Communication;
-using OxygenEngine.Plugins.Engine.AxelDSP;
+using OxygenEngine.Plugins.Engine.TaltavioDSP;
 using OxygenEngine.Plugins.Engine.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Channel;
@@ -488,7 +488,7 @@ namespace OxygenEngine.Plugins.Surface
                 (byte)OxygenProtocolInputFunction.button_phone, 1, colorSettings.GetColor(this, colorSettings.MenuColor), ledState);
         }
 
-        public virtual void DSPVersionUpdate(AxelDSPVersion DSPVersion)
+        public virtual void DSPVersionUpdate(TaltavioDSPVersion DSPVersion)
         {
 
         }
@@ -1762,7 +1762,7 @@ namespace OxygenEngine.Plugins.Surface
             if (packet.Data.Count > 1)
                 this.observer.SetTestPacket((TestModeConfigurationChange)packet.Data[1]);
 
-            if (AbstractEngine.Instance is AbstractAxelDSPEngine && (AbstractEngine.Instance as AbstractAxelDSPEngine).AutomaticRequestEnabled)
+            if (AbstractEngine.Instance is AbstractTaltavioDSPEngine && (AbstractEngine.Instance as AbstractTaltavioDSPEngine).AutomaticRequestEnabled)
                 this.SendPacket(packet);
         }
         private void ManageHardwareWarning(OxygenPacket packet)

@@ -14,7 +14,6 @@ namespace OxygenEngine.Plugins.Surface
     using System.Drawing;
     using System.Linq;
     using System.Threading.Tasks;
-    using static OxygenEngine.Model.OxygenDB.Settings;
 
     public class Oxygen1000DSurface : AbstractOxygenSurface,
                                   IPhysicalOxygenSurface,

@@ -1,4 +1,3 @@
-using OxygenEngine.Models;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -7,7 +6,6 @@ using OxygenProxy.Logger;
 using GalvoRo;
 using OxygenEngine.Model;
 using System.Diagnostics;
-using OxygenEngine.Model.Mixer;
 using OxygenEngine.Model.Sources;
 using System.Threading.Tasks;
 using OxygenEngine.Model.Settings;

@@ -1,6 +1,5 @@
 namespace OxygenEngine.Plugins.Surface
 {
-    using Taltavio.Library.Base;
     using OxygenEngine.Model;
     using OxygenEngine.Model.Buses;
     using OxygenEngine.Model.Sources;

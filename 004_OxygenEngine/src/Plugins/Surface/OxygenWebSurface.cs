@@ -14,7 +14,6 @@ using OxygenEngine.Plugins.Surface.Interfaces.Monitoring;
 using OxygenEngine.Plugins.Surface.Interfaces.Settings;
 using OxygenEngine.Plugins.Surface.Interfaces.Snapshot;
 using OxygenEngine.Plugins.Surface.Interfaces.Sources;
-using OxygenProtocol2.Enums.Lib;
 using OxygenProxy;
 using OxygenProxy.Models;
 using OxygenProxy.Models.Interfaces;

@@ -1,11 +1,9 @@
 using OxygenProxy;
 using OxygenProxy.Attributes;
 using OxygenProxy.Common;
-using OxygenProxy.Models.Collections;
 using OxygenProxy.Models.Interfaces;
 using OxygenEngine.Plugins;
-using OxygenEngine.Plugins.Importers;
-using OxygenEngine.Plugins.Engine.AxelDSP;
+using OxygenEngine.Plugins.Engine.TaltavioDSP;
 
 using Newtonsoft.Json;
 

@@ -1,6 +1,4 @@
 using Newtonsoft.Json.Linq;
-using OxygenEngine.Devices;
-using OxygenEngine.Devices.OverSeven;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Model.Sources;
@@ -8,7 +6,6 @@ using OxygenEngine.Plugins.Surface;
 using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Settings;
 using OxygenEngine.Plugins.Surface.Interfaces.Sources;
-using OxygenEngine.Plugins.Surface.Interfaces.States;
 using OxygenProxy.Logger;
 using System;
 using System.Collections.Generic;

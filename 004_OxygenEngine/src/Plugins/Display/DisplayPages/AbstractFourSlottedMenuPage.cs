@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using OxygenEngine.Model;
-using OxygenEngine.Model.Users;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages

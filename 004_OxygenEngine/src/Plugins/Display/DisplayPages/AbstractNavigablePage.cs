@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using OxygenEngine.Model.Outputs;
-using OxygenEngine.Model.Users;
-using OxygenEngine.Plugins.MidiSurface;
 using OxygenProxy.Logger;
 using GalvoRo;
 

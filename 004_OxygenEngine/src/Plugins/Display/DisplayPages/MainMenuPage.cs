@@ -1,9 +1,7 @@
 using Newtonsoft.Json.Linq;
-using OxygenEngine.Model.Fader;
 using OxygenEngine.Plugins.Display.DisplayPages;
 using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages;
 using OxygenEngine.Model.Outputs;
-using OxygenEngine.Model.Channels;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages
 {

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using OxygenProxy.Logger;
 using OxygenProxy.Models.Interfaces;
-using OxygenEngine.Constants;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Engine.TaltavioDSP;

@@ -1,7 +1,6 @@
 using OxygenProxy.Logger;
 using GalvoRo;
 using OxygenEngine.Model;
-using OxygenEngine.Constants;
 using OxygenEngine.Plugins.Engine.TaltavioDSP;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages

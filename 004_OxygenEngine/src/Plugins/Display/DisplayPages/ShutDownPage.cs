@@ -1,6 +1,5 @@
 using OxygenProxy.Logger;
 using GalvoRo;
-using OxygenEngine.Constants;
 using OxygenEngine.Model;
 using OxygenEngine.Plugins.Engine.TaltavioDSP;
 

@@ -4,10 +4,7 @@ using OxygenEngine.Plugins.Display.DisplayPages;
 using OxygenProxy.Logger;
 using GalvoRo;
 using OxygenEngine.Plugins.Surface;
-using OxygenEngine.Plugins.GenericSurface.SurfaceObjects;
-using OxygenUtilityFunctions;
 using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages;
-using OxygenProxy.Exceptions;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages
 {

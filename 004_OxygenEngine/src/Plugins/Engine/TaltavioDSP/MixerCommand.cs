@@ -1,4 +1,3 @@
-using OxygenEngine.Model.Output;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Engine.TaltavioDSP;
 using OxygenProxy.Models.Interfaces;

@@ -7,11 +7,7 @@ using OxygenEngine.Model.Outputs;
 using System.Collections.Generic;
 using OxygenEngine.Model.Eq;
 using OxygenEngine.Model.Compressor;
-using OxygenEngine.Plugins.Resources;
-using OxygenEngine.Plugins.Device;
 using OxygenEngine.Plugins.Display;
-using OxygenProxy.MidiDevices;
-using OxygenEngine.Plugins.Resources.Scheduler;
 
 namespace OxygenEngine.Plugins.Engine.TaltavioDSP
 {

@@ -3,8 +3,6 @@ using OxygenEngine.Model;
 using OxygenEngine.Model.Outputs;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Communication;
-using OxygenEngine.Plugins.Engine.TaltavioDSP.DSPModel;
-using OxygenEngine.Plugins.Engine.TaltavioDSP.Packets;
 using OxygenEngine.Plugins.Engine.Interfaces;
 using System.Collections.Generic;
 

@@ -10,7 +10,7 @@ using OxygenProxy.Models.Interfaces;
 
 namespace OxygenEngine.Plugins.Engine.TaltavioDSP
 {
-    public class TaltavioDSPEngine3000D : AbstractTaltavioDSPEngine, IOxygen3000Engine
+    public partial class TaltavioDSPEngine3000D : AbstractTaltavioDSPEngine, IOxygen3000Engine
     {
         public override void Initialize(int frequency, int channels, IEngineObserver observer, EngineSettings settings)
         {

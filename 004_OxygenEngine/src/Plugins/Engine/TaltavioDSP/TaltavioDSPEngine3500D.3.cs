@@ -6,7 +6,6 @@ using OxygenEngine.Model;
 using OxygenUpdater;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Model.Controllers;
-using OxygenEngine.Plugins.Collections;
 using OxygenEngine.Plugins.Communication;
 using OxygenEngine.Plugins.Engine.Interfaces;
 using OxygenEngine.Model.Settings;

@@ -6,12 +6,7 @@ using OxygenEngine.Model;
 using OxygenEngine.Model.Outputs;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Communication;
-using OxygenEngine.Plugins.Communication.FPGAMessages;
-using OxygenEngine.Plugins.Communication.FPGAMessages.Model;
-using OxygenEngine.Plugins.Communication.FPGAMessages.Model.Behaviours;
-using OxygenEngine.Plugins.Communication.Interfaces;
 using OxygenEngine.Plugins.Engine.Interfaces;
-using OxygenProxy.Models.Enums;
 using OxygenProxy.Models.Interfaces;
 
 namespace OxygenEngine.Plugins.Engine.TaltavioDSP

@@ -1,7 +1,5 @@
 using OxygenEngine.Model;
-using OxygenEngine.Model.Inputs;
 using OxygenEngine.Model.Outputs;
-using OxygenProtocol;
 using OxygenProxy.Models.Interfaces;
 using OxygenUpdater;
 using System.Collections.Generic;

@@ -1,9 +1,6 @@
-using AppUpdater;
-using GalvoRo.Events;
 using MidiDevices;
 using Newtonsoft.Json.Linq;
 using OxygenEngine.Model;
-using OxygenEngine.Model.Events;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
@@ -16,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
-using OxygenEngine.Plugins.Surface.Interfaces.Settings.Sources;
 using OxygenEngine.Plugins.Engine.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Snapshot;
 using OxygenProxy.Models.Interfaces;

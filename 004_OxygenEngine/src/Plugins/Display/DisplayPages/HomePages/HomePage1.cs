@@ -3,12 +3,9 @@ using Newtonsoft.Json.Linq;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
 using OxygenEngine.Plugins.Engine.Interfaces;
-using OxygenEngine.Plugins.Power.Interfaces;
 using OxygenEngine.Plugins.Surface;
 using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Settings;
-using OxygenEngine.Plugins.Surface.Sections;
-using OxygenEngine.Tell;
 using OxygenUpdater;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.HomePages

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
-using OxygenEngine.Model.Engine.ControlSets;
-using OxygenEngine.Plugins.Display.DisplayPages.Bases;
-using OxygenEngine.Plugins.Display.BaseObjects;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using GalvoRo;
-using GalvoRo.Addons.Helpers;
-using GalvoRo.Addons.Enums;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
 {

@@ -7,7 +7,6 @@ using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenEngine.Plugins.Communication;
 using OxygenEngine.Plugins.Surface;
 using OxygenEngine.Model.Sources;
-using OxygenEngine.Plugins.Surface.X32;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
 {

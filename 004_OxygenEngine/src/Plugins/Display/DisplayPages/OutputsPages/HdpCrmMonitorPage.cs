@@ -2,7 +2,6 @@ using OxygenEngine.Model;
 using OxygenEngine.Model.Buses;
 using OxygenEngine.Model.Monitoring;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Plugins.Surface.Interfaces.Outputs;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.OutputsPages
 {

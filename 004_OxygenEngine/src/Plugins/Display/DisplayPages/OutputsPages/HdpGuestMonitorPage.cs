@@ -1,11 +1,8 @@
 using OxygenEngine.Model;
 using OxygenEngine.Model.Buses;
-using OxygenEngine.Model.MonitorControllers;
 using OxygenEngine.Model.Monitoring;
-using OxygenEngine.Plugins.Display.DisplayPages.Base;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
-using OxygenEngine.Plugins.Surface.Interfaces.Outputs;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.OutputsPages
 {

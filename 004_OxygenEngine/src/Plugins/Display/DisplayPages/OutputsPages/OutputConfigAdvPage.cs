@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using OxygenEngine.TALTAVIO;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Buses;
 using OxygenEngine.Model.Sources;

@@ -1,14 +1,5 @@
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Plugins.Display.DisplayPages.Controls;
 using OxygenEngine.Model.Settings;
-using OxygenEngine.Plugins.Display.InputEvents.KeyEvents;
-using OxygenEngine.Plugins.Display.Interfaces;
-using OxygenEngine.Configuration.Keyboard.Enums;
-using OxygenEngine.Model.Enums;
-using OxygenEngine.Model.SnapshotManagement;
-using OxygenEngine.Events.Analyzer;
-using TaltavioLibrary.NonManaged.Collections;
-using OxygenEngine.Cryptography.Pro;
 using System.Collections.Generic;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages

@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenProxy.DataGateway;
 using System.Collections.Generic;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages

@@ -1,4 +1,3 @@
-using AxelLibrary;
 using Newtonsoft.Json.Linq;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using System;

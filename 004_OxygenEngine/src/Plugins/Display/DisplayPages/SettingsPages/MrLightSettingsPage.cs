@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using OxygenEngine.Model.Settings.MrLightRgb;
 using OxygenEngine.Model.Controllers;
-using OxygenEngine.Utils;
 using System.ComponentModel;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages

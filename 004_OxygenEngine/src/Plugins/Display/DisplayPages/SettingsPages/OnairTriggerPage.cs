@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AxelLibrary;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Model.Sources;
 using OxygenProxy.Models.SmartKeys;

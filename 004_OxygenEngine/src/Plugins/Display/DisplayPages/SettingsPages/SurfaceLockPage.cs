@@ -1,5 +1,4 @@
 using GalvoRo;
-using OxygenEngine.Model.Channels;
 using OxygenProxy.Logger;
 using System.Collections.Generic;
 

@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Plugins.Display.DisplayPages.ObserverEvents;
 using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenProxy.Logger;
 using System;

@@ -1,7 +1,5 @@
 using Newtonsoft.Json.Linq;
-using OxygenEngine.Plugins.Display.DisplayObserver;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Plugins.Display.DisplayPages.Widgets;
 using System.Collections.Generic;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages

@@ -1,6 +1,4 @@
-using OxygenEngine.Plugins.Display.DisplayObserver;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Plugins.Display.DisplayPages.Widgets;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages
 {

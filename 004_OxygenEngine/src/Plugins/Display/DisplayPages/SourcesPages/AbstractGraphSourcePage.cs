@@ -1,13 +1,11 @@
 using GalvoRo;
 using OxygenProxy.Models.Interfaces;
 using Newtonsoft.Json.Linq;
-using OxygenEngine.Constants;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Compressor;
 using OxygenEngine.Model.Eq;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Model.Sources;
-using OxygenEngine.Plugins.Base;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
 using OxygenEngine.Plugins.Sources;

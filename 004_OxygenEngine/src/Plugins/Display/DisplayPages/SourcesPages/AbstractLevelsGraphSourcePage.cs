@@ -1,12 +1,10 @@
 using GalvoRo;
 using Newtonsoft.Json.Linq;
-using OxygenEngine.Constants;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Compressor;
 using OxygenEngine.Model.Eq;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Model.Sources;
-using OxygenEngine.Plugins.Base;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Plugins.Engine.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces;

@@ -8,10 +8,7 @@ using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces;
-using OxygenEngine.Plugins.Surface.Interfaces.Graphs;
-using OxygenEngine.Plugins.Surface.Interfaces.Layouts;
 using OxygenEngine.Plugins.Surface.Interfaces.Sources;
-using OxygenEngine.Originals.Interfaces;
 using OxygenProxy.Logger;
 using OxygenProxy.Models.Interfaces;
 

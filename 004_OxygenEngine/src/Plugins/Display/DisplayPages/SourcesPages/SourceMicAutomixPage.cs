@@ -1,6 +1,5 @@
 using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
-using OxygenEngine.Plugins.Display.DisplayPages.Config;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Sources;

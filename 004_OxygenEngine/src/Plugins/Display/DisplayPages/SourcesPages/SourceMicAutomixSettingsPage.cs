@@ -1,11 +1,5 @@
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Protocol.Observers;
-using OxygenEngine.Protocol.Observers.Events;
-using OxygenEngine.Protocol.Packets;
-using OxygenEngine.Protocol.Utilities;
-using OxygenEngine.UIM;
-using OxygenUtils.Helpers;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SourcesPages
 {

@@ -1,7 +1,5 @@
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.UIM;
-using OxygenUtils.Helpers;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SourcesPages
 {

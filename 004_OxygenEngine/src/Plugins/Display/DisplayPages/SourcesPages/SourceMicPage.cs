@@ -1,13 +1,10 @@
 using OxygenEngine.Model;
-using OxygenEngine.Model.Base;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Model.Sources;
-using OxygenEngine.Model.Utils;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Sources;
 using OxygenProxy.Models;
-using OxygenProxy.Models.Base;
 using OxygenProxy.Models.Interfaces;
 using System.Collections.Generic;
 

@@ -5,7 +5,6 @@ using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Sources;
 using OxygenProxy.Models.Interfaces;
 using System.Collections.Generic;
-using static OxygenEngine.Plugins.Surface.Interfaces.WidgetStatus.WidgetSourceStatus;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SourcesPages
 {

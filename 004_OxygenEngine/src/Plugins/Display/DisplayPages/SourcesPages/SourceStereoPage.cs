@@ -1,13 +1,9 @@
-using OxygenEngine.Leds;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
-using OxygenEngine.Plugins.Common;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
-using OxygenEngine.Plugins.Mixer.Mappers;
 using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Sources;
-using OxygenEngine.Plugins.SurfaceController.Commands;
 using OxygenProxy.Models;
 using OxygenProxy.Models.Interfaces;
 using System;

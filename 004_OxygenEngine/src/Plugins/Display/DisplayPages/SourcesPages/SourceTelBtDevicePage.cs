@@ -1,8 +1,6 @@
-using OxygenEngine.Leds;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Plugins.Mixer.Mappers;
 using OxygenProxy.Models;
 using OxygenProxy.Models.Interfaces;
 using System.Collections.Generic;

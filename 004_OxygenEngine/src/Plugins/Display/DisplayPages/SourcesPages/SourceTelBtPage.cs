@@ -1,16 +1,11 @@
 using OxygenEngine.Model;
-using OxygenEngine.Model.Core;
-using OxygenEngine.Model.Interfaces.Sync;
-using OxygenEngine.Model.OxygenCharts.Charts;
 using OxygenEngine.Model.Sources;
-using OxygenEngine.Plugins.Display.DisplayPages.Base;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Sources;
 using OxygenProxy.Models;
 using OxygenProxy.Models.Interfaces;
-using OxygenUpdater.Controllers.Interfaces;
 using System.Collections.Generic;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SourcesPages

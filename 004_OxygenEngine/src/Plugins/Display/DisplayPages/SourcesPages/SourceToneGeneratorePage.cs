@@ -1,6 +1,4 @@
 using OxygenEngine.Model;
-using OxygenEngine.Model.Core;
-using OxygenEngine.Model.OxygenCharts.Charts;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;

@@ -1,6 +1,5 @@
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Plugins.Display.DisplayPages.Widgets.IconWidgetHelpers;
 using System;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.AudioSettings

@@ -1,8 +1,5 @@
-using OxygenAppBase.Taa.MixerObjects;
-using OxygenEngine.MixerBase.Plugins.Display;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Plugins.Display.DisplayPages.Widgets.IconWidgetHelpers;
 using OxygenEngine.Plugins.Surface.Interfaces.Settings;
 using System;
 using System.Collections.Generic;

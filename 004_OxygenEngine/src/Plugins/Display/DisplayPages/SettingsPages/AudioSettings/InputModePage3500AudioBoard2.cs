@@ -1,6 +1,3 @@
-using OxygenAppBase.Taa.MixerObjects;
-using OxygenEngine.MixerBase.Plugins.Display;
-using OxygenEngine.Model.Audio;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 using OxygenEngine.Plugins.Surface.Interfaces.Settings;

@@ -1,28 +1,8 @@
-using TaltavioLibrary.FileOperations;
-using OxygenEngine.ConsoleOperations;
-using OxygenEngine.Controllers.Commands;
-using OxygenEngine.DroneMessages;
-using OxygenEngine.GainController;
-using OxygenEngine.MidiLayer;
 using OxygenEngine.Model;
-using OxygenEngine.Model.Audio;
-using OxygenEngine.Model.Core_Legacy;
 using OxygenEngine.Model.Settings;
-using OxygenEngine.Plugins.Connection.Interfaces.Controllers;
-using OxygenEngine.Plugins.Connection.Interfaces.Observer.Device;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Plugins.Display.Interfaces.Observer;
 using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Settings;
-using OxygenEngine.Plugins.Surface.MidiLayer;
-using OxygenEngine.Plugins.Surface.MidiLayer.Topland_Mono_Mono;
-using OxygenEngine.Plugins.Surface.OSC;
-using OxygenEngine.MixerEntities;
-using OxygenEngine.ViewEntities.Context;
-using OxygenEngine.ViewEntities.Widgets;
-using OxygenEngine.Widgets;
-using OxygenEngine.Widgets.EncoderBehaviours;
-using OxygenEngine.Widgets.WidgetListBehaviours;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.AudioSettings
 {

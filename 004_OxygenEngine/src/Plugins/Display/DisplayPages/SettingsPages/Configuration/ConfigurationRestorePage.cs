@@ -1,6 +1,5 @@
 using GalvoRo;
 using OxygenProxy.Common;
-using OxygenProxy.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -14,14 +14,8 @@ using System.Linq;
 
 namespace OxygenEngine.Plugins.Engine.TaltavioDSP
 {
-    public class TaltavioDSPEngine3500D : AbstractTaltavioDSPEngine, IOxygen3500Engine
+    public partial class TaltavioDSPEngine3500D : AbstractTaltavioDSPEngine, IOxygen3500Engine
     {
-        Dictionary<IBusInputEntity, IMaxtriIndex> dicInputIndexes;
-        Dictionary<IMixerEntity, IMaxtriIndex> dicOutputIndexes;
-        List<MixerEntitySwitchData> selectionIndexes;
-        Dictionary<Output, MixerCommand> dicOutputGainIndexes;
-        List<int> inGainData, outGainData;
-        BigMatrixEvaluator bigMatrix;
 
         protected override void SendCompressorPacket(short functionIndex, Source source, ICompressorSettings compressor, OxygenProtocolCategory category)
         {

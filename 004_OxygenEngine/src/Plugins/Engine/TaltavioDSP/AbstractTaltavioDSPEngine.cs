@@ -1,4 +1,3 @@
-using GalvoRo.ExtensionsHelper;
 using OxygenUpdater;
 using OxygenEngine.Plugins.Communication;
 using OxygenEngine.Plugins.Engine.Interfaces;
@@ -21,9 +20,9 @@ using System.Linq;
 using System.Text;
 using GalvoRo;
 
-namespace OxygenEngine.Plugins.Engine.AxelDSP
+namespace OxygenEngine.Plugins.Engine.TaltavioDSP
 {
-    public abstract class AbstractAxelDSPEngine : AbstractEngine, IOxygenEngine
+    public abstract class AbstractTaltavioDSPEngine : AbstractEngine, IOxygenEngine
     {
         #region members
 
@@ -102,14 +101,14 @@ namespace OxygenEngine.Plugins.Engine.AxelDSP
 
         #region constructors
 
-        public AbstractAxelDSPEngine(OxygenUpdCommunication udp)
+        public AbstractTaltavioDSPEngine(OxygenUpdCommunication udp)
         {
             this.udp = udp;
             Interval = 17;
             ThreadName = "AxelDSPEngine";
 
             BridgeState = new BridgeState();
-            DSPVersion = new AxelDSPVersion();
+            DSPVersion = new TaltavioDSPVersion();
             AutomaticRequestEnabled = true;
 
             OffsetManager = new GainOffsetManager();
@@ -959,7 +958,7 @@ namespace OxygenEngine.Plugins.Engine.AxelDSP
         public Dictionary<SourceMicMono, SourceMicData> SourceMicIndexes { get { return sourceMicIndexes; } }
 
         public BridgeState BridgeState { get; set; }
-        public AxelDSPVersion DSPVersion { get; set; }
+        public TaltavioDSPVersion DSPVersion { get; set; }
 
         public string SerialNumber
         {
@@ -1698,7 +1697,7 @@ namespace OxygenEngine.Plugins.Engine.AxelDSP
             SendPacket(packet);
         }
 
-        protected abstract void ManageBridgeVersionUpdate(AxelDSPBridgeVersion version);
+        protected abstract void ManageBridgeVersionUpdate(TaltavioDSPBridgeVersion version);
 
         protected virtual void SetVersionInfoPackage(OxygenPacket packet)
         {
@@ -1716,8 +1715,8 @@ namespace OxygenEngine.Plugins.Engine.AxelDSP
             DSPVersion.BridgeVersion.BridgeState = BridgeState.WorkStatus;
             DSPVersion.BridgeVersion.Major = data[0] >> 24;
             DSPVersion.BridgeVersion.Minor = (data[0] >> 16) & 0x0f;
-            DSPVersion.BridgeVersion.TargetID = (AxelDSPBridgeTargetID)((data[0] >> 8) & 0x0f);
-            DSPVersion.BridgeVersion.TargetConfig = (AxelDSPBridgeTargetConfigO1k)(data[0] & 0x03);
+            DSPVersion.BridgeVersion.TargetID = (TaltavioDSPBridgeTargetID)((data[0] >> 8) & 0x0f);
+            DSPVersion.BridgeVersion.TargetConfig = (TaltavioDSPBridgeTargetConfigO1k)(data[0] & 0x03);
             DSPVersion.BridgeVersion.ChannelBoardsCount = (data[0] & 0x1c) >> 2;
 
             DSPVersion.Master.Major = data[1] >> 24;
@@ -1732,7 +1731,7 @@ namespace OxygenEngine.Plugins.Engine.AxelDSP
             DSPVersion.ChannelBoard_2.Major = data[4] >> 24;
             DSPVersion.ChannelBoard_2.Minor = (data[4] >> 16) & 0x0f;
 
-            if (DSPVersion.BridgeVersion.TargetID == AxelDSPBridgeTargetID.o1kD)
+            if (DSPVersion.BridgeVersion.TargetID == TaltavioDSPBridgeTargetID.o1kD)
             {
                 string btId = string.Empty;
                 byte[] btIdBuffer = new byte[4];
@@ -1764,27 +1763,27 @@ namespace OxygenEngine.Plugins.Engine.AxelDSP
             }
 
 
-            if (DSPVersion.BridgeVersion.TargetID == AxelDSPBridgeTargetID.o3kD)
+            if (DSPVersion.BridgeVersion.TargetID == TaltavioDSPBridgeTargetID.o3kD)
             {
                 SystemHelper.MixerVersion.Product = Product.Bridge_DigitalAES;
                 SystemHelper.MixerVersion.ChannelCount = 10;
             }
-            else if (DSPVersion.BridgeVersion.TargetID == AxelDSPBridgeTargetID.o1kD)
+            else if (DSPVersion.BridgeVersion.TargetID == TaltavioDSPBridgeTargetID.o1kD)
             {
                 if (DSPVersion.BridgeVersion.ChannelBoardsCount > 1)
                 {
-                    if (DSPVersion.BridgeVersion.TargetConfig == AxelDSPBridgeTargetConfigO1k.dante)
+                    if (DSPVersion.BridgeVersion.TargetConfig == TaltavioDSPBridgeTargetConfigO1k.dante)
                         SystemHelper.MixerVersion.Product = Product.Dante_Model;
-                    else if (DSPVersion.BridgeVersion.TargetConfig == AxelDSPBridgeTargetConfigO1k.usb)
+                    else if (DSPVersion.BridgeVersion.TargetConfig == TaltavioDSPBridgeTargetConfigO1k.usb)
                         SystemHelper.MixerVersion.Product = Product.USB_Model;
 
                     SystemHelper.MixerVersion.ChannelCount = 12;
                 }
                 else
                 {
-                    if (DSPVersion.BridgeVersion.TargetConfig == AxelDSPBridgeTargetConfigO1k.dante)
+                    if (DSPVersion.BridgeVersion.TargetConfig == TaltavioDSPBridgeTargetConfigO1k.dante)
                         SystemHelper.MixerVersion.Product = Product.Bridge_AES3_Dante8x8;
-                    else if (DSPVersion.BridgeVersion.TargetConfig == AxelDSPBridgeTargetConfigO1k.usb)
+                    else if (DSPVersion.BridgeVersion.TargetConfig == TaltavioDSPBridgeTargetConfigO1k.usb)
                         SystemHelper.MixerVersion.Product = Product.Bridge_AES3_USB8x8;
 
                     if (DSPVersion.BridgeVersion.ChannelBoardsCount == 0)
