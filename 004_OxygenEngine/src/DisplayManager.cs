@@ -169,7 +169,7 @@ namespace OxygenEngine
 
         #endregion
 
-        public void SetRefreshInterval(Settings.RefreshInterval interval)
+        public void SetRefreshInterval(Model.Settings.RefreshInterval interval)
         {
             foreach (var display in displays)
                 display.SetRefreshInterval(interval);

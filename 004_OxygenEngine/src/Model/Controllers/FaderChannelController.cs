@@ -64,7 +64,7 @@ namespace OxygenEngine.Model.Controllers
             {
                 if (fv.FastMovementCounter > 0)
                 {
-                    Logger.EngineLogger.AddLog(ENUM_LogType.Info, "Fast STOP");
+                    OxygenProxy.Logger.EngineLogger.AddLog(ENUM_LogType.Info, "Fast STOP");
                     ret = true;
                 }
                 fv.FastMovementStartDate = DateTime.MinValue;
@@ -86,11 +86,11 @@ namespace OxygenEngine.Model.Controllers
             }
             else if (fmt.TotalSeconds > 4 && fv.FastMovementCounter == 1)
             {
-                Logger.EngineLogger.AddLog(ENUM_LogType.Info, "Fast 2");
+                OxygenProxy.Logger.EngineLogger.AddLog(ENUM_LogType.Info, "Fast 2");
                 fv.FastMovementCounter++;
             }else if (fmt.TotalSeconds > 2 && fv.FastMovementCounter == 0)
             {
-                Logger.EngineLogger.AddLog(ENUM_LogType.Info, "Fast 1");
+                OxygenProxy.Logger.EngineLogger.AddLog(ENUM_LogType.Info, "Fast 1");
                 fv.FastMovementCounter++;
             }
             

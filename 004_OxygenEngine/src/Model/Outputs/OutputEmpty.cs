@@ -8,7 +8,7 @@ namespace OxygenEngine.Model.Outputs
     ///  <category>OUTPUT</category>
     /// </pdtype>
     [Browsable(false)]
-    [OxygenProxy.PathIgnore]
+    [PathIgnore]
     public class OutputEmpty : Output
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace OxygenEngine.Model.Outputs
     using OxygenProxy;
 
     [Path("TEL/BT")]
-    [OxygenProxy.PathIgnore]
+    [PathIgnore]
     public class OutputTelBtSimple : Output, IOutputFixedBus, IOutputTelBt
     {
         /// <summary>

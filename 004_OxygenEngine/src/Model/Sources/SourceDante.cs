@@ -50,7 +50,7 @@ namespace OxygenEngine.Model.Sources
   /// Dante Audio Source Mono class
   /// </summary>
   [Path("DANTE")]
-  public class SourceDanteMono : SourceMicMono, ISourceAutoMixInput, OxygenProxy.Models.Interfaces.IMixerEntity
+  public class SourceDanteMono : SourceMicMono, ISourceAutoMixInput, global::OxygenProxy.Models.Interfaces.IMixerEntity
   {
     #region public
 

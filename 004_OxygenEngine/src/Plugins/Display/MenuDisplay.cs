@@ -20,6 +20,7 @@ using System.Linq;
 using OxygenEngine.Model.Eq;
 using OxygenEngine.Model.Outputs;
 using OxygenEngine.Model.Settings;
+using MrLightRgb = OxygenEngine.Model.Settings.MrLightRgb;
 using OxygenEngine.Model.Sources;
 using GalvoRo;
 using OxygenProxy.Logger;

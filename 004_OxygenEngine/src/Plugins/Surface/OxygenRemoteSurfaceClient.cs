@@ -565,8 +565,8 @@ namespace OxygenEngine.Plugins.Surface
 				if (result == false) continue; // no item was available (to avoid race conditions)
 
 				if (packetRX == null) continue;
-				if (packetRX.Category < OxygenEngine.Plugins.Communication.OxygenProtocolCategory.surface_channel) continue;
-				if (packetRX.Category > OxygenEngine.Plugins.Communication.OxygenProtocolCategory.surface_other) continue;
+				if (packetRX.Category < OxygenEngine.Plugins.OxygenProtocolCategory.surface_channel) continue;
+				if (packetRX.Category > OxygenEngine.Plugins.OxygenProtocolCategory.surface_other) continue;
 
 				CommandReceived(packetRX);
 			}

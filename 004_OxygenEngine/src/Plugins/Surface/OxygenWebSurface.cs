@@ -158,7 +158,7 @@ namespace OxygenEngine.Plugins.Surface
             if (src != null)
                 color = colorSettings.GetColor(this, src.ColorButton);
 
-            Logger.EngineLogger.AddLog(ENUM_LogType.InputOutput, this.GetType().Name + " Set SET led idx: " + index + " " + ledState);
+            OxygenProxy.Logger.EngineLogger.AddLog(ENUM_LogType.InputOutput, this.GetType().Name + " Set SET led idx: " + index + " " + ledState);
 
             OxygenWebSurfaceStatusChannel channelStatus;
             if (!Status.GetChannel(index, out channelStatus) || channelStatus == null)

@@ -1468,7 +1468,7 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
                 return;
 
             EngineLogger.AddLog(ENUM_LogType.LOG_TRACE, "Received general status response: " + bridgeState.WorkStatus);
-            EngineLoaded = (bridgeState.WorkStatus >= WorkStatusStates.Normal);
+            EngineLoaded = (bridgeState.WorkStatus >= BridgeWorkingStatus.ready);
 
             if (EngineLoaded)
                 generalStatusLastUpdateOk = MonotonicClock.UtcNow;

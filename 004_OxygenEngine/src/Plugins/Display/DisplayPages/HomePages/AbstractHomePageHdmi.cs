@@ -6,7 +6,7 @@ using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenEngine.Plugins.Surface.Interfaces.Settings;
-using OxygenProtocolMultiFunctionSignalsSampleMode = OxygenProxy.Protocols.OxygenProtocolMultiFunctionSignalsSampleMode;
+using OxygenProtocolMultiFunctionSignalsSampleMode = OxygenEngine.Plugins.OxygenProtocolMultiFunctionSignalsSampleMode;
 using Source = OxygenEngine.Model.Sources.Source;
 using System.Drawing;
 using System;

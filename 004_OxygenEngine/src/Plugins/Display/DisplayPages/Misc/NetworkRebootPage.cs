@@ -22,7 +22,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
         {
             if (index == 3)
             {
-                OxygenEngine.SystemHelper.UndoNetworkConfiguration(this.Mixer.IpSettings);
+                OxygenEngine.Plugins.SystemHelper.UndoNetworkConfiguration(this.Mixer.IpSettings);
                 OxygenProxy.Logger.EngineLogger.ShowMessageAndAddLog(GalvoRo.MessageBoxType.i, "Network settings restored");
                 if (this.DisplayObserver is INavigableDisplay disp) disp.NavigateHome(true);
             }

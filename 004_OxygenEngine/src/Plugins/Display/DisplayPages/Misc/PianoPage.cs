@@ -47,12 +47,12 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
 
             base.Refresh();
 
-            OxygenProxy.SurfaceManager.Instance.InvokeMethod("SetDebugMode", new object[] { true });
+            SurfaceManager.Instance.InvokeMethod("SetDebugMode", new object[] { true });
             if (this.player == null) this.player = new ToneGeneratorPlayer(this.Mixer);
 
             this.FillNotes();
 
-            OxygenProxy.SurfaceManager.Instance.Surfaces.ForEach((ISurface s) =>
+            SurfaceManager.Instance.Surfaces.ForEach((ISurface s) =>
             {
                 if (s is AbstractOxygenSurface surface)
                 {
@@ -77,7 +77,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
         {
             if (index == 2)
             {
-                OxygenProxy.SurfaceManager.Instance.InvokeMethod("SetDebugMode", new object[] { false });
+                SurfaceManager.Instance.InvokeMethod("SetDebugMode", new object[] { false });
             }
             else
             {

@@ -1,4 +1,5 @@
 
+using OxygenEngine.Model;
 using OxygenEngine.Model.Compressor;
 
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
