@@ -29,6 +29,12 @@ namespace OxygenEngine.Model
         active = on | priv | snapshot_ready,
         // There is no specific flag for INACTIVE. It is present
         // only when a channel is OFF or subset of "WARM"; 
-        inactive = off | warm_under | warm_over
+        inactive = off | warm_under | warm_over,
+        pfl = 1 << 5,
+        onAir = on,
+        onDa = warm_under,
+        onAd = warm_over,
+        onDd = warm_under | warm_over,
+        semiON = warm_under | warm_over
     }
 }

@@ -40,6 +40,7 @@ namespace OxygenEngine.Model
         inv_r = 5,
         [Description("INV. L&R")]
         inv_lr = 6,
+        default_mode = stereo
     }
 
     public enum ToneStereoModeValue : long
@@ -64,6 +65,8 @@ namespace OxygenEngine.Model
         att_30 = -30,
         [Description("ATT -40")]
         att_40 = -40,
+        Cut = cut,
+        M_inf = cut
     }
 
     public enum BusMonitoringMode : long
@@ -363,6 +366,12 @@ namespace OxygenEngine.Model
         blink_fast_3sec_off = 4096,
         blink_fast_3sec_on = 8192,
         blink_dim = 16384,
+        on_fake = 32768,
+        OFF = off,
+        ON = on,
+        onstart = on,
+        offstart = off,
+        selected = on_dim
     }
 
     public enum SnapShotButton : long

@@ -57,7 +57,12 @@ namespace OxygenEngine.Plugins
         audio_dante3_output = 0x21,//33
         audio_dante3_other = 0x22,//34
         gui = 0xF0,
-        surface_internal = 0x64
+        surface_internal = 0x64,
+        None = 0,
+        surface_button = surface_input,
+        SurfaceVolume = surface_input,
+        Solenoid = surface_other,
+        audio_eq = audio_input
     }
     public enum OxygenProtocolChannelFunction
     {
@@ -103,7 +108,35 @@ namespace OxygenEngine.Plugins
         enc_gain_value = 0xA1,
         channel_on = 0xA2,
         remove = 0xA3,
-        button_f2 = 0xA4
+        button_f2 = 0xA4,
+        preamp_value = 0xA5,
+        PFL = button_pfl,
+        OnStart = button_onstart,
+        F1 = button_f1,
+        F2 = button_f2,
+        Aux1 = button_aux1,
+        Aux2 = button_aux2,
+        PGM1 = button_prg,
+        PGM2 = button_sub,
+        OnOff = button_eq,
+        ChB = button_chb,
+        Connect17 = fader,
+        LeftRight = enc_gain_rot_l,
+        UpDown = enc_gain_rot_r,
+        SinglePressure = enc_gain_value,
+        Push = enc_gain_press,
+        VuChannel = vumeter,
+        SendState = refresh,
+        ChannelRemoved = remove,
+        Receive17 = channel_on,
+        fader_pos = fader,
+        fader_led = fader,
+        led_fader = fader,
+        blue_led = chA_led,
+        red_led = chB_led,
+        clip_led = tft_clip_led,
+        button_encoder = tft_edit_led,
+        encoder_sx = enc_gain_value
     }
     public enum OxygenProtocolCommand
     {
@@ -111,7 +144,10 @@ namespace OxygenEngine.Plugins
         read = 0x01,
         write = 0x02,
         info = 0x03,
-        response = 0x04
+        response = 0x04,
+        set = event_,
+        Set = event_,
+        data = event_
     }
     public enum OxygenProtocolEncoderEvent
     {
@@ -191,13 +227,19 @@ namespace OxygenEngine.Plugins
         vumeter_pgm_r = 0x04,
         vumeter_multi_l = 0x05,
         vumeter_multi_r = 0x06,
-        vumeter_multi_sel_idx = 0x07
+        vumeter_multi_sel_idx = 0x07,
+        sw_keys = 0x08,
+        Studio = studio,
+        ControlRoom = control_room
     }
     public enum OxygenProtocolInputFunction
     {
         button_phone = 0x01,
         button_bluetooth = 0x02,
-        refresh = 0xA0
+        refresh = 0xA0,
+        Phone = button_phone,
+        Bluetooth = button_bluetooth,
+        SendState = refresh
     }
     public enum OxygenProtocolMatrixSubfunction
     {
@@ -225,7 +267,10 @@ namespace OxygenEngine.Plugins
         diagnostic_cmd = 0x11,
         recovery_cmd_flash_data = 0x12,
         automix = 0x13,
-        frequency_mod = 0x14
+        frequency_mod = 0x14,
+        non_volatile_data = 0x15,
+        automix_autogain = 0x16,
+        system_datetime = 0x17
     }
     public enum OxygenProtocolMultiFunctionSignalsSampleMode
     {
@@ -275,7 +320,19 @@ namespace OxygenEngine.Plugins
         test_probe = 0x1E,
         heartbeat = 0xF0,
         counter = 0xF1,
-        logo_refresh = 0xF2
+        logo_refresh = 0xF2,
+        FXD = 0x1C,
+        Heartbeat = heartbeat,
+        CounterTimeout = counter,
+        RefreshLogoRequest = logo_refresh,
+        MultiVumeter = button_meter,
+        led_meter = button_meter,
+        RefreshSelectState = 0xA0,
+        Snapshot1 = 0xA0,
+        SnapshotTalkback1 = 0xA0,
+        ButtonTB1 = 0x0D,
+        Talkback1 = 0x0D,
+        Talkback4 = 0x10
     }
     public enum OxygenProtocolOtherFunction3000plusButton
     {
@@ -312,7 +369,11 @@ namespace OxygenEngine.Plugins
         remoter_snap1 = 0xA0,
         remoter_snap2 = 0xA1,
         remoter_snap3 = 0xA2,
-        remoter_snap4 = 0xA3
+        remoter_snap4 = 0xA3,
+        button_sw1 = 0x1F,
+        button_sw2 = 0x20,
+        button_sw3 = 0x21,
+        button_sw4 = 0x22
     }
     public enum OxygenProtocolOtherFunction3000plusEncoder
     {
@@ -343,6 +404,8 @@ namespace OxygenEngine.Plugins
         tb_2 = 0x0E,
         tb_3 = 0x0F,
         tb_4 = 0x10,
+        Snapshot1 = snap_1,
+        Snapshot4 = snap_4
     }
     public enum OxygenProtocolOtherSubFunction
     {
@@ -374,7 +437,14 @@ namespace OxygenEngine.Plugins
         monitor_mute = 0xA1,
         monitor_cut = 0xA2,
         enc_hdp_gain_value = 0xA3,
-        enc_spk_gain_value = 0xA4
+        enc_spk_gain_value = 0xA4,
+        SendState = 0x01,
+        SendState2 = 0x02,
+        Aux1 = 0x03,
+        PGM2 = 0x0A,
+        VuCrm = vumeter,
+        SendLevel = 0xA1,
+        SendMuteCut = 0xA5
     }
     public enum OxygenProtocolOutputFunction3000plusButton
     {
@@ -415,6 +485,8 @@ namespace OxygenEngine.Plugins
         button_aux2 = 0x06,
         button_ext1 = 0x07,
         button_ext2 = 0x08,
+        button_hdp = 0x09,
+        button_cut = 0x0A,
 
         chan_tft_knob_gain = 0x1E,
         chan_tft_knob_gain_mic = 0x1F,
@@ -467,7 +539,9 @@ namespace OxygenEngine.Plugins
         [Description("EXT")]
         ext = 0x05,
         [Description("PFL")]
-        pfl = 0x06
+        pfl = 0x06,
+        a = off,
+        Off = off
     }
     public enum OxygenProtocolVumeterMultiSel
     {
@@ -484,6 +558,28 @@ namespace OxygenEngine.Plugins
         [Description("PGM")]
         pgm = 0x05,
         [Description("EXT")]
-        ext = 0x06
+        ext = 0x06,
+        Off = all_off
+    }
+    public enum OxygenProtocolMultiDataFunction
+    {
+        vumeter_routing_map = OxygenProtocolMultiFunction.vumeters_routing,
+        vumeter_sample_mode_map = OxygenProtocolMultiFunction.vumeters_mode
+    }
+    public enum OxygenProtocolMultiDataMessageFw
+    {
+        channels_data_fail_damage = 0x18
+    }
+    public enum OxygenProtocolIndexPadSmartkey
+    {
+        SmartKey1 = 0x01
+    }
+    public enum OxygenProtocolSingleValueFunction
+    {
+        testSignal = 0x01
+    }
+    public enum OxygenProtocolFunctions
+    {
+        non_volatile_data = OxygenProtocolMultiFunction.non_volatile_data
     }
 }

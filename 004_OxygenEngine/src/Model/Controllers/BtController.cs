@@ -132,5 +132,6 @@ namespace OxygenEngine.Model.Controllers
         _9d = 9 * 24 * 60,
         [System.ComponentModel.Description("10 days")]
         _10d = 10 * 24 * 60,
+        none = off
     }
 }

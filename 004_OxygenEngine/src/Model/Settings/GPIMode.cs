@@ -642,6 +642,8 @@ namespace OxygenEngine.Model.Settings
         line1_2_3_off = 0x6E,
 
         [System.ComponentModel.Description("NONE")]
-        none = 0x09
+        none = 0x09,
+        snpst1 = snapshot1,
+        snpst10 = snapshot10
     }
 }

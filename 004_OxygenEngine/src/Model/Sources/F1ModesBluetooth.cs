@@ -31,6 +31,7 @@ namespace OxygenEngine.Model.Sources
         [OxygenIgnore(Product.Unit_MLX_2)]
         [OxygenIgnore(Product.Unit_PC)]
         [OxygenIgnore(Product.Acanto_4)]
-        compressor=17
+        compressor=17,
+        pair = bt
     }
 }

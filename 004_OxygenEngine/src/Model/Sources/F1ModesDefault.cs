@@ -29,6 +29,9 @@ namespace OxygenEngine.Model.Sources
         [OxygenIgnore(Product.Unit_MLX_2)]
         [OxygenIgnore(Product.Unit_PC)]
         [OxygenIgnore(Product.Acanto_4)]
-        compressor=17
+        compressor=17,
+        disabled = none,
+        player = 2,
+        gain = 3
     }
 }

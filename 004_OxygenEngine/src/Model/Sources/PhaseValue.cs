@@ -7,6 +7,7 @@ namespace OxygenEngine.Model.Sources
         [Description("0°")]
         deg0 = 0,
         [Description("180°")]
-        deg180 = 180
+        deg180 = 180,
+        none = deg0
     }
 }

@@ -258,7 +258,7 @@ namespace OxygenEngine.Plugins.Surface
             {
                 Command = OxygenProtocolCommand.write,
                 Category = OxygenProtocolCategory.surface_output,
-                Function = 3,
+                Function = 165,
                 Subfunction = (short)index,
                 PacketType = OxygenProtocolType.encoder,
                 Data = new List<int> { -1, value ? 1 : 0, (int)cutAttLevel }

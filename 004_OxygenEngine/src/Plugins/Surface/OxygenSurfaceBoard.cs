@@ -21,6 +21,7 @@ namespace OxygenEngine.Plugins.Surface
         [Description("uDsp")]
         uDsp = 64,
         [Description("all micros")]
-        all_micros = channelBoard_1 + channelBoard_2 + channelBoard_3 + channelBoard_4 + channelBoard_5 + master + uDsp
+        all_micros = channelBoard_1 + channelBoard_2 + channelBoard_3 + channelBoard_4 + channelBoard_5 + master + uDsp,
+        extender = 128
     }
 }
