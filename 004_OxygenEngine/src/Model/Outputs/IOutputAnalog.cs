@@ -1,0 +1,9 @@
+/*
+ * Marker: Analog output.
+ */
+namespace OxygenEngine.Model.Outputs
+{
+    public interface IOutputAnalog
+    {
+    }
+}

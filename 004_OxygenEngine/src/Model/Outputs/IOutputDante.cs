@@ -1,0 +1,9 @@
+/*
+ * Marker: Dante output.
+ */
+namespace OxygenEngine.Model.Outputs
+{
+    public interface IOutputDante
+    {
+    }
+}

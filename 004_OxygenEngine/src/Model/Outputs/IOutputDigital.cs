@@ -1,0 +1,9 @@
+/*
+ * Marker: Digital output.
+ */
+namespace OxygenEngine.Model.Outputs
+{
+    public interface IOutputDigital
+    {
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Mono analog output fed by a REC bus.
+ */
+namespace OxygenEngine.Model.Outputs
+{
+    public class OutputAnalogSimpleBusRec : OutputAnalogSimple
+    {
+        public OutputAnalogSimpleBusRec(string name) : base(name)
+        {
+        }
+    }
+}

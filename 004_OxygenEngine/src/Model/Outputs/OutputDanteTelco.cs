@@ -1,0 +1,12 @@
+/*
+ * Dante output feeding a telco device.
+ */
+namespace OxygenEngine.Model.Outputs
+{
+    public class OutputDanteTelco : Output, IOutputDante
+    {
+        public OutputDanteTelco(string name) : base(name)
+        {
+        }
+    }
+}
