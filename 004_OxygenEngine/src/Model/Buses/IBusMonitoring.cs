@@ -1,0 +1,9 @@
+/*
+ * Marker: Monitoring bus.
+ */
+namespace OxygenEngine.Model.Buses
+{
+    public interface IBusMonitoring
+    {
+    }
+}

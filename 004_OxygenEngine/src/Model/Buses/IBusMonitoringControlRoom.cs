@@ -1,0 +1,9 @@
+/*
+ * Marker: Control room monitoring bus.
+ */
+namespace OxygenEngine.Model.Buses
+{
+    public interface IBusMonitoringControlRoom
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * Marker: Headphone monitoring bus.
+ */
+namespace OxygenEngine.Model.Buses
+{
+    public interface IBusMonitoringHdp
+    {
+    }
+}

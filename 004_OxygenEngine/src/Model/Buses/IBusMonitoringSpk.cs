@@ -1,0 +1,9 @@
+/*
+ * Marker: Speaker monitoring bus.
+ */
+namespace OxygenEngine.Model.Buses
+{
+    public interface IBusMonitoringSpk
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * Marker: Studio monitoring bus.
+ */
+namespace OxygenEngine.Model.Buses
+{
+    public interface IBusMonitoringStudio
+    {
+    }
+}
