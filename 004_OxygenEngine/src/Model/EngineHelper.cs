@@ -104,7 +104,7 @@ namespace OxygenEngine.Model
             if (band is EqCutSettings)
             {
                 var rh = band as EqCutSettings;
-                frequency = rh.Frequency / 10.0;
+                frequency = (double)rh.Frequency / 10.0;
                 if (rh.BandPassMode == EqBandPassMode.lowPass)
                 {
                     filterType = BiQuadFilterType.lp;
@@ -126,9 +126,9 @@ namespace OxygenEngine.Model
                     else if (rl.BandPassMode == EqBandPassMode.lowPass) filterType = BiQuadFilterType.lowshelf;
                 }
 
-                frequency = rl.Frequency / 10.0;
+                frequency = (double)rl.Frequency / 10.0;
                 gain = rl.Gain.ApplyedValue;
-                filter.CalcFilterCoefficients(filterType, 48000, rl.Frequency / 10, rl.Q.SavedValue, gain);
+                filter.CalcFilterCoefficients(filterType, 48000, (double)rl.Frequency / 10, rl.Q.SavedValue, gain);
             }
 
             bandEnable = band.Enabled;
