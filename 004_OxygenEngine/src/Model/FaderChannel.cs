@@ -351,7 +351,7 @@ namespace OxygenEngine.Model
             this.NMinusOneController?.EvaluateStateAsync();
 
             if (refresh)
-                SurfaceManager.Instance.InvokeMethod("SetBusLed", this.ID, bus, this.ActiveSource, enable ? this.State : FaderChannelState.off);
+                SurfaceManager.Instance.InvokeMethod("SetBusLed", this.ID, bus, this.ActiveSource, this.GetBusLedState(bus));
         }
 
         /// <summary>
@@ -410,7 +410,7 @@ namespace OxygenEngine.Model
             if (AbstractEngine.Instance != null)
             {
                 foreach (Bus bus in AbstractEngine.Instance.AvailableBuses)
-                    SurfaceManager.Instance.InvokeMethod(surface, "SetBusLed", this.ID, bus, src, this.IsBusEnable(bus) ? state : FaderChannelState.off);
+                    SurfaceManager.Instance.InvokeMethod(surface, "SetBusLed", this.ID, bus, src, this.GetBusLedState(bus));
             }
 
             SurfaceManager.Instance.InvokeMethod(surface, "SetChannelStateChange", this.ID, src, state);
@@ -428,11 +428,23 @@ namespace OxygenEngine.Model
             SurfaceManager.Instance.InvokeMethod(surface, "SetFaderLed", this.ID, this.ActiveSource, this.State);
         }
 
+        /// <summary>
+        /// Led state of a bus button: off when not routed, warm when routed with the channel off
+        /// </summary>
+        private FaderChannelState GetBusLedState(Bus bus)
+        {
+            if (!this.IsBusEnable(bus))
+                return FaderChannelState.off;
+            return this.start ? this.State : FaderChannelState.warm_under;
+        }
+
         private void RefreshState(ISurface surface)
         {
             FaderChannelState state = this.State;
             SurfaceManager.Instance.InvokeMethod(surface, "SetOnStartLed", this.ID, this.ActiveSource, state, state);
             SurfaceManager.Instance.InvokeMethod(surface, "SetChannelStateChange", this.ID, this.ActiveSource, state);
+            foreach (Bus bus in this.EnabledBuses.ToList())
+                SurfaceManager.Instance.InvokeMethod(surface, "SetBusLed", this.ID, bus, this.ActiveSource, this.GetBusLedState(bus));
         }
 
         private Source FindSource(string guid)
