@@ -20,6 +20,7 @@ namespace OxygenEngine.Plugins.Communication
         public event ClientActivityDelegate ClientPacketReceived;
 
         private int port = 26001;
+        private IPAddress address = IPAddress.Any;
         TcpListener listener;
 
         private const int BUFFER_SIZE = 8192;
@@ -36,6 +37,14 @@ namespace OxygenEngine.Plugins.Communication
             openSockets = new Dictionary<int, NetworkStream>();
         }
 
+        /// <summary>
+        /// Server that listens on the given address only (port 26001).
+        /// </summary>
+        public OxygenTcpServerCommunication(IPAddress address) : this()
+        {
+            this.address = address;
+        }
+
         public override bool Reinitialize()
         {
             return true;
@@ -46,7 +55,7 @@ namespace OxygenEngine.Plugins.Communication
             try
             {
                 // Create listener.
-                listener = new TcpListener(IPAddress.Any, port);
+                listener = new TcpListener(address, port);
                 listener.Start();
             }
             catch (System.Exception ex)

@@ -31,6 +31,7 @@ namespace OxygenEngine.Plugins.Communication
         public override ConcurrentQueue<OxygenPacket> SurfaceInputQueue { get; protected set; }
 
         private int port = 26000;
+        private IPAddress address = IPAddress.Any;
         
         bool disposed = false;
 
@@ -54,6 +55,14 @@ namespace OxygenEngine.Plugins.Communication
 
             webSocketServerFactory = new WebSocketServerFactory();
             openSockets = new Dictionary<int, WebSocket>();
+        }
+
+        /// <summary>
+        /// Server that listens on the given address only (port 26000).
+        /// </summary>
+        public OxygenWSServerCommunication(IPAddress address) : this()
+        {
+            this.address = address;
         }
 
         public override void Dispose()
@@ -86,7 +95,7 @@ namespace OxygenEngine.Plugins.Communication
             
             try
             {
-                listener = new TcpListener(IPAddress.Any, port);
+                listener = new TcpListener(address, port);
                 listener.Start();
             }
             catch (Exception e)
