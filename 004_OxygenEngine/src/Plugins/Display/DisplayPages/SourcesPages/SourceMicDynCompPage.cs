@@ -1,10 +1,8 @@
-using TaltavioLibrary;
-
+using OxygenEngine.Model;
 using OxygenEngine.Model.Compressor;
 
-using OxygenEngine.Plugins.Display.Constants;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
-using OxygenEngine.Plugins.Util;
+using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
 
 using OxygenProxy.Models.Interfaces;
 

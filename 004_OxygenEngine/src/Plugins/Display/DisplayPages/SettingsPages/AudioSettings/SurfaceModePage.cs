@@ -50,8 +50,8 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.AudioSettings
                     Description = "CONFIGURATION MENU"
                 };
                 ctrlSlot2 = new WheelWidgetController(DisplayObserver, WheelWidgetMode.singleSelection, "wheel3") { Description = "VIRTUAL CHANNELS", UpdateValueInternally = true, WheelValues = new List<string>() { "OFF", "ON" } };
-                ctrlSlot2.UpdateValue(false, Mixer.SurfaceSettings.VirtualChannelsEnabled ? 1 : 0);
-                ctrlSlot2.SetIntValueDelegate = (v) =>
+                ((WheelWidgetController)ctrlSlot2).UpdateValue(false, Mixer.SurfaceSettings.VirtualChannelsEnabled ? 1 : 0);
+                ((WheelWidgetController)ctrlSlot2).SetIntValueDelegate = (v) =>
                 {
                     Mixer.SurfaceSettings.VirtualChannelsEnabled = v > 0;
                 };
