@@ -3,7 +3,8 @@ namespace OxygenEngine.Plugins.Display
     public enum DisplayOutput
     {
         surface_lcd,
-        hdmi_out
+        hdmi_out,
+        local_usb
     }
 
 }
