@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Settings;
+using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Display;
 using OxygenEngine.Plugins.Display.DisplayPages;
 using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages;
@@ -23,6 +24,7 @@ namespace Oxygen.Tests.Engine.Display
 
         public MenuDisplayTests()
         {
+            SystemHelper.QmlGUI = true;
             int port = ((IPEndPoint)this.renderer.Client.LocalEndPoint).Port;
             this.display = new MenuDisplay("127.0.0.1", port, string.Empty, DisplayOutput.local_usb, true);
             this.display.Initialize(this.mixer);
