@@ -1,4 +1,3 @@
-
 using OxygenEngine.Model;
 using OxygenEngine.Model.Compressor;
 
