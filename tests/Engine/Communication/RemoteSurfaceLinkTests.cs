@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Threading;
+using OxygenEngine.Plugins;
+using OxygenEngine.Plugins.Communication;
+using Xunit;
+
+namespace Oxygen.Tests.Engine.Communication
+{
+    /// <summary>
+    /// The remote-surface links on loopback: a client with a token connects to the engine's server
+    /// (TCP :26001 with a 4-byte token, WebSocket :26000 with the token header), packets go both
+    /// ways into the right queue, and a refused token gives no connection.
+    /// </summary>
+    public abstract class RemoteSurfaceLinkTests
+    {
+        protected abstract AbstractOxygenCommunication CreateServer();
+
+        protected abstract AbstractOxygenCommunication CreateClient(int token);
+
+        private static bool WaitFor(Func<bool> condition)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (sw.ElapsedMilliseconds > 10000) return false;
+                Thread.Sleep(10);
+            }
+
+            return true;
+        }
+
+        private static OxygenPacket Packet(OxygenProtocolCategory category, int value)
+        {
+            return new OxygenPacket
+            {
+                Command = OxygenProtocolCommand.event_,
+                Category = category,
+                Index = 3,
+                Function = (short)OxygenProtocolChannelFunction.fader,
+                PacketType = OxygenProtocolType.slider,
+                Data = new List<int> { value }
+            };
+        }
+
+        [Fact]
+        public void ClientWithTokenExchangesPacketsWithServer()
+        {
+            AbstractOxygenCommunication server = this.CreateServer();
+            AbstractOxygenCommunication client = this.CreateClient(4711);
+            var connected = new ConcurrentQueue<int>();
+            var server2 = (IOxygenServerCommunication)server;
+            server2.ClientConnected += (ep, index, connect) => { if (connect) connected.Enqueue(index); };
+            try
+            {
+                server.Start();
+                client.Start();
+                Assert.True(WaitFor(() => connected.Count == 1 && client.Status == SocketStatus.Open));
+                int token;
+                Assert.True(connected.TryPeek(out token));
+                Assert.Equal(4711, token);
+                Assert.Equal(1, server2.ConnectedClientsCount);
+
+                OxygenPacket packet;
+                client.Send(Packet(OxygenProtocolCategory.surface_channel, 2500), false);
+                Assert.True(WaitFor(() => server.SurfaceInputQueue.TryDequeue(out packet) && packet.Data[0] == 2500));
+
+                server.Send(Packet(OxygenProtocolCategory.audio_input, -7), false);
+                Assert.True(WaitFor(() => client.AudioInputQueue.TryDequeue(out packet) && packet.Data[0] == -7));
+                Assert.True(client.SurfaceInputQueue.IsEmpty);
+            }
+            finally
+            {
+                client.Dispose();
+                server.Dispose();
+            }
+        }
+
+        [Fact]
+        public void RefusedTokenGivesNoConnection()
+        {
+            AbstractOxygenCommunication server = this.CreateServer();
+            AbstractOxygenCommunication client = this.CreateClient(99);
+            var asked = new ConcurrentQueue<int>();
+            var connected = 0;
+            ((IOxygenServerCommunication)server).ClientConnecting += (ep, index, e) => { asked.Enqueue(index); e.Cancel = true; };
+            ((IOxygenServerCommunication)server).ClientConnected += (ep, index, connect) => { if (connect) Interlocked.Increment(ref connected); };
+            try
+            {
+                server.Start();
+                client.Start();
+                Assert.True(WaitFor(() => asked.Count > 0));
+                Thread.Sleep(300);
+                Assert.Equal(0, connected);
+                Assert.NotEqual(SocketStatus.Open, client.Status);
+            }
+            finally
+            {
+                client.Dispose();
+                server.Dispose();
+            }
+        }
+    }
+
+    public class TcpRemoteSurfaceLinkTests : RemoteSurfaceLinkTests
+    {
+        protected override AbstractOxygenCommunication CreateServer() => new OxygenTcpServerCommunication(IPAddress.Loopback);
+
+        protected override AbstractOxygenCommunication CreateClient(int token) => new OxygenTcpClientCommunication("127.0.0.1", token);
+    }
+
+    public class WebSocketRemoteSurfaceLinkTests : RemoteSurfaceLinkTests
+    {
+        protected override AbstractOxygenCommunication CreateServer() => new OxygenWSServerCommunication(IPAddress.Loopback);
+
+        protected override AbstractOxygenCommunication CreateClient(int token) => new OxygenWSClientCommunication("127.0.0.1", token);
+    }
+}
