@@ -1,7 +1,8 @@
-
+using OxygenEngine.Model;
 using OxygenEngine.Model.Compressor;
 
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
+using OxygenEngine.Plugins.Display.DisplayPages.Interfaces;
 
 using OxygenProxy.Models.Interfaces;
 
