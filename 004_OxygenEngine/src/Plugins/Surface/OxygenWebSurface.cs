@@ -14,7 +14,6 @@ using OxygenEngine.Plugins.Surface.Interfaces.Monitoring;
 using OxygenEngine.Plugins.Surface.Interfaces.Settings;
 using OxygenEngine.Plugins.Surface.Interfaces.Snapshot;
 using OxygenEngine.Plugins.Surface.Interfaces.Sources;
-using OxygenProtocol2.Enums.Lib;
 using OxygenProxy;
 using OxygenProxy.Models;
 using OxygenProxy.Models.Interfaces;
@@ -159,7 +158,7 @@ namespace OxygenEngine.Plugins.Surface
             if (src != null)
                 color = colorSettings.GetColor(this, src.ColorButton);
 
-            Logger.EngineLogger.AddLog(ENUM_LogType.InputOutput, this.GetType().Name + " Set SET led idx: " + index + " " + ledState);
+            OxygenProxy.Logger.EngineLogger.AddLog(ENUM_LogType.InputOutput, this.GetType().Name + " Set SET led idx: " + index + " " + ledState);
 
             OxygenWebSurfaceStatusChannel channelStatus;
             if (!Status.GetChannel(index, out channelStatus) || channelStatus == null)

@@ -4,12 +4,8 @@ using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Communication;
 using OxygenEngine.Plugins.Display;
-using OxygenEngine.Plugins.Display.DisplayPages.SystemPages;
 using OxygenEngine.Plugins.Surface;
 using OxygenEngine.Plugins.Surface.Interfaces;
-using OxygenEngine.Plugins.Surface.X32;
-using OxygenEngine.Plugins.Surface.X32.Presets;
-using OxygenEngine.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,12 +47,12 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
 
             base.Refresh();
 
-            OxygenProxy.SurfaceManager.Instance.InvokeMethod("SetDebugMode", new object[] { true });
+            SurfaceManager.Instance.InvokeMethod("SetDebugMode", new object[] { true });
             if (this.player == null) this.player = new ToneGeneratorPlayer(this.Mixer);
 
             this.FillNotes();
 
-            OxygenProxy.SurfaceManager.Instance.Surfaces.ForEach((ISurface s) =>
+            SurfaceManager.Instance.Surfaces.ForEach((ISurface s) =>
             {
                 if (s is AbstractOxygenSurface surface)
                 {
@@ -81,7 +77,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
         {
             if (index == 2)
             {
-                OxygenProxy.SurfaceManager.Instance.InvokeMethod("SetDebugMode", new object[] { false });
+                SurfaceManager.Instance.InvokeMethod("SetDebugMode", new object[] { false });
             }
             else
             {
