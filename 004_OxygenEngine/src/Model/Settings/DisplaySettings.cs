@@ -1,0 +1,78 @@
+/*
+ * Display settings: the home pages offered on the LCD and on the HDMI output (filled by the
+ * displays), the selected HDMI home page (kept by name) and the display dimmers.
+ */
+using Newtonsoft.Json;
+using OxygenEngine.Plugins.Display.DisplayPages;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace OxygenEngine.Model.Settings
+{
+    public class DisplaySettings
+    {
+        private string hdmiHomePageName = string.Empty;
+
+        public DisplaySettings()
+        {
+            this.LCDHomePages = new List<IDisplayPage>();
+            this.HdmiHomePages = new List<IDisplayPage>();
+            this.DisplayDimmer = new RangeValue() { MinValue = 0, MaxValue = 100, Step = 1, SavedValue = 100 };
+            this.DisplayTFTDimmer = new RangeValue() { MinValue = 0, MaxValue = 100, Step = 1, SavedValue = 100 };
+        }
+
+        [JsonIgnore]
+        [Browsable(false)]
+        public List<IDisplayPage> LCDHomePages { get; private set; }
+
+        [JsonIgnore]
+        [Browsable(false)]
+        public List<IDisplayPage> HdmiHomePages { get; private set; }
+
+        /// <summary>
+        /// Home page shown on the LCD (the first one when none is chosen)
+        /// </summary>
+        [JsonIgnore]
+        [Browsable(false)]
+        public IDisplayPage LCDHomePage
+        {
+            get { return this.LCDHomePages.FirstOrDefault(); }
+        }
+
+        [Browsable(false)]
+        public string HDMIHomePageName
+        {
+            get { return this.hdmiHomePageName; }
+            set { this.hdmiHomePageName = value ?? string.Empty; }
+        }
+
+        [JsonIgnore]
+        [Browsable(false)]
+        public int HdmiHomePageIndex
+        {
+            get { return this.HdmiHomePages.FindIndex(p => p.PageName == this.hdmiHomePageName); }
+            set
+            {
+                if (value >= 0 && value < this.HdmiHomePages.Count)
+                    this.HDMIHomePageName = this.HdmiHomePages[value].PageName;
+            }
+        }
+
+        [Browsable(false)]
+        public RangeValue DisplayDimmer { get; set; }
+
+        [Browsable(false)]
+        public RangeValue DisplayTFTDimmer { get; set; }
+
+        public void CopyFrom(DisplaySettings settings)
+        {
+            if (settings == null)
+                return;
+
+            this.HDMIHomePageName = settings.HDMIHomePageName;
+            this.DisplayDimmer.SavedValue = settings.DisplayDimmer.SavedValue;
+            this.DisplayTFTDimmer.SavedValue = settings.DisplayTFTDimmer.SavedValue;
+        }
+    }
+}
