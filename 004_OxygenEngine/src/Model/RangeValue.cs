@@ -89,6 +89,22 @@ namespace OxygenEngine.Model
             return rv;
         }
 
+        /// <summary>
+        /// Copy of this range as another range kind
+        /// </summary>
+        public T Clone<T>() where T : RangeValue, new()
+        {
+            T rv = new T();
+
+            rv.SavedValue = this.SavedValue;
+            rv.InstantValue = this.InstantValue;
+            rv.MinValue = this.MinValue;
+            rv.MaxValue = this.MaxValue;
+            rv.Step = this.Step;
+
+            return rv;
+        }
+
         public List<string> GetValues()
         {
             int iMin = (int)(MinValue * 100);
