@@ -8,6 +8,8 @@
  */
 using GalvoRo;
 using OxygenEngine.Model;
+using OxygenEngine.Model.Compressor;
+using OxygenEngine.Model.Eq;
 using OxygenEngine.Model.Monitoring;
 using OxygenEngine.Model.Outputs;
 using OxygenEngine.Model.Settings;
