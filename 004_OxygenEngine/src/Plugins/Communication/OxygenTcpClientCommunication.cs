@@ -49,11 +49,13 @@ namespace OxygenEngine.Plugins.Communication
             Stop();
             Stats = null;
 
-            if (socket != null)
+            // The loop may still drop a failed socket meanwhile: close the one taken here.
+            OxygenTcpClient closing = socket;
+            socket = null;
+            if (closing != null)
             {
-                socket.Close();
-                socket.Dispose();
-                socket = null;
+                closing.Close();
+                closing.Dispose();
             }
         }
 
