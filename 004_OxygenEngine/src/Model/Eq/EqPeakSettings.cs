@@ -14,6 +14,7 @@ namespace OxygenEngine.Model.Eq
 
         protected IEqualizableMixerEntity parent;
         private EqFreqValue frequency = EqFreqValue.khz1;
+        private EqBiquadMode mode = EqBiquadMode.peak;
 
         #endregion
 
@@ -24,7 +25,6 @@ namespace OxygenEngine.Model.Eq
             this.parent = parent;
             this.Gain = new RangeValue() { MinValue = -15, MaxValue = 15, Step = 0.5 };
             this.Q = new RangeValue() { MinValue = 0.1, MaxValue = 10, Step = 0.1, SavedValue = 0.7 };
-            this.Mode = EqBiquadMode.peak;
             this.BandPassMode = EqBandPassMode.none;
         }
 
@@ -111,11 +111,23 @@ namespace OxygenEngine.Model.Eq
             set { base.Enabled = value; }
         }
 
-        [Browsable(false)]
-        public EqBiquadMode Mode { get; protected set; }
+        [DisplayName("Mode")]
+        [TypeConverter(typeof(EnumDescConverter))]
+        public EqBiquadMode Mode
+        {
+            get { return this.mode; }
+            set
+            {
+                if (this.mode == value && AbstractEngine.InstanceStateLoaded)
+                    return;
+
+                this.mode = value;
+                this.Apply("SetEqBandMode");
+            }
+        }
 
         [Browsable(false)]
-        public EqBandPassMode BandPassMode { get; protected set; }
+        public EqBandPassMode BandPassMode { get; set; }
 
         #endregion
 
@@ -138,7 +150,7 @@ namespace OxygenEngine.Model.Eq
             this.Gain.SavedValue = other.Gain.SavedValue;
             this.Q.SavedValue = other.Q.SavedValue;
             this.frequency = other.Frequency;
-            this.Mode = other.Mode;
+            this.mode = other.Mode;
             this.BandPassMode = other.BandPassMode;
             this.Apply("SetEqBandGainConfirmed");
         }

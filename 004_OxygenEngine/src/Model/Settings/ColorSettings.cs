@@ -1,6 +1,6 @@
 /*
  * Colours and dimmers of the surface lights. Mixer colours map to RGB (four of them are custom
- * colours); button, fader and LED-meter brightness follow their dimmers (dB, 0 = full), lowered
+ * colours set by the user); button, fader and LED-meter brightness follow their dimmers (dB, 0 = full), lowered
  * further while energy saving is active. The led helpers give the colour and state of the on/start,
  * PFL, bus and jingle buttons for a channel state. Web surfaces get their own colour rendering.
  */
@@ -35,9 +35,9 @@ namespace OxygenEngine.Model.Settings
         private MixerColor spkColor = MixerColor.yellow;
         private MixerColor smartKeyColor = MixerColor.cyan;
 
-        private static readonly Color[] customColors = new Color[]
+        private int[] customColors = new int[]
         {
-            Color.Orange, Color.Purple, Color.HotPink, Color.SkyBlue
+            Color.Orange.ToArgb(), Color.Purple.ToArgb(), Color.HotPink.ToArgb(), Color.SkyBlue.ToArgb()
         };
 
         #endregion
@@ -162,11 +162,39 @@ namespace OxygenEngine.Model.Settings
         [Browsable(false)]
         public double FaderDimmerValueSaveEnergy { get; set; }
 
+        /// <summary>
+        /// RGB of the custom colours COLOR-1 .. COLOR-4
+        /// </summary>
+        [Browsable(false)]
+        public int[] CustomColors
+        {
+            get { return this.customColors; }
+            set
+            {
+                if (value != null && value.Length == this.customColors.Length)
+                    this.customColors = value;
+            }
+        }
+
         #endregion
 
         #region colors
 
-        public static Color ToColor(MixerColor color)
+        /// <summary>
+        /// Custom colour 1 .. 4
+        /// </summary>
+        public Color GetCustomColor(int index)
+        {
+            return Color.FromArgb(this.customColors[index - 1]);
+        }
+
+        public void SetCustomColor(int index, Color color)
+        {
+            this.customColors[index - 1] = Color.FromArgb(255, color.R, color.G, color.B).ToArgb();
+            this.FullSurfaceRefresh();
+        }
+
+        public Color ToColor(MixerColor color)
         {
             switch (color)
             {
@@ -177,10 +205,10 @@ namespace OxygenEngine.Model.Settings
                 case MixerColor.cyan: return Color.Cyan;
                 case MixerColor.magenta: return Color.Magenta;
                 case MixerColor.white: return Color.White;
-                case MixerColor.color_1: return customColors[0];
-                case MixerColor.color_2: return customColors[1];
-                case MixerColor.color_3: return customColors[2];
-                case MixerColor.color_4: return customColors[3];
+                case MixerColor.color_1: return this.GetCustomColor(1);
+                case MixerColor.color_2: return this.GetCustomColor(2);
+                case MixerColor.color_3: return this.GetCustomColor(3);
+                case MixerColor.color_4: return this.GetCustomColor(4);
                 default: return Color.Black;
             }
         }
@@ -363,6 +391,7 @@ namespace OxygenEngine.Model.Settings
             this.hdpColor = settings.HdpColor;
             this.spkColor = settings.SpkColor;
             this.smartKeyColor = settings.SmartKeyColor;
+            this.CustomColors = (int[])settings.CustomColors.Clone();
             this.ButtonDimmer.SavedValue = settings.ButtonDimmer.SavedValue;
             this.FaderDimmer.SavedValue = settings.FaderDimmer.SavedValue;
             this.VuMeterDimmerValue = settings.VuMeterDimmer.SavedValue;

@@ -1,8 +1,9 @@
 /*
  * Display settings: the home pages offered on the LCD and on the HDMI output (filled by the
- * displays), the selected HDMI home page (kept by name) and the display dimmers.
+ * displays), the selected LCD home page and HDMI home page (kept by name) and the display dimmers.
  */
 using Newtonsoft.Json;
+using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Display.DisplayPages;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -13,6 +14,7 @@ namespace OxygenEngine.Model.Settings
     public class DisplaySettings
     {
         private string hdmiHomePageName = string.Empty;
+        private int lcdHomePageIndex;
 
         public DisplaySettings()
         {
@@ -31,13 +33,24 @@ namespace OxygenEngine.Model.Settings
         public List<IDisplayPage> HdmiHomePages { get; private set; }
 
         /// <summary>
-        /// Home page shown on the LCD (the first one when none is chosen)
+        /// Home page shown on the LCD (null while the displays have offered none)
         /// </summary>
         [JsonIgnore]
         [Browsable(false)]
         public IDisplayPage LCDHomePage
         {
-            get { return this.LCDHomePages.FirstOrDefault(); }
+            get { return this.lcdHomePageIndex < this.LCDHomePages.Count ? this.LCDHomePages[this.lcdHomePageIndex] : this.LCDHomePages.FirstOrDefault(); }
+        }
+
+        [Browsable(false)]
+        public int LCDHomePageIndex
+        {
+            get { return this.lcdHomePageIndex; }
+            set
+            {
+                if (value >= 0)
+                    this.lcdHomePageIndex = value;
+            }
         }
 
         [Browsable(false)]
@@ -65,14 +78,39 @@ namespace OxygenEngine.Model.Settings
         [Browsable(false)]
         public RangeValue DisplayTFTDimmer { get; set; }
 
+        [JsonIgnore]
+        [DisplayName("Display dimmer")]
+        public double DisplayDimmerValue
+        {
+            get { return this.DisplayDimmer.SavedValue; }
+            set
+            {
+                this.DisplayDimmer.SavedValue = value;
+                SurfaceManager.Instance.InvokeMethod("SetDisplayDimmerValue", value);
+            }
+        }
+
+        [JsonIgnore]
+        [DisplayName("TFT dimmer")]
+        public double DisplayTFTDimmerValue
+        {
+            get { return this.DisplayTFTDimmer.SavedValue; }
+            set
+            {
+                this.DisplayTFTDimmer.SavedValue = value;
+                SurfaceManager.Instance.InvokeMethod("SetDisplayTFTDimmerValue", value);
+            }
+        }
+
         public void CopyFrom(DisplaySettings settings)
         {
             if (settings == null)
                 return;
 
             this.HDMIHomePageName = settings.HDMIHomePageName;
-            this.DisplayDimmer.SavedValue = settings.DisplayDimmer.SavedValue;
-            this.DisplayTFTDimmer.SavedValue = settings.DisplayTFTDimmer.SavedValue;
+            this.LCDHomePageIndex = settings.LCDHomePageIndex;
+            this.DisplayDimmerValue = settings.DisplayDimmer.SavedValue;
+            this.DisplayTFTDimmerValue = settings.DisplayTFTDimmer.SavedValue;
         }
     }
 }

@@ -1,27 +1,19 @@
 /*
- * GPIO assignment of the 3000plus: a third GPI/GPO pair, a copy of every GPI/GPO for the second
- * board and the talkbox use of mics 4, 5, 9 and 10.
+ * GPIO assignment of the 3000plus: the 1000/2000 assignment plus a copy of every GPI/GPO for the
+ * second board and the talkbox use of mics 9 and 10.
  */
 using System.ComponentModel;
 
 namespace OxygenEngine.Model.Settings
 {
-    public class GPIOSettings3000plus : GPIOSettings
+    public class GPIOSettings3000plus : GPIOSettings1000
     {
         public GPIOSettings3000plus()
         {
         }
 
-        private GPIMode gpi3_a = GPIMode.none, gpi3_b = GPIMode.none, gpi1_a_board2 = GPIMode.none, gpi1_b_board2 = GPIMode.none, gpi2_a_board2 = GPIMode.none, gpi2_b_board2 = GPIMode.none, gpi3_a_board2 = GPIMode.none, gpi3_b_board2 = GPIMode.none;
-        private GPOMode gpo3_a = GPOMode.none, gpo3_b = GPOMode.none, gpo1_a_board2 = GPOMode.none, gpo1_b_board2 = GPOMode.none, gpo2_a_board2 = GPOMode.none, gpo2_b_board2 = GPOMode.none, gpo3_a_board2 = GPOMode.none, gpo3_b_board2 = GPOMode.none, gpoStudio_board2 = GPOMode.none, gpoGuest_board2 = GPOMode.none;
-
-        [DisplayName("GPI 3A")]
-        [TypeConverter(typeof(GPIEnumDescConverter))]
-        public GPIMode GPI3_a { get { return gpi3_a; } set { SetGpi(ref gpi3_a, value); } }
-
-        [DisplayName("GPI 3B")]
-        [TypeConverter(typeof(GPIEnumDescConverter))]
-        public GPIMode GPI3_b { get { return gpi3_b; } set { SetGpi(ref gpi3_b, value); } }
+        private GPIMode gpi1_a_board2 = GPIMode.none, gpi1_b_board2 = GPIMode.none, gpi2_a_board2 = GPIMode.none, gpi2_b_board2 = GPIMode.none, gpi3_a_board2 = GPIMode.none, gpi3_b_board2 = GPIMode.none;
+        private GPOMode gpo1_a_board2 = GPOMode.none, gpo1_b_board2 = GPOMode.none, gpo2_a_board2 = GPOMode.none, gpo2_b_board2 = GPOMode.none, gpo3_a_board2 = GPOMode.none, gpo3_b_board2 = GPOMode.none, gpoStudio_board2 = GPOMode.none, gpoGuest_board2 = GPOMode.none;
 
         [DisplayName("GPI 1A BOARD 2")]
         [TypeConverter(typeof(GPIEnumDescConverter))]
@@ -46,14 +38,6 @@ namespace OxygenEngine.Model.Settings
         [DisplayName("GPI 3B BOARD 2")]
         [TypeConverter(typeof(GPIEnumDescConverter))]
         public GPIMode GPI3_b_board2 { get { return gpi3_b_board2; } set { SetGpi(ref gpi3_b_board2, value); } }
-
-        [DisplayName("GPO 3A")]
-        [TypeConverter(typeof(GPOEnumDescConverter))]
-        public GPOMode GPO3_a { get { return gpo3_a; } set { SetGpo(ref gpo3_a, value); } }
-
-        [DisplayName("GPO 3B")]
-        [TypeConverter(typeof(GPOEnumDescConverter))]
-        public GPOMode GPO3_b { get { return gpo3_b; } set { SetGpo(ref gpo3_b, value); } }
 
         [DisplayName("GPO 1A BOARD 2")]
         [TypeConverter(typeof(GPOEnumDescConverter))]
@@ -87,11 +71,7 @@ namespace OxygenEngine.Model.Settings
         [TypeConverter(typeof(GPOEnumDescConverter))]
         public GPOMode GPOGuest_board2 { get { return gpoGuest_board2; } set { SetGpo(ref gpoGuest_board2, value); } }
 
-        [DisplayName("MIC 4 TALKBOX")]
-        public bool Mic4Talkbox { get; set; }
 
-        [DisplayName("MIC 5 TALKBOX")]
-        public bool Mic5Talkbox { get; set; }
 
         [DisplayName("MIC 9 TALKBOX")]
         public bool Mic9Talkbox { get; set; }

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using OxygenEngine.Model.Controllers;
 using OxygenEngine.Model.Settings;
+using OxygenEngine.Plugins;
 using OxygenProxy.Models;
 using System.ComponentModel;
 
@@ -29,7 +30,7 @@ namespace OxygenEngine.Model.Sources
             get => gpi1;
             set
             {
-                if (gpi1 == value && Plugins.AbstractEngine.InstanceStateLoaded) return;
+                if (gpi1 == value && OxygenEngine.Plugins.AbstractEngine.InstanceStateLoaded) return;
                 gpi1 = value;
 
                 //Manages the start toggle
@@ -51,7 +52,7 @@ namespace OxygenEngine.Model.Sources
             get => gpi2;
             set
             {
-                if (gpi2 == value && Plugins.AbstractEngine.InstanceStateLoaded) return;
+                if (gpi2 == value && OxygenEngine.Plugins.AbstractEngine.InstanceStateLoaded) return;
                 gpi2 = value;
 
                 this.RefreshFButtonsStatus();

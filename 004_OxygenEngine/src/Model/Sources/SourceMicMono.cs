@@ -59,7 +59,7 @@ namespace OxygenEngine.Model.Sources
             get => spkCut;
             set
             {
-                if (spkCut == value && Plugins.AbstractEngine.InstanceStateLoaded) return;
+                if (spkCut == value && OxygenEngine.Plugins.AbstractEngine.InstanceStateLoaded) return;
                 spkCut = value;
                 SurfaceManager.Instance.InvokeMethod("SetSourceConfigSpkCut", this, spkCut);
                 CutOffChanged?.Invoke();
@@ -73,7 +73,7 @@ namespace OxygenEngine.Model.Sources
             get => onairLight;
             set
             {
-                if (onairLight == value && Plugins.AbstractEngine.InstanceStateLoaded) return;
+                if (onairLight == value && OxygenEngine.Plugins.AbstractEngine.InstanceStateLoaded) return;
                 onairLight = value;
                 SurfaceManager.Instance.InvokeMethod("SetSourceConfigOnairLight", this, onairLight);
                 FireOnairLightChangedEvent();
@@ -86,7 +86,7 @@ namespace OxygenEngine.Model.Sources
             get => privateMic;
             set
             {
-                if (privateMic == value && Plugins.AbstractEngine.InstanceStateLoaded) return;
+                if (privateMic == value && OxygenEngine.Plugins.AbstractEngine.InstanceStateLoaded) return;
                 privateMic = value;
                 SurfaceManager.Instance.InvokeMethod("SetSourceConfigPrivateMic", this, privateMic);
             }
@@ -99,7 +99,7 @@ namespace OxygenEngine.Model.Sources
             get => micTbMode;
             set
             {
-                if (micTbMode == value && Plugins.AbstractEngine.InstanceStateLoaded) return;
+                if (micTbMode == value && OxygenEngine.Plugins.AbstractEngine.InstanceStateLoaded) return;
                 micTbMode = value;
                 AbstractEngine.Instance?.SetSourceMicTbMode(this, micTbMode);
                 SurfaceManager.Instance.InvokeMethod("SetSourceConfigMicTbMode", this, micTbMode);

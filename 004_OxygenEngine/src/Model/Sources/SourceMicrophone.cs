@@ -45,7 +45,7 @@ namespace OxygenEngine.Model.Sources
             get => plus48enable;
             set
             {
-                if (plus48enable == value && Plugins.AbstractEngine.InstanceStateLoaded) return;
+                if (plus48enable == value && OxygenEngine.Plugins.AbstractEngine.InstanceStateLoaded) return;
                 plus48enable = value;
                 AbstractEngine.Instance?.SetSourcePlus48Enable(this, plus48enable);
                 SurfaceManager.Instance.InvokeMethod("SetSourceConfigPlus48Enable", this, plus48enable);
@@ -68,7 +68,7 @@ namespace OxygenEngine.Model.Sources
             get => Preamp.SavedValue;
             set
             {
-                if (!Preamp.InstantSet && Preamp.SavedValue == value && Plugins.AbstractEngine.InstanceStateLoaded) return;
+                if (!Preamp.InstantSet && Preamp.SavedValue == value && OxygenEngine.Plugins.AbstractEngine.InstanceStateLoaded) return;
 
                 Preamp.SavedValue = value;
                 SetPreampValueEngine(value);
@@ -163,7 +163,7 @@ namespace OxygenEngine.Model.Sources
             var src = source as SourceMicrophone;
             if (src == null) return;
 
-            Plugins.SystemHelper.Sleep((int)(50 * Plugins.SystemHelper.LoadDelayMultiplier));
+            OxygenEngine.Plugins.SystemHelper.Sleep((int)(50 * OxygenEngine.Plugins.SystemHelper.LoadDelayMultiplier));
 
             PreampValue = src.PreampValue;
             Plus48Enable = src.Plus48Enable;

@@ -22,7 +22,7 @@ namespace OxygenEngine.Model.Sources
             this.colorFaderBar = MixerColor.green;
             this.ConnectionState = SourceConnectionState.online;
 
-            if (Plugins.SystemHelper.MixerVersion.Product.HasFlag(OxygenUpdater.Product.Oxygen700))
+            if (OxygenEngine.Plugins.SystemHelper.MixerVersion.Product.HasFlag(OxygenUpdater.Product.Oxygen700))
                 f1ModeBase = (int)F1ModesDefault.gain; //Force Gain (Phase Invert) for 700
             else
                 f1ModeBase = (int)F1ModesDefault.disabled; //on 3000 disabled
@@ -56,7 +56,7 @@ namespace OxygenEngine.Model.Sources
             {
                 if (f1ModeBase == (int)value) return;
 
-                if (value == F1ModesDefault.eq && Plugins.SystemHelper.MixerVersion.Product.HasFlag(OxygenUpdater.Product.Oxygen700))
+                if (value == F1ModesDefault.eq && OxygenEngine.Plugins.SystemHelper.MixerVersion.Product.HasFlag(OxygenUpdater.Product.Oxygen700))
                     f1ModeBase = (int)F1ModesDefault.gain; //EQ on 700 = Gain
                 else
                     f1ModeBase = (int)value;
@@ -75,7 +75,7 @@ namespace OxygenEngine.Model.Sources
             {
                 if (f2ModeBase == (int)value) return;
 
-                if (value == F1ModesDefault.eq && Plugins.SystemHelper.MixerVersion.Product.HasFlag(OxygenUpdater.Product.Oxygen700))
+                if (value == F1ModesDefault.eq && OxygenEngine.Plugins.SystemHelper.MixerVersion.Product.HasFlag(OxygenUpdater.Product.Oxygen700))
                     f2ModeBase = (int)F1ModesDefault.gain; //EQ on 700 = Gain
                 else
                     f2ModeBase = (int)value;

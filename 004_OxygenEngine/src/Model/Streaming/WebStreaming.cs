@@ -1,3 +1,5 @@
+using OxygenEngine.Plugins;
+
 namespace OxygenEngine.Model.Streaming
 {
     public class WebStreaming : AbstractMixerEntity
