@@ -2859,6 +2859,7 @@ namespace OxygenEngine.Plugins.Display
                 return dynCompPage3000;
             }
 
+            {
             var dynCompPage3 = new SourceMicDynCompPage(1)
             {
                 ImagePath = EnumHelper.GetDescription(MainMenuImage.expander),
@@ -2890,6 +2891,7 @@ namespace OxygenEngine.Plugins.Display
             dynCompPage7.PageKnob4 = dynCompPage5;
 
             return dynCompPage7;
+            }
         }
 
         private IDisplayPage CreateMrLightPage(Source s)

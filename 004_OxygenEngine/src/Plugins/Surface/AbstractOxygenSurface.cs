@@ -680,7 +680,7 @@ namespace OxygenEngine.Plugins.Surface
             this.SendSurfaceComponentColor(category, function, index, color, ledState, OxygenProtocolType.rgb_led, false);
         }
 
-        public void SendSurfaceComponentColor(OxygenProtocolCategory category, byte function, int index, System.Drawing.Color color, ButtonLedState ledState, OxygenProtocolType packetType, bool overrideDebugMode)
+        public void SendSurfaceComponentColor(OxygenProtocolCategory category, byte function, int index, System.Drawing.Color color, ButtonLedState ledState, OxygenProtocolType packetType, bool overrideDebugMode = false)
         {
             if (this.socket == null) return;
             if (this.debugMode && !overrideDebugMode)

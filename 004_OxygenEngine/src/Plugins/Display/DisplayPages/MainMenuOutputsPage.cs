@@ -20,7 +20,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages
 
 		public MainMenuOutputsPage(
 			DisplayPageManager pageManager, 
-			bool autoFill
+			bool autoFill = true
 		): base()
 		{
 			this.pageManager = pageManager;

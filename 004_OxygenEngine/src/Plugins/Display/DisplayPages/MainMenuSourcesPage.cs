@@ -22,7 +22,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages
         private IDisplayPage eqAdv1Page;
         private bool autoFill;
 
-        public MainMenuSourcesPage(DisplayPageManager pageManager, IDisplayPage eqAdv1Page,bool autoFill) : base()
+        public MainMenuSourcesPage(DisplayPageManager pageManager, IDisplayPage eqAdv1Page,bool autoFill = true) : base()
         {
             this.TemplateName = "menu-main";
 

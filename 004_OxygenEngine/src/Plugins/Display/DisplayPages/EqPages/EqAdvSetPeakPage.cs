@@ -7,7 +7,7 @@ using OxygenEngine.Plugins.Display.DisplayPages.SourcesPages;
 namespace OxygenEngine.Plugins.Display.DisplayPages.EqPages
 {
     /// <summary>
-    /// Advanced settings of one peak band of the eq (bass … high): mode, frequency, gain and Q.
+    /// Advanced settings of one peak band of the eq (bass … high): frequency, gain and Q, and the peak or shelving mode of the outer bands.
     /// </summary>
     public class EqAdvSetPeakPage : AbstractGraphSourcePage, IEqPeakPage, IEqPage
     {
@@ -30,12 +30,16 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.EqPages
             if (this.PeakSettings == null)
                 return;
 
-            this.modeController = new WheelWidgetController(this.DisplayObserver, WheelWidgetMode.singleSelection,
-                (v) => this.PeakSettings.Mode = (EqBiquadMode)v, this.PeakSettings.Mode, "wheel1")
+            this.modeController = null;
+            if (this.PeakSettings is EqPeakBandPassSettings bandPass)
             {
-                UpdateValueInternally = true,
-                Description = "MODE"
-            };
+                this.modeController = new WheelWidgetController(this.DisplayObserver, WheelWidgetMode.singleSelection,
+                    (v) => bandPass.Mode = (EqBiquadMode)v, bandPass.Mode, "wheel1")
+                {
+                    UpdateValueInternally = true,
+                    Description = "MODE"
+                };
+            }
 
             this.freqController = new WheelWidgetController(this.DisplayObserver, WheelWidgetMode.singleSelection,
                 (v) => this.PeakSettings.Frequency = (EqFreqValue)v, this.PeakSettings.Frequency, "wheel2")
@@ -70,7 +74,8 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.EqPages
             base.Refresh();
 
             this.controllers.Clear();
-            this.controllers.Add(1, this.modeController);
+            if (this.modeController != null)
+                this.controllers.Add(1, this.modeController);
             this.controllers.Add(2, this.freqController);
             this.controllers.Add(3, this.gainController);
             this.controllers.Add(4, this.qController);

@@ -1,12 +1,12 @@
-using System.Linq;
+using OxygenEngine.Model;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Plugins.Display.DisplayPages.Controllers;
 
 namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.LightAndDisplay
 {
     /// <summary>
-    /// Display settings (Mixer.DisplaySettings): menu display and TFT dimmers on knobs 1 and 2, the logo page on slot 3
-    /// and the home page of the menu display on slot 4.
+    /// Display settings (Mixer.DisplaySettings): the menu display and TFT dimmers on knobs 1 and 2, sent to the
+    /// surfaces that dim their displays (IDimmerSurface), and the logo page on slot 3.
     /// </summary>
     public class DisplaySettingsPage : AbstractChannelsStatusPage
     {
@@ -14,38 +14,34 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.LightAndDispla
         {
             DisplaySettings settings = this.Mixer.DisplaySettings;
 
-            KnobWidgetController displayDimmer = null;
-            displayDimmer = new KnobWidgetController(this.DisplayObserver, KnobWidgetMode.confirmedValue, settings.DisplayDimmer.Clone(),
-                v => { settings.DisplayDimmerValue = v; displayDimmer.UpdateValue(false, v); }, "knob1")
-            { Units = string.Empty, ShowValueSign = false, Description = "DISPLAY DIMMER" };
-
-            KnobWidgetController tftDimmer = null;
-            tftDimmer = new KnobWidgetController(this.DisplayObserver, KnobWidgetMode.confirmedValue, settings.DisplayTFTDimmer.Clone(),
-                v => { settings.DisplayTFTDimmerValue = v; tftDimmer.UpdateValue(false, v); }, "knob2")
-            { Units = string.Empty, ShowValueSign = false, Description = "TFT DIMMER" };
-
-            var homePageController = new WheelWidgetController(this.DisplayObserver, WheelWidgetMode.singleSelection, "wheel4")
-            {
-                WheelValues = settings.LCDHomePages.Select(p => p.PageName).ToList(),
-                UpdateValueInternally = true,
-                Description = "HOME PAGE",
-                SetIntValueDelegate = v => settings.LCDHomePageIndex = v
-            };
-            homePageController.UpdateValue(false, settings.LCDHomePageIndex);
-
-            this.ctrlSlot1 = displayDimmer;
-            this.ctrlSlot2 = tftDimmer;
-            this.ctrlSlot4 = homePageController;
+            this.ctrlSlot1 = this.CreateDimmerKnob(1, "DISPLAY DIMMER", settings.DisplayDimmer, "SetDisplayDimmerValue");
+            this.ctrlSlot2 = this.CreateDimmerKnob(2, "TFT DIMMER", settings.DisplayTFTDimmer, "SetDisplayTFTDimmerValue");
 
             base.Refresh();
 
             this.controllers.Clear();
             this.controllers.Add(1, this.ctrlSlot1);
             this.controllers.Add(2, this.ctrlSlot2);
-            this.controllers.Add(4, this.ctrlSlot4);
 
             foreach (IWidgetController controller in this.controllers.Values)
                 controller.Initialize();
+        }
+
+        private KnobWidgetController CreateDimmerKnob(int slot, string description, RangeValue dimmer, string surfaceMethod)
+        {
+            KnobWidgetController knob = null;
+            knob = new KnobWidgetController(this.DisplayObserver, KnobWidgetMode.confirmedValue, dimmer.Clone(), v =>
+            {
+                dimmer.SavedValue = v;
+                SurfaceManager.Instance.InvokeMethod(surfaceMethod, v);
+                knob.UpdateValue(false, v);
+            }, "knob" + slot)
+            {
+                Units = "%",
+                ShowValueSign = false,
+                Description = description
+            };
+            return knob;
         }
     }
 }
