@@ -1,3 +1,4 @@
+using GalvoRo;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Controllers;
 using OxygenEngine.Model.Settings;
