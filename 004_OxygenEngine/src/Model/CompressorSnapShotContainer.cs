@@ -8,7 +8,7 @@ namespace OxygenEngine.Model
         public CompressorSnapShotContainer(int id)
         {
             this.Name = id.ToString();
-            this.Compressor = CompressorFactory.CreateCompressorSettings();
+            this.Compressor = CompressorFactory.CreateCompressorSettings(null as ICompressibleMixerEntity);
         }
 
         public void CopyFrom(CompressorSnapShotContainer container)

@@ -5,7 +5,7 @@ using OxygenProxy.Models.Interfaces;
 
 namespace OxygenEngine.Model.Buses
 {
-    public class BusSingleSelectionExt : BusSingleSelection, IMultifunctionVuMeterMixerEntity
+    public class BusSingleSelectionExt : BusSingleSelection, IMultifunctionVuMeterMixerEntity, IVuMeteredMixerEntity
     {
         public BusSingleSelectionExt(string name) : base(name)
         {

@@ -1,6 +1,6 @@
 /*
- * Range converters of the CompressorSettings dynamics: noise gate threshold, attack, release and
- * hold times.
+ * Range converters of the CompressorSettings dynamics: noise gate threshold and ratio, attack,
+ * release and hold times.
  */
 namespace OxygenEngine.Model.Compressor
 {
@@ -13,6 +13,18 @@ namespace OxygenEngine.Model.Compressor
         {
             CompressorSettings settings = component as CompressorSettings;
             return settings != null ? settings.ExpansionThreshold : null;
+        }
+    }
+
+    /// <summary>
+    /// Expansion ratio
+    /// </summary>
+    public class ExpansionRatioConverter : AbstractRangeValueConverter
+    {
+        protected override RangeValue GetRangeValue(object component)
+        {
+            CompressorSettings settings = component as CompressorSettings;
+            return settings != null ? settings.ExpansionRatio : null;
         }
     }
 

@@ -87,7 +87,7 @@ namespace OxygenEngine.Model.Outputs
             this.parent = parent;
             // Each instance gets a fresh random identifier. CopyFrom does not copy it, so two
             // settings objects never share a guid.
-            this.guid = Guid.NewGuid().ToString();
+            this.guid = System.Guid.NewGuid().ToString();
 
             //Get settings root folder
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)

@@ -18,7 +18,7 @@ namespace OxygenEngine.Model.Settings
 
 		public PerformanceSettings(MixerInfo mixerInfo)
 		{
-			if (MixerVersion.IsProductCompatible(Product.Twenty_Four))
+			if (SystemHelper.MixerVersion.IsProductCompatible(Product.Twenty_Four))
 				displayRefreshInterval = RefreshInterval._80;
 
 			this.mixerInfo = mixerInfo;

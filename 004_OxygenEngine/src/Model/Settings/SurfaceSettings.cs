@@ -20,7 +20,7 @@ namespace OxygenEngine.Model.Settings
 
 		public SurfaceSettings()
 		{
-			if (MixerVersion.IsProductCompatible(Product.CALC))
+			if (SystemHelper.MixerVersion.IsProductCompatible(Product.CALC))
 				SourceSelectorMode = SourceSelectorEnum.direct_sel;
 			else
 				SourceSelectorMode = SourceSelectorEnum.a_b;
@@ -104,7 +104,7 @@ namespace OxygenEngine.Model.Settings
 			if (surfaceSettings == null)
 				return;
 
-			if (MixerVersion.IsProductCompatible(Product.Twelve))
+			if (SystemHelper.MixerVersion.IsProductCompatible(Product.Twelve))
 				SourceSelectorMode = surfaceSettings.SourceSelectorMode;
 
 			SourceSelectionPermission = surfaceSettings.SourceSelectionPermission;

@@ -334,7 +334,7 @@ namespace OxygenEngine.Model.Sources
 
             if (onair)
             {
-                FireOnStartChangeRequest(false);
+                FireOnStartChangeRequest(false, false);
                 SystemHelper.Sleep(70);
             }
 
@@ -350,7 +350,7 @@ namespace OxygenEngine.Model.Sources
             if (onair)
             {
                 SystemHelper.Sleep(50);
-                FireOnStartChangeRequest(true);
+                FireOnStartChangeRequest(true, false);
             }
         }
     }

@@ -57,7 +57,7 @@ namespace OxygenEngine.Model.Sources
         {
             // Each instance gets a new identifier, so an instance filled through CopyFrom keeps
             // its own.
-            guid = Guid.NewGuid().ToString();
+            guid = System.Guid.NewGuid().ToString();
             this.parent = parent;
             // On Windows the files are bare relative names, so they are read and written in the
             // process's current directory.
