@@ -741,7 +741,7 @@ namespace OxygenEngine.Plugins
         public void EqCutEnablePress(EqCutSettings cutSettings)
         {
             if (cutSettings != null)
-                cutSettings.Enable = !cutSettings.Enable;
+                cutSettings.EnableMode = cutSettings.EnableMode == EqCutEnableMode.off ? EqCutEnableMode.always_on : EqCutEnableMode.off;
         }
 
         public void CompressorEnablePress(CompressorSettings comp)

@@ -22,19 +22,19 @@ namespace OxygenEngine.Plugins.Surface.Interfaces
         void ButtonMonitoringTbRelease(int tbIndex);
         void KnobMonitoringCrmHdpGainLeft();
         void KnobMonitoringCrmHdpGainRight();
-        void KnobMonitoringCrmHdpGainPress(bool longPress);
+        void KnobMonitoringCrmHdpGainPress(bool longPress = false);
         void KnobMonitoringCrmHdpGainSet(int value);
         void KnobMonitoringCrmSpkGainLeft();
         void KnobMonitoringCrmSpkGainRight();
-        void KnobMonitoringCrmSpkGainPress(bool longPress);
+        void KnobMonitoringCrmSpkGainPress(bool longPress = false);
         void KnobMonitoringCrmSpkGainSet(int value);
         void KnobMonitoringStHdpGainLeft();
         void KnobMonitoringStHdpGainRight();
-        void KnobMonitoringStHdpGainPress(bool longPress);
+        void KnobMonitoringStHdpGainPress(bool longPress = false);
         void KnobMonitoringStHdpGainSet(int value);
         void KnobMonitoringStSpkGainLeft();
         void KnobMonitoringStSpkGainRight();
-        void KnobMonitoringStSpkGainPress(bool longPress);
+        void KnobMonitoringStSpkGainPress(bool longPress = false);
         void KnobMonitoringStSpkGainSet(int value);
     }
 }
