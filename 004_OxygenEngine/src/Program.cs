@@ -1,0 +1,542 @@
+/*
+ * The engine program. It reads its settings (engine.conf beside the program, then key=value arguments),
+ * picks the DSP engine and the physical surface of the product family, and wires the engine's objects in
+ * the order their dependencies ask for: the bridge socket, the engine, the Mixer with the engine's buses,
+ * the fader channels, the surfaces (physical, remote over WebSocket and TCP, web), the displays, the
+ * snapshots and saved settings, the web API bridge (MixerPropertyInstance + OxygenProxy), the Easy server
+ * and the controllers. It runs until it is stopped (Ctrl+C or end of its standard input).
+ */
+using GalvoRo;
+using Newtonsoft.Json;
+using OxygenEngine.Model;
+using OxygenEngine.Model.Controllers;
+using OxygenEngine.Model.Settings;
+using OxygenEngine.Plugins;
+using OxygenEngine.Plugins.Communication;
+using OxygenEngine.Plugins.Display;
+using OxygenEngine.Plugins.Engine.Interfaces;
+using OxygenEngine.Plugins.Engine.TaltavioDSP;
+using OxygenEngine.Plugins.Surface;
+using OxygenProxy.Logger;
+using OxygenUpdater;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+
+namespace OxygenEngine
+{
+    public class Program : IDisposable
+    {
+        #region members
+
+        private const int Frequency = 48000;
+        private const string SettingsFileName = "mixer.json";
+        private const string EngineSettingsFileName = "engine_settings.json";
+
+        private static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings()
+        {
+            TypeNameHandling = TypeNameHandling.Auto,
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore
+        };
+
+        private readonly ProgramSettings settings;
+        private readonly object saveLock = new object();
+
+        #endregion
+
+        #region constructors
+
+        private Program(ProgramSettings settings)
+        {
+            this.settings = settings;
+        }
+
+        #endregion
+
+        #region properties
+
+        public OxygenUpdCommunication Udp { get; private set; }
+
+        public AbstractTaltavioDSPEngine Engine { get; private set; }
+
+        public Mixer Mixer { get; private set; }
+
+        public SurfaceObserver Observer { get; private set; }
+
+        public List<AbstractOxygenSurface> Surfaces { get; private set; } = new List<AbstractOxygenSurface>();
+
+        public DisplayManager DisplayManager { get; private set; }
+
+        public MixerPropertyInstance PropertyInstance { get; private set; }
+
+        public global::OxygenProxy.OxygenProxy Proxy { get; private set; }
+
+        public OxygenEasyServerCommunication Easy { get; private set; }
+
+        #endregion
+
+        #region main
+
+        public static void Main(string[] args)
+        {
+            ProgramSettings settings = ProgramSettings.Read(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "engine.conf"), args);
+
+            using (ManualResetEvent stop = new ManualResetEvent(false))
+            using (Program program = Start(settings))
+            {
+                Console.CancelKeyPress += (s, e) =>
+                {
+                    e.Cancel = true;
+                    stop.Set();
+                };
+                new Thread(() =>
+                {
+                    while (Console.In.ReadLine() != null) { }
+                    stop.Set();
+                }) { IsBackground = true }.Start();
+
+                Console.WriteLine("Engine {0} started, bridge {1}; Ctrl+C stops it", settings.Family, settings.Bridge);
+                stop.WaitOne();
+            }
+        }
+
+        /// <summary>
+        /// Build and start the engine of the configured product
+        /// </summary>
+        public static Program Start(ProgramSettings settings)
+        {
+            Program p = new Program(settings);
+            p.Run();
+            return p;
+        }
+
+        private void Run()
+        {
+            ProgramSettings s = this.settings;
+            foreach (string folder in new[] { s.SettingsFolder, s.SnapshotsFolder, s.TempFolder, s.TemplatesFolder })
+                Directory.CreateDirectory(folder);
+
+            // temp files (API dumps) go to the configured folder
+            Environment.SetEnvironmentVariable("TMPDIR", s.TempFolder);
+
+            // 1. the product, before anything reads it
+            SystemHelper.MixerVersion.Product = s.Product;
+            SystemHelper.MixerVersion.ChannelCount = s.Channels;
+            SystemHelper.QmlGUI = s.QmlGui;
+            SystemHelper.AdditionalFoldersRootPath = s.SettingsFolder;
+
+            // 2. the bridge socket
+            this.Udp = new OxygenUpdCommunication(s.Bridge, s.Local);
+            this.Udp.Start();
+
+            // 3. engine, model and controller
+            this.Engine = CreateEngine(s.Family, this.Udp);
+            this.Mixer = new Mixer();
+            this.Observer = new SurfaceObserver(this.Mixer);
+
+            // 4. engine entities, handed to the mixer
+            this.Engine.Initialize(Frequency, s.Channels, this.Observer, new EngineSettings(Path.Combine(s.SettingsFolder, EngineSettingsFileName)));
+            this.CopyBuses();
+
+            // 5. fader channels and the model's initializers
+            for (int i = 1; i <= s.Channels; i++)
+                this.Mixer.AddFaderChannel(i, false);
+            this.Mixer.InitMonitoring();
+            this.Mixer.InitNMinusOne();
+            this.Mixer.InitGPIO();
+            this.Mixer.InitTelBt();
+            this.Engine.InitMixerEntities();
+            this.Engine.InitDefaults();
+            this.Engine.InitLevels();
+
+            // 6. surfaces
+            this.AddSurface(CreateSurface(s.Family, this.Udp));
+            this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenWSServerCommunication(s.RemoteAddress))));
+            this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenTcpServerCommunication(s.RemoteAddress))));
+            this.AddSurface(new OxygenWebSurface());
+
+            // 7. displays
+            this.DisplayManager = new DisplayManager(this.CreateDisplays());
+            this.Observer.DisplayManager = this.DisplayManager;
+            this.DisplayManager.Initialize(this.Mixer, this.Udp);
+            EnginePopup.ShowPopupWidgetRequest += this.EnginePopup_ShowPopupWidgetRequest;
+            EngineLogger.ShowMessageRequest += this.EngineLogger_ShowMessageRequest;
+            this.Mixer.PerformanceSettings.PerformanceSettingsRefreshChanged += this.DisplayManager.SetRefreshInterval;
+
+            // 8. snapshots and saved settings
+            this.Mixer.Snapshots.SnapshotRootPath = s.SnapshotsFolder;
+            this.Mixer.Snapshots.LoadFaderChannelSnapshots();
+            this.Mixer.Snapshots.LoadEqSnapshots();
+            this.Mixer.Snapshots.LoadCompressorSnapshots();
+            this.LoadSettings();
+            this.Mixer.SystemState.StateSaveRequest += this.SaveSettings;
+            this.Engine.EngineReinitRequest += this.Engine_EngineReinitRequest;
+
+            // 9. web API bridge and Easy server
+            this.PropertyInstance = new MixerPropertyInstance(this.Mixer);
+            this.PropertyInstance.Initialize(s.Product);
+            this.PropertyInstance.InitializeAPI();
+            this.Proxy = new global::OxygenProxy.OxygenProxy(this.Mixer);
+            this.Proxy.WebMenuUpdateRequest += m => this.PropertyInstance.InitializeApiUpdate(m);
+            this.Proxy.WebMenuReinitRequest += m => this.PropertyInstance.InitializeAPI();
+            this.Proxy.Initialize(s.ProxyAddress, this.PropertyInstance);
+            this.Proxy.Start(null);
+
+            if (s.Easy)
+            {
+                this.Easy = new OxygenEasyServerCommunication(this.Observer, this.PropertyInstance);
+                this.Easy.Start(null);
+            }
+
+            // 10. controllers
+            new DuckingController(this.Mixer.DuckingSettings).Initialize(this.Mixer);
+            this.Mixer.SystemState.DiagnosticsController.Initialize();
+            new CPULoadController(this.Mixer.SystemState.MixerInfo);
+            if (s.TimeSync)
+            {
+                this.Mixer.DateTimeSettings.Synchronizer.SystemTimeSet += this.Synchronizer_SystemTimeSet;
+                this.Mixer.DateTimeSettings.Synchronizer.StartSync();
+            }
+        }
+
+        #endregion
+
+        #region wiring
+
+        private static AbstractTaltavioDSPEngine CreateEngine(string family, OxygenUpdCommunication udp)
+        {
+            switch (family)
+            {
+                case ProgramSettings.Family3000D:
+                    return new TaltavioDSPEngine3000D(udp);
+                case ProgramSettings.Family3000plus:
+                    return new TaltavioDSPEngine3500D(udp);
+                default:
+                    return new TaltavioDSPEngine1000D(udp);
+            }
+        }
+
+        private static AbstractOxygenSurface CreateSurface(string family, OxygenUpdCommunication udp)
+        {
+            switch (family)
+            {
+                case ProgramSettings.Family3000D:
+                    return new Oxygen3000DSurface(udp);
+                case ProgramSettings.Family3000plus:
+                    return new Oxygen3000plusSurface(udp);
+                default:
+                    return new Oxygen1000DSurface(udp);
+            }
+        }
+
+        /// <summary>
+        /// 1000D/2000D show the menu on the HDMI output (swapped with the home screen); the others have
+        /// the menu on the surface LCD and the home screen on HDMI
+        /// </summary>
+        private List<IDisplay> CreateDisplays()
+        {
+            ProgramSettings s = this.settings;
+            string lcdIp = s.LcdRenderer.Address.ToString(), hdmiIp = s.HdmiRenderer.Address.ToString();
+
+            if (s.Family == ProgramSettings.Family1000D || s.Family == ProgramSettings.Family2000D)
+            {
+                return new List<IDisplay>()
+                {
+                    new Display(hdmiIp, s.HdmiRenderer.Port, s.TemplatesFolder, DisplayOutput.hdmi_out, true),
+                    new MenuDisplayHDMI(hdmiIp, s.HdmiRenderer.Port, s.TemplatesFolder, DisplayOutput.hdmi_out, false)
+                };
+            }
+
+            return new List<IDisplay>()
+            {
+                new MenuDisplay(lcdIp, s.LcdRenderer.Port, s.TemplatesFolder, DisplayOutput.surface_lcd, true),
+                new Display(hdmiIp, s.HdmiRenderer.Port, s.TemplatesFolder, DisplayOutput.hdmi_out, true)
+            };
+        }
+
+        /// <summary>
+        /// The mixer reads the engine's buses by guid (PGM, PFL...), N-1 buses by name
+        /// </summary>
+        private void CopyBuses()
+        {
+            foreach (Bus bus in this.Engine.AvailableBuses)
+                this.Mixer.Buses[bus.Guid] = bus;
+            foreach (BusNMinusOne bus in this.Engine.AvailableBusesNMinusOne)
+                this.Mixer.BusesNMinusOne[bus.Name] = bus;
+            this.Mixer.AvailableBusesSingleSelection.AddRange(this.Engine.AvailableBusesSingleSelection);
+            this.Mixer.Rec1 = this.Engine.BusRec1;
+            this.Mixer.Rec2 = this.Engine.BusRec2;
+        }
+
+        private T StartServer<T>(T server) where T : AbstractOxygenCommunication
+        {
+            server.Start();
+            return server;
+        }
+
+        private void AddSurface(AbstractOxygenSurface surface)
+        {
+            this.Surfaces.Add(surface);
+            SurfaceManager.Instance.Add(surface);
+            surface.SetColorSettings(this.Mixer.ColorSettings);
+            surface.Initialize(this.Observer);
+        }
+
+        #endregion
+
+        #region settings
+
+        private string SettingsFile
+        {
+            get { return Path.Combine(this.settings.SettingsFolder, SettingsFileName); }
+        }
+
+        /// <summary>
+        /// Apply the saved mixer settings; without a file the engine's defaults stay
+        /// </summary>
+        private void LoadSettings()
+        {
+            if (File.Exists(this.SettingsFile))
+            {
+                Mixer saved = null;
+                AbstractEngine.Deserializing = true;
+                SurfaceManager.Instance.Deserializing = true;
+                try
+                {
+                    saved = JsonConvert.DeserializeObject<Mixer>(File.ReadAllText(this.SettingsFile), JsonSettings);
+                }
+                catch (Exception ex)
+                {
+                    EngineLogger.AddLog(ENUM_LogType.LOG_ERROR, "Cannot read the settings " + this.SettingsFile + ": " + ex.Message);
+                }
+                finally
+                {
+                    AbstractEngine.Deserializing = false;
+                    SurfaceManager.Instance.Deserializing = false;
+                }
+
+                this.Mixer.LoadSettings(saved);
+                if (saved != null)
+                    saved.Dispose();
+            }
+
+            foreach (AbstractOxygenSurface surface in this.Surfaces)
+                this.Observer.FullSurfaceRefresh(surface);
+        }
+
+        public void SaveSettings()
+        {
+            lock (this.saveLock)
+            {
+                this.Mixer.PrepareForSerialize();
+                string json = JsonConvert.SerializeObject(this.Mixer, Formatting.Indented, JsonSettings);
+                File.WriteAllText(this.SettingsFile + ".tmp", json);
+                if (File.Exists(this.SettingsFile))
+                    File.Delete(this.SettingsFile);
+                File.Move(this.SettingsFile + ".tmp", this.SettingsFile);
+            }
+        }
+
+        #endregion
+
+        #region event handlers
+
+        private void EnginePopup_ShowPopupWidgetRequest(string label, RangeValue gain, RangeValue preamp, int timeoutMsec)
+        {
+            IDisplay display = this.DisplayManager.GetPopupDisplay();
+            if (display != null)
+                display.ShowKnob(label, gain, preamp, timeoutMsec);
+        }
+
+        private void EngineLogger_ShowMessageRequest(MessageBoxType messageType, string message, int timeoutMsec)
+        {
+            IDisplay display = this.DisplayManager.GetPopupDisplay();
+            if (display != null)
+                display.ShowMessage(messageType, message, timeoutMsec);
+        }
+
+        /// <summary>
+        /// The bridge restarted: send it the whole mixer state again
+        /// </summary>
+        private void Engine_EngineReinitRequest(object sender, EventArgs e)
+        {
+            this.SaveSettings();
+            this.LoadSettings();
+        }
+
+        private void Synchronizer_SystemTimeSet()
+        {
+            IOxygenEngine engine = this.Engine as IOxygenEngine;
+            if (engine != null)
+                engine.SetDateTimeValue(DateTime.Now);
+        }
+
+        #endregion
+
+        public void Dispose()
+        {
+            EnginePopup.ShowPopupWidgetRequest -= this.EnginePopup_ShowPopupWidgetRequest;
+            EngineLogger.ShowMessageRequest -= this.EngineLogger_ShowMessageRequest;
+
+            this.SaveSettings();
+
+            if (this.Easy != null)
+                this.Easy.Dispose();
+            this.Proxy.Dispose();
+            this.PropertyInstance.Dispose();
+            this.DisplayManager.Dispose();
+            foreach (AbstractOxygenSurface surface in this.Surfaces)
+            {
+                SurfaceManager.Instance.Remove(surface);
+                surface.Dispose();
+            }
+            this.Engine.Dispose();
+            this.Observer.Dispose();
+            this.Mixer.Dispose();
+            this.Udp.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Settings of the start: lines "key = value" in a plain file, then "key=value" arguments
+    /// </summary>
+    public class ProgramSettings
+    {
+        public const string Family1000D = "1000D";
+        public const string Family2000D = "2000D";
+        public const string Family3000D = "3000D";
+        public const string Family3000plus = "3000+";
+
+        public ProgramSettings()
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            this.Family = Family1000D;
+            this.Bridge = new IPEndPoint(IPAddress.Loopback, 30000);
+            this.Local = new IPEndPoint(IPAddress.Loopback, 30001);
+            this.LcdRenderer = new IPEndPoint(IPAddress.Loopback, 30002);
+            this.HdmiRenderer = new IPEndPoint(IPAddress.Loopback, 30003);
+            this.ProxyAddress = IPAddress.Loopback.ToString();
+            this.RemoteAddress = IPAddress.Loopback;
+            this.Easy = true;
+            this.QmlGui = true;
+            this.SettingsFolder = Path.Combine(root, "settings");
+            this.SnapshotsFolder = Path.Combine(root, "snapshots");
+            this.TemplatesFolder = Path.Combine(root, "templates");
+            this.TempFolder = Path.Combine(root, "tmp");
+        }
+
+        public string Family { get; set; }
+
+        /// <summary>
+        /// Fader channels; 0 takes the family's count
+        /// </summary>
+        public int ChannelCount { get; set; }
+
+        public IPEndPoint Bridge { get; set; }
+
+        public IPEndPoint Local { get; set; }
+
+        public IPEndPoint LcdRenderer { get; set; }
+
+        public IPEndPoint HdmiRenderer { get; set; }
+
+        public string ProxyAddress { get; set; }
+
+        public IPAddress RemoteAddress { get; set; }
+
+        public bool Easy { get; set; }
+
+        public bool TimeSync { get; set; }
+
+        public bool QmlGui { get; set; }
+
+        public string SettingsFolder { get; set; }
+
+        public string SnapshotsFolder { get; set; }
+
+        public string TemplatesFolder { get; set; }
+
+        public string TempFolder { get; set; }
+
+        public Product Product
+        {
+            get
+            {
+                switch (this.Family)
+                {
+                    case Family2000D: return Product.Dante_Model;
+                    case Family3000D: return Product.Bridge_DigitalAES;
+                    case Family3000plus: return Product.o3kplusXLR;
+                    default: return Product.Bridge_AES3_Dante8x8;
+                }
+            }
+        }
+
+        public int Channels
+        {
+            get
+            {
+                if (this.ChannelCount > 0)
+                    return this.ChannelCount;
+
+                switch (this.Family)
+                {
+                    case Family2000D: return 12;
+                    case Family3000D: return 10;
+                    case Family3000plus: return 16;
+                    default: return 6;
+                }
+            }
+        }
+
+        public static ProgramSettings Read(string file, string[] args)
+        {
+            List<string> lines = File.Exists(file) ? File.ReadAllLines(file).ToList() : new List<string>();
+            lines.AddRange(args ?? new string[0]);
+
+            ProgramSettings s = new ProgramSettings();
+            foreach (string line in lines)
+            {
+                string text = line.Trim();
+                int eq = text.IndexOf('=');
+                if (text.StartsWith("#") || eq <= 0)
+                    continue;
+
+                s.Set(text.Substring(0, eq).Trim().ToLowerInvariant(), text.Substring(eq + 1).Trim());
+            }
+            return s;
+        }
+
+        private void Set(string key, string value)
+        {
+            switch (key)
+            {
+                case "product": this.Family = value.ToUpperInvariant(); break;
+                case "channels": this.ChannelCount = int.Parse(value); break;
+                case "bridge": this.Bridge = ParseEndPoint(value); break;
+                case "local": this.Local = ParseEndPoint(value); break;
+                case "lcd": this.LcdRenderer = ParseEndPoint(value); break;
+                case "hdmi": this.HdmiRenderer = ParseEndPoint(value); break;
+                case "proxy": this.ProxyAddress = IPAddress.Parse(value).ToString(); break;
+                case "remote": this.RemoteAddress = IPAddress.Parse(value); break;
+                case "easy": this.Easy = bool.Parse(value); break;
+                case "timesync": this.TimeSync = bool.Parse(value); break;
+                case "qml": this.QmlGui = bool.Parse(value); break;
+                case "settings": this.SettingsFolder = Path.GetFullPath(value); break;
+                case "snapshots": this.SnapshotsFolder = Path.GetFullPath(value); break;
+                case "templates": this.TemplatesFolder = Path.GetFullPath(value); break;
+                case "temp": this.TempFolder = Path.GetFullPath(value); break;
+                default: throw new ArgumentException("Unknown setting " + key);
+            }
+        }
+
+        private static IPEndPoint ParseEndPoint(string value)
+        {
+            int colon = value.LastIndexOf(':');
+            return new IPEndPoint(IPAddress.Parse(value.Substring(0, colon)), int.Parse(value.Substring(colon + 1)));
+        }
+    }
+}
