@@ -1,0 +1,65 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Newtonsoft.Json;
+using OxygenProxy;
+using OxygenUpdater;
+using Xunit;
+
+namespace Oxygen.Tests.Proxy
+{
+    /// <summary>
+    /// The proxy listens on 25003 and answers to 25002 (its fixed ports), both on loopback here.
+    /// </summary>
+    [Collection("Proxy UDP 25002-25003")]
+    public class ProxyUdpTests
+    {
+        [Fact]
+        public void WebApiSetsAndGetsAMixerPropertyAndHearsOfTheChange()
+        {
+            TestMixer mixer = new TestMixer();
+            using (UdpClient webApi = new UdpClient(new IPEndPoint(IPAddress.Loopback, 25002)))
+            {
+                webApi.Client.ReceiveTimeout = 5000;
+                global::OxygenProxy.OxygenProxy proxy = new global::OxygenProxy.OxygenProxy(mixer);
+                try
+                {
+                    proxy.Initialize("127.0.0.1", new TestPropertyInstance(mixer, Product.o3kplusXLR));
+                    proxy.Start(null);
+
+                    Send(webApi, ProxyCommand.Set, "set-1", -6.5);
+                    ProxyMessage changed = Receive(webApi);
+                    Assert.Equal(-6.5, mixer.FaderChannels[1].Gain);
+                    Assert.Equal(".FaderChannels.1.Gain", changed.Body.Single().Command);
+                    Assert.Equal(-6.5, Convert.ToDouble(changed.Body.Single().Value));
+
+                    Send(webApi, ProxyCommand.Get, "get-1", null);
+                    ProxyMessage reply = Receive(webApi);
+                    Assert.Equal("get-1", reply.Id);
+                    Assert.Equal(-6.5, Convert.ToDouble(reply.Body.Single().Value));
+                }
+                finally
+                {
+                    proxy.Dispose();
+                }
+            }
+        }
+
+        private static void Send(UdpClient webApi, ProxyCommand command, string id, object value)
+        {
+            ProxyMessage message = new ProxyMessage(id, command);
+            message.Body.Add(new ProxyBody(".FaderChannels.1.Gain", value));
+            byte[] data = Encoding.Unicode.GetBytes(JsonConvert.SerializeObject(message));
+            webApi.Send(data, data.Length, new IPEndPoint(IPAddress.Loopback, 25003));
+        }
+
+        private static ProxyMessage Receive(UdpClient webApi)
+        {
+            IPEndPoint from = null;
+            byte[] data = webApi.Receive(ref from);
+            return JsonConvert.DeserializeObject<ProxyMessage>(Encoding.Unicode.GetString(data));
+        }
+    }
+}
