@@ -17,6 +17,8 @@ namespace Oxygen.Tests.Proxy
 
         [TypeConverter(typeof(TestGainConverter))]
         public double Gain { get; set; }
+
+        public TestMixer Owner { get; set; }
     }
 
     public class TestMixer
@@ -27,6 +29,20 @@ namespace Oxygen.Tests.Proxy
             { 1, new TestChannel { DisplayName = "CH 1" } },
             { 2, new TestChannel { DisplayName = "CH 2" } }
         };
+
+        public TestMixer()
+        {
+            foreach (TestChannel channel in this.FaderChannels.Values)
+                channel.Owner = this;
+        }
+
+        /// <summary>
+        /// The same channels again, as the engine lists its microphones apart from its sources.
+        /// </summary>
+        public List<TestChannel> FirstChannels
+        {
+            get { return new List<TestChannel> { this.FaderChannels[1] }; }
+        }
 
         [OxygenIgnore(Product.o1k)]
         public int NotOn1000 { get; set; }

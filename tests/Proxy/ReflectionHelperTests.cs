@@ -40,6 +40,8 @@ namespace Oxygen.Tests.Proxy
             Dictionary<string, MixerPropertyInfo> big = ReflectionHelper.GetProperties(Product.o3kplusXLR, mixer);
             MixerPropertyInfo gain = big[".FaderChannels.1.Gain"];
             Assert.Same(mixer.FaderChannels[1], gain.Instance);
+            Assert.Same(mixer.FaderChannels[1], big[".FirstChannels.0.Gain"].Instance);
+            Assert.DoesNotContain(big.Keys, k => k.Contains(".Owner."));
             Assert.True(big.ContainsKey(".NotOn1000"));
             Assert.DoesNotContain(big.Keys, k => k.StartsWith(".Hidden"));
 

@@ -100,7 +100,7 @@ namespace OxygenProxy.Common
 
             Dictionary<string, MixerPropertyInfo> result = new Dictionary<string, MixerPropertyInfo>();
             HashSet<object> visited = new HashSet<object>(new ReferenceComparer()) { obj };
-            CollectProperties(product, obj, fullPath ?? string.Empty, result, visited, new List<object>() { obj });
+            CollectProperties(product, obj, fullPath ?? string.Empty, result, visited, new List<object>() { obj }, true);
             return result;
         }
 
@@ -198,7 +198,12 @@ namespace OxygenProxy.Common
 
         #region Private methods
 
-        private static void CollectProperties(Product product, object obj, string path, Dictionary<string, MixerPropertyInfo> result, HashSet<object> visited, List<object> ancestors)
+        /// <summary>
+        /// Each object is walked fully once, where it is first met. An item of a collection met again (the same
+        /// source in Sources and in SourcesMicrophone) gets its keys under that collection too, but what lies
+        /// below it is walked only where it was not walked before, so shared objects cannot multiply the walk.
+        /// </summary>
+        private static void CollectProperties(Product product, object obj, string path, Dictionary<string, MixerPropertyInfo> result, HashSet<object> visited, List<object> ancestors, bool firstVisit)
         {
             foreach (PropertyInfo pi in GetApiProperties(obj.GetType(), product))
             {
@@ -220,19 +225,23 @@ namespace OxygenProxy.Common
                         if (!IsModelObject(item.Value) || ancestors.Contains(item.Value))
                             continue;
 
-                        visited.Add(item.Value);
-                        ancestors.Add(item.Value);
-                        CollectProperties(product, item.Value, key + PathSeparator + item.Key, result, visited, ancestors);
-                        ancestors.RemoveAt(ancestors.Count - 1);
+                        bool itemFirstVisit = visited.Add(item.Value);
+                        if (itemFirstVisit || firstVisit)
+                            CollectChildProperties(product, item.Value, key + PathSeparator + item.Key, result, visited, ancestors, itemFirstVisit);
                     }
                 }
                 else if (IsModelObject(value) && visited.Add(value))
                 {
-                    ancestors.Add(value);
-                    CollectProperties(product, value, key, result, visited, ancestors);
-                    ancestors.RemoveAt(ancestors.Count - 1);
+                    CollectChildProperties(product, value, key, result, visited, ancestors, true);
                 }
             }
+        }
+
+        private static void CollectChildProperties(Product product, object obj, string path, Dictionary<string, MixerPropertyInfo> result, HashSet<object> visited, List<object> ancestors, bool firstVisit)
+        {
+            ancestors.Add(obj);
+            CollectProperties(product, obj, path, result, visited, ancestors, firstVisit);
+            ancestors.RemoveAt(ancestors.Count - 1);
         }
 
         private static void AddNodes(Node parent, object entity, string fullPath, Product product, List<object> ancestors)
