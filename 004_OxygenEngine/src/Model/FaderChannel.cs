@@ -58,7 +58,7 @@ namespace OxygenEngine.Model
         private bool snapshotPending;
         private Source snapshotSourceA;
         private Source snapshotSourceB;
-        private bool chBSnapshot;
+        private bool? chBSnapshot;
         private Dictionary<Bus, bool> snapshotBuses = new Dictionary<Bus, bool>();
 
         #endregion
@@ -300,7 +300,7 @@ namespace OxygenEngine.Model
         [Browsable(false)]
         public bool ChBSnapshot
         {
-            get { return this.chBSnapshot; }
+            get { return this.chBSnapshot ?? this.chB; }
             set
             {
                 this.chBSnapshot = value;
@@ -589,13 +589,15 @@ namespace OxygenEngine.Model
                 this.SelectedSourceA = this.snapshotSourceA;
             if (this.snapshotSourceB != null)
                 this.SelectedSourceB = this.snapshotSourceB;
-            this.ChB = this.chBSnapshot;
+            if (this.chBSnapshot.HasValue)
+                this.ChB = this.chBSnapshot.Value;
 
             foreach (KeyValuePair<Bus, bool> kv in this.snapshotBuses.ToList())
                 this.SetBusEnable(kv.Key, kv.Value, false);
 
             this.snapshotSourceA = null;
             this.snapshotSourceB = null;
+            this.chBSnapshot = null;
             this.snapshotBuses.Clear();
         }
 
