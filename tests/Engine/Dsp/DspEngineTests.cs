@@ -84,9 +84,9 @@ namespace Oxygen.Tests.Engine.Dsp
                 engine.OffsetManager.SourceGainOffsets.TryGetValue(mic1, out offset);
                 engine.SetSourceGain(mic1, -5, false);
                 int expected = (int)((-5 + offset) * 1000);
-                WirePacket gain = peer.WaitFor(p => p.Command == Write && p.Category == AudioInput && p.Function == gainFunction && p.Subfunction == gainNode && p.Type == 0x07);
+                WirePacket gain = peer.WaitFor(p => p.Command == Write && p.Category == AudioInput && p.Function == gainFunction && p.Subfunction == gainNode
+                    && p.Type == 0x07 && p.Data.Count == 1 && p.Data[0] == expected);
                 Assert.NotNull(gain);
-                Assert.Equal(new List<int> { expected }, gain.Data);
 
                 Assert.True(WaitUntil(() => observer.PostGainLevelsL.ContainsKey(mic1)), "no vu meter level");
                 Assert.Equal(-(mic1.VuMeterPostGain.EngineIdL + 1), observer.PostGainLevelsL[mic1]);
