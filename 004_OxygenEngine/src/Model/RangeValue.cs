@@ -89,6 +89,9 @@ namespace OxygenEngine.Model
             return rv;
         }
 
+        /// <summary>
+        /// Copy of this range as another range kind
+        /// </summary>
         public T Clone<T>() where T : RangeValue, new()
         {
             T rv = new T();
