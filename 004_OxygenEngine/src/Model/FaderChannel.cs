@@ -52,6 +52,7 @@ namespace OxygenEngine.Model
         private bool chB;
         private bool start;
         private bool isPrivate;
+        private bool activeSourceF1;
         private double gain = EngineHelper.MutedBLevel;
         private List<string> enabledBuses_guids = new List<string>();
 
@@ -242,6 +243,24 @@ namespace OxygenEngine.Model
 
                 this.isPrivate = value;
                 this.RefreshState(null);
+            }
+        }
+
+        /// <summary>
+        /// True while the F1 button of the active source is lit
+        /// </summary>
+        [JsonIgnore]
+        [Browsable(false)]
+        public bool ActiveSourceF1
+        {
+            get { return this.activeSourceF1; }
+            private set
+            {
+                if (this.activeSourceF1 == value)
+                    return;
+
+                this.activeSourceF1 = value;
+                NotifyPropertyChanged();
             }
         }
 
@@ -490,6 +509,7 @@ namespace OxygenEngine.Model
                 old.OnStartToggleRequestReceived -= this.ActiveSource_OnStartToggleRequestReceived;
                 old.ButtonColorEdit -= this.ActiveSource_ButtonColorEdit;
                 old.FaderColorEdit -= this.ActiveSource_FaderColorEdit;
+                old.FButtonStatusChange -= this.ActiveSource_FButtonStatusChange;
                 if (old != this.ActiveSource)
                     this.ActiveSourceRemoved?.Invoke(this, old);
             }
@@ -501,7 +521,10 @@ namespace OxygenEngine.Model
                 src.OnStartToggleRequestReceived += this.ActiveSource_OnStartToggleRequestReceived;
                 src.ButtonColorEdit += this.ActiveSource_ButtonColorEdit;
                 src.FaderColorEdit += this.ActiveSource_FaderColorEdit;
+                src.FButtonStatusChange += this.ActiveSource_FButtonStatusChange;
             }
+
+            this.ActiveSourceF1 = false;
 
             this.SendAllBusGains();
             this.SourceRefresh?.Invoke(this);
@@ -515,6 +538,12 @@ namespace OxygenEngine.Model
         private void ActiveSource_OnStartToggleRequestReceived()
         {
             this.Start = !this.start;
+        }
+
+        private void ActiveSource_FButtonStatusChange(int buttonIndex, ButtonLedState state, FModesButton buttonMode)
+        {
+            if (buttonIndex == 1)
+                this.ActiveSourceF1 = state != ButtonLedState.off;
         }
 
         private void ActiveSource_ButtonColorEdit()

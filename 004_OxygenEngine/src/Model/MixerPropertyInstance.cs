@@ -17,7 +17,7 @@ namespace OxygenEngine.Model
 {
     public class MixerPropertyInstance : IMixerPropertyInstance, IDisposable
     {
-        private Product product = null;
+        private Product product;
         private Mixer mixer = null;
         private Dictionary<string, MixerPropertyInfo> propsMixer = null;
         private PropertyCommands pCommands = null;

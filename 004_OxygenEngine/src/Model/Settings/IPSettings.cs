@@ -46,6 +46,12 @@ namespace OxygenEngine.Model.Settings
         public string DNS { get; set; } = string.Empty;
 
         /// <summary>
+        /// MAC address of the mixer's network interface
+        /// </summary>
+        [Browsable(false)]
+        public string MAC_applied { get; set; } = string.Empty;
+
+        /// <summary>
         /// True when a changed configuration waits for a network restart
         /// </summary>
         [Browsable(false)]
