@@ -21,6 +21,7 @@ namespace OxygenEngine.Model.Settings
         #region delegates and events
 
         public delegate void SystemStateRequestDelegate();
+        public delegate bool SystemStateQueryDelegate();
         public delegate void FileSaveRequestDelegate(string filePath);
         public delegate void InstallUpdateRequestDelegate(bool fromUsb);
         public delegate void ConfigSaveDelegate(ConfigSaveLocation location, string name);
@@ -29,7 +30,7 @@ namespace OxygenEngine.Model.Settings
 
         public event FileSaveRequestDelegate FileSaveRequest;
         public event SystemStateRequestDelegate UpdateCheckRequest;
-        public event SystemStateRequestDelegate LocalUpdateCheckRequest;
+        public event SystemStateQueryDelegate LocalUpdateCheckRequest;
         public event SystemStateRequestDelegate DownloadRequest;
         public event SystemStateRequestDelegate DownloadCancel;
         public event InstallUpdateRequestDelegate InstallUpdateRequest;
@@ -126,9 +127,12 @@ namespace OxygenEngine.Model.Settings
             this.UpdateCheckRequest?.Invoke();
         }
 
-        public void FireLocalUpdateCheckRequest()
+        /// <summary>
+        /// Look for an update on the local (USB) media; true when one is found
+        /// </summary>
+        public bool FireLocalUpdateCheckRequest()
         {
-            this.LocalUpdateCheckRequest?.Invoke();
+            return this.LocalUpdateCheckRequest != null && this.LocalUpdateCheckRequest();
         }
 
         public void FireDownloadRequestEvent()
