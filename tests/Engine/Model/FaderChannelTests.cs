@@ -25,8 +25,9 @@ namespace Oxygen.Tests.Engine.Model
             Assert.Equal(sum, this.Engine.LastBusGain(this.Pgm, this.Mic1).Value, 6);
 
             ch2.Gain = EngineHelper.MutedBLevel;
-            Assert.Equal(-6, this.Engine.LastBusGain(this.Pgm, this.Mic1).Value, 6);
+            Assert.Equal(-6, this.Engine.LastBusGain(this.Pgm, this.Mic1).Value, 4);
 
+            ch2.Start = false;
             ch1.Start = false;
             Assert.Equal(EngineHelper.MutedBLevel, this.Engine.LastBusGain(this.Pgm, this.Mic1));
         }

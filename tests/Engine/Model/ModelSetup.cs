@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Buses;
 using OxygenEngine.Model.Sources;
@@ -34,10 +35,12 @@ namespace Oxygen.Tests.Engine.Model
         public BusSingleSelection TalkBack { get; } = new BusSingleSelection("TB");
         public BusMonitoringControlRoomSpk CrSpeaker { get; } = new BusMonitoringControlRoomSpk("SPK CRM");
         public BusMonitoringControlRoomHdp CrHeadPhones { get; } = new BusMonitoringControlRoomHdp("HDP CRM");
+        public string SnapshotFolder { get; } = Path.Combine(Path.GetTempPath(), "snapshots-" + Guid.NewGuid().ToString("N"));
 
         public ModelSetup()
         {
             this.Engine.UsePflBus(this.Pfl);
+            this.Mixer.Snapshots.SnapshotRootPath = this.SnapshotFolder;
             this.Mixer.UpdateSources(new List<Source> { this.Empty, this.Mic1, this.Mic2 });
             foreach (BusSimple bus in new[] { this.Pgm, this.Sub, this.Pfl })
                 this.Mixer.Buses.Add(bus.Guid, bus);
@@ -68,6 +71,8 @@ namespace Oxygen.Tests.Engine.Model
         public void Dispose()
         {
             this.Mixer.Dispose();
+            if (Directory.Exists(this.SnapshotFolder))
+                Directory.Delete(this.SnapshotFolder, true);
         }
     }
 }

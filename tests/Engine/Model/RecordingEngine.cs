@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using OxygenEngine;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Outputs;
 using OxygenEngine.Model.Settings;

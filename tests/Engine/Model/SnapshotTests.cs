@@ -28,8 +28,11 @@ namespace Oxygen.Tests.Engine.Model
         }
 
         [Fact]
-        public void LoadedSnapshotRestoresSourcesBusesAndSwitch()
+        public void SnapshotReadBackFromItsFileRestoresSourcesBusesAndSwitch()
         {
+            this.Mixer.Snapshots.FaderChannelSnapShots[1].Clear();
+            this.Mixer.Snapshots.LoadFaderChannelSnapshots();
+
             this.Mixer.LoadSnapshotFaderChannels(1, true, this.Mixer);
 
             FaderChannel ch = this.Channel(1);
