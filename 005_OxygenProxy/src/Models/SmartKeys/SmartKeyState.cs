@@ -7,7 +7,7 @@ namespace OxygenProxy.Models.SmartKeys
     {
         not_set,
         off,
-        Off = off,
+        Off,
         ActivePulse,
         ActiveContinuous,
         Error
