@@ -11,6 +11,14 @@ using Xunit;
 namespace Oxygen.Tests.Proxy
 {
     /// <summary>
+    /// Runs alone, after the parallel tests, since other tests use the proxy's fixed ports too.
+    /// </summary>
+    [CollectionDefinition("Proxy UDP 25002-25003", DisableParallelization = true)]
+    public class ProxyUdpCollection
+    {
+    }
+
+    /// <summary>
     /// The proxy listens on 25003 and answers to 25002 (its fixed ports), both on loopback here.
     /// </summary>
     [Collection("Proxy UDP 25002-25003")]
