@@ -969,7 +969,7 @@ namespace OxygenEngine.Plugins.Surface
         #endregion
 
         #region SendPacket
-        private void SendPacket(OxygenPacket packet)
+        protected void SendPacket(OxygenPacket packet)
         {
             this.SendPacket(packet, false);
         }

@@ -523,9 +523,9 @@ namespace OxygenEngine.Plugins.Surface
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.button_ext2)
                         (this.observer as IMonitoringSurfaceObserver).ButtonMonitoringCrmExt2Press();
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.enc_spk_press)
-                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringCrmSpkGainPress();
+                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringCrmSpkGainPress(false);
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.enc_hdp_press)
-                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringCrmHdpGainPress();
+                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringCrmHdpGainPress(false);
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.button_sel)
                         (this.observer as IMonitoringSurfaceObserver).ButtonMonitoringCrmSpkPress();
                 }
@@ -549,9 +549,9 @@ namespace OxygenEngine.Plugins.Surface
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.button_ext2)
                         (this.observer as IMonitoringSurfaceObserver).ButtonMonitoringStExt2Press();
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.enc_spk_press)
-                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringStSpkGainPress();
+                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringStSpkGainPress(false);
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.enc_hdp_press)
-                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringStHdpGainPress();
+                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringStHdpGainPress(false);
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.button_sel)
                         (this.observer as IMonitoringSurfaceObserver).ButtonMonitoringStSpkPress();
                     else if (packetFunction == 19)
