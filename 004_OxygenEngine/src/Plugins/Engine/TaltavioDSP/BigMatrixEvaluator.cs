@@ -304,7 +304,7 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
                 if (source is Source)
                     busSelectionChanged = true;
 
-                foreach (var virtualBusInput in virtualBus.GainValues)
+                foreach (var virtualBusInput in virtualBus.GainValues.ToList())
                 {
                     if ((object)virtualBusInput.Key == (object)bus)
                         continue;
