@@ -1,87 +1,133 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using OxygenEngine;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Settings;
 using OxygenEngine.Plugins;
+using OxygenEngine.Plugins.Communication;
 using OxygenEngine.Plugins.Display;
 using OxygenEngine.Plugins.Display.DisplayPages;
 using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages;
 using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.LightAndDisplay;
+using OxygenEngine.Plugins.Engine.TaltavioDSP;
+using OxygenUpdater;
 using Xunit;
 
 namespace Oxygen.Tests.Engine.Display
 {
     /// <summary>
-    /// The menu display driven as the surface drives it (knob turns and presses, home button),
-    /// sending its pages to a renderer socket on the loopback.
+    /// The menu display wired as the engine start wires it (1000D engine, mixer, surface observer, display manager)
+    /// and driven through the surface observer as the surface drives it: home button, knob turns and presses.
+    /// The renderer is a socket on the loopback.
     /// </summary>
+    [Collection("Engine")]
     public class MenuDisplayTests : IDisposable
     {
+        private const int Channels = 6;
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "menu-display-" + Guid.NewGuid().ToString("N"));
         private readonly UdpClient renderer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-        private readonly Mixer mixer = new Mixer();
-        private readonly MenuDisplay display;
+        private readonly UdpClient bridge = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        private readonly OxygenUpdCommunication udp;
+        private readonly TaltavioDSPEngine1000D engine;
+        private readonly Mixer mixer;
+        private readonly SurfaceObserver observer;
+        private readonly MenuDisplay menu;
 
         public MenuDisplayTests()
         {
+            Directory.CreateDirectory(this.folder);
+            SystemHelper.MixerVersion.Product = Product.Bridge_AES3_Dante8x8;
+            SystemHelper.MixerVersion.ChannelCount = Channels;
             SystemHelper.QmlGUI = true;
+            SystemHelper.AdditionalFoldersRootPath = this.folder;
+
+            this.udp = new OxygenUpdCommunication((IPEndPoint)this.bridge.Client.LocalEndPoint, new IPEndPoint(IPAddress.Loopback, FreeUdpPort()));
+            this.udp.Start();
+            this.engine = new TaltavioDSPEngine1000D(this.udp);
+            this.mixer = new Mixer();
+            this.observer = new SurfaceObserver(this.mixer);
+            this.engine.Initialize(48000, Channels, this.observer, new EngineSettings());
+            foreach (Bus bus in this.engine.AvailableBuses)
+                this.mixer.Buses[bus.Guid] = bus;
+            foreach (BusNMinusOne bus in this.engine.AvailableBusesNMinusOne)
+                this.mixer.BusesNMinusOne[bus.Name] = bus;
+            for (int i = 1; i <= Channels; i++)
+                this.mixer.AddFaderChannel(i, false);
+            this.mixer.InitMonitoring();
+
             int port = ((IPEndPoint)this.renderer.Client.LocalEndPoint).Port;
-            this.display = new MenuDisplay("127.0.0.1", port, string.Empty, DisplayOutput.local_usb, true);
-            this.display.Initialize(this.mixer);
+            this.menu = new MenuDisplay("127.0.0.1", port, this.folder, DisplayOutput.local_usb, true);
+            this.observer.DisplayManager = new DisplayManager(new List<IDisplay>() { this.menu });
+            this.menu.Initialize(this.mixer);
         }
 
         public void Dispose()
         {
-            this.display.Dispose();
+            this.menu.Dispose();
+            this.engine.Dispose();
+            this.udp.Dispose();
+            this.mixer.Dispose();
             this.renderer.Close();
+            this.bridge.Close();
+            Directory.Delete(this.folder, true);
+        }
+
+        private static int FreeUdpPort()
+        {
+            using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+                return ((IPEndPoint)probe.Client.LocalEndPoint).Port;
         }
 
         private void OpenMainMenu()
         {
-            this.display.NavigateHome();
-            this.display.NavigateHome();
+            this.observer.ButtonMenuHomePress();
+            this.observer.ButtonMenuHomePress();
         }
 
         [Fact]
         public void WheelOnSettingsPageChangesTheModelWhenPressed()
         {
             this.OpenMainMenu();
-            Assert.IsType<MainMenuRootPage>(this.display.CurrentPage);
+            Assert.IsType<MainMenuRootPage>(this.menu.CurrentPage);
 
-            this.display.KnobPress(3);
-            this.display.KnobPress(3);
-            Assert.IsType<AccessCodePage>(this.display.CurrentPage);
+            this.observer.KnobPress(3);
+            this.observer.KnobPress(3);
+            Assert.IsType<AccessCodePage>(this.menu.CurrentPage);
 
-            this.display.KnobRight(4);
+            this.observer.KnobRight(4);
             Assert.Equal(AccessCodeTimeout.min10, this.mixer.AccessCode.TimeoutMinutes);
 
-            this.display.KnobPress(4);
+            this.observer.KnobPress(4);
             Assert.Equal(AccessCodeTimeout.min30, this.mixer.AccessCode.TimeoutMinutes);
 
-            this.display.NavigateBack();
-            Assert.Equal("GENERAL SET.", this.display.CurrentPage.PageName);
+            this.observer.ButtonMenuEscPress();
+            Assert.Equal("GENERAL SET.", this.menu.CurrentPage.PageName);
         }
 
         [Fact]
-        public void KnobConfirmedValueReachesTheModel()
+        public void KnobConfirmedValueReachesTheModelWhileThePressOpensTheSlotPage()
         {
             this.OpenMainMenu();
-            this.display.KnobPress(3);
-            this.display.KnobPress(4);
-            Assert.IsType<LightAndDisplayPage>(this.display.CurrentPage);
+            this.observer.KnobPress(3);
+            this.observer.KnobPress(4);
+            Assert.IsType<LightAndDisplayPage>(this.menu.CurrentPage);
 
             RangeValue dimmer = this.mixer.ColorSettings.VuMeterDimmer;
             double before = this.mixer.ColorSettings.VuMeterDimmerValue;
             double step = dimmer.Step > 0 ? dimmer.Step : 1;
             bool up = before + step <= dimmer.MaxValue;
             if (up)
-                this.display.KnobRight(4);
+                this.observer.KnobRight(4);
             else
-                this.display.KnobLeft(4);
-            Assert.Equal(before, this.mixer.ColorSettings.VuMeterDimmerValue);
-
-            this.display.KnobPress(4);
+                this.observer.KnobLeft(4);
             Assert.Equal(up ? before + step : before - step, this.mixer.ColorSettings.VuMeterDimmerValue, 6);
+
+            this.observer.KnobPress(4);
+            Assert.IsType<LightAndDisplayEnergySavingPage>(this.menu.CurrentPage);
         }
 
         [Fact]
@@ -91,16 +137,16 @@ namespace Oxygen.Tests.Engine.Display
             this.mixer.AccessCode.Enable = true;
 
             this.OpenMainMenu();
-            Assert.IsType<AccessCodeInputPage>(this.display.CurrentPage);
+            Assert.IsType<AccessCodeInputPage>(this.menu.CurrentPage);
 
-            this.display.KnobRight(1);
-            this.display.KnobPress(1);
-            Assert.IsType<AccessCodeInputPage>(this.display.CurrentPage);
+            this.observer.KnobRight(1);
+            this.observer.KnobPress(1);
+            Assert.IsType<AccessCodeInputPage>(this.menu.CurrentPage);
 
-            this.display.KnobRight(2);
-            this.display.KnobRight(2);
-            this.display.KnobPress(2);
-            Assert.IsType<MainMenuRootPage>(this.display.CurrentPage);
+            this.observer.KnobRight(2);
+            this.observer.KnobRight(2);
+            this.observer.KnobPress(2);
+            Assert.IsType<MainMenuRootPage>(this.menu.CurrentPage);
             Assert.False(this.mixer.AccessCode.IsTimeOutElapsed());
         }
     }

@@ -8,8 +8,9 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Controllers
 {
     /// <summary>
     /// Drives a knob widget of a menu page over a RangeValue: each turn moves the value by one step within its range.
-    /// In instantValue mode every turn is handed to the instant delegate and the confirmed delegate follows
-    /// (after ApplyValueDelayMsec without turns); in confirmedValue mode the value is confirmed with the knob's press.
+    /// In confirmedValue mode every turn is handed to the confirmed delegate; in instantValue mode every turn goes to
+    /// the instant delegate and the confirmed delegate follows after ApplyValueDelayMsec without turns.
+    /// The knob's press stays with the page (it may open the slot's page).
     /// </summary>
     public class KnobWidgetController : IWidgetController
     {
@@ -111,24 +112,12 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Controllers
 
         public void SetValue()
         {
-            if (!this.Enabled || this.mode != KnobWidgetMode.confirmedValue)
-                return;
-
-            this.Confirm();
+            this.ConfirmPending();
         }
 
         public void Dispose()
         {
-            bool pending;
-            lock (this.timerLock)
-            {
-                pending = this.applyTimer != null;
-                this.applyTimer?.Dispose();
-                this.applyTimer = null;
-            }
-
-            if (pending)
-                this.Confirm();
+            this.ConfirmPending();
         }
 
         #endregion
@@ -167,11 +156,10 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Controllers
             this.AddValue(update);
             this.SendUpdate(update);
 
-            if (this.mode != KnobWidgetMode.instantValue)
-                return;
+            if (this.mode == KnobWidgetMode.instantValue)
+                this.setInstantValueDelegate?.Invoke(value);
 
-            this.setInstantValueDelegate?.Invoke(value);
-            if (this.ApplyValueDelayMsec <= 0)
+            if (this.mode == KnobWidgetMode.confirmedValue || this.ApplyValueDelayMsec <= 0)
             {
                 this.Confirm();
                 return;
@@ -190,6 +178,20 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Controllers
                     this.Confirm();
                 }, null, this.ApplyValueDelayMsec, Timeout.Infinite);
             }
+        }
+
+        private void ConfirmPending()
+        {
+            bool pending;
+            lock (this.timerLock)
+            {
+                pending = this.applyTimer != null;
+                this.applyTimer?.Dispose();
+                this.applyTimer = null;
+            }
+
+            if (pending)
+                this.Confirm();
         }
 
         private void Confirm()
