@@ -7,6 +7,8 @@
  * and the controllers. It runs until it is stopped (Ctrl+C or end of its standard input).
  */
 using GalvoRo;
+using GalvoRo.Logger;
+using GalvoRo.Logger.implementations.FileLoggers;
 using Newtonsoft.Json;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Controllers;
@@ -116,11 +118,9 @@ namespace OxygenEngine
         private void Run()
         {
             ProgramSettings s = this.settings;
-            foreach (string folder in new[] { s.SettingsFolder, s.SnapshotsFolder, s.TempFolder, s.TemplatesFolder })
+            foreach (string folder in new[] { s.SettingsFolder, s.SnapshotsFolder, s.TemplatesFolder, s.LogsFolder })
                 Directory.CreateDirectory(folder);
-
-            // temp files (API dumps) go to the configured folder
-            Environment.SetEnvironmentVariable("TMPDIR", s.TempFolder);
+            LoggerEngine.Instance.AddAppender(new YearMonthDayLoggerLE() { RootFolder = s.LogsFolder, Application = "OxygenEngine" });
 
             // 1. the product, before anything reads it
             SystemHelper.MixerVersion.Product = s.Product;
@@ -425,7 +425,7 @@ namespace OxygenEngine
             this.SettingsFolder = Path.Combine(root, "settings");
             this.SnapshotsFolder = Path.Combine(root, "snapshots");
             this.TemplatesFolder = Path.Combine(root, "templates");
-            this.TempFolder = Path.Combine(root, "tmp");
+            this.LogsFolder = Path.Combine(root, "logs");
         }
 
         public string Family { get; set; }
@@ -459,7 +459,7 @@ namespace OxygenEngine
 
         public string TemplatesFolder { get; set; }
 
-        public string TempFolder { get; set; }
+        public string LogsFolder { get; set; }
 
         public Product Product
         {
@@ -528,7 +528,7 @@ namespace OxygenEngine
                 case "settings": this.SettingsFolder = Path.GetFullPath(value); break;
                 case "snapshots": this.SnapshotsFolder = Path.GetFullPath(value); break;
                 case "templates": this.TemplatesFolder = Path.GetFullPath(value); break;
-                case "temp": this.TempFolder = Path.GetFullPath(value); break;
+                case "logs": this.LogsFolder = Path.GetFullPath(value); break;
                 default: throw new ArgumentException("Unknown setting " + key);
             }
         }

@@ -36,6 +36,7 @@ namespace MixerInterface
         private readonly UdpClient bridge;
         private readonly IPEndPoint engine;
         private readonly object sendLock = new object();
+        private readonly Dictionary<string, string> lastPrinted = new Dictionary<string, string>();
         private bool menuOnHdmi;
 
         #endregion
@@ -118,9 +119,24 @@ namespace MixerInterface
                     if (this.verbose)
                         Console.WriteLine("ENGINE> " + packet + "  [answered]");
                 }
-                else
+                else if (this.IsNew(packet))
                     Console.WriteLine("ENGINE> " + Describe(packet));
             }
+        }
+
+        /// <summary>
+        /// A packet is printed when it differs from the last one of its kind (the engine repeats its writes)
+        /// </summary>
+        private bool IsNew(OxygenPacket p)
+        {
+            string key = string.Join(",", p.Command, p.Category, p.Index, p.Function, p.Subfunction, p.PacketType);
+            string data = string.Join(",", p.Data);
+            string last;
+            if (!this.verbose && this.lastPrinted.TryGetValue(key, out last) && last == data)
+                return false;
+
+            this.lastPrinted[key] = data;
+            return true;
         }
 
         /// <summary>
@@ -140,6 +156,8 @@ namespace MixerInterface
                 data = Enumerable.Repeat(-60000, 200).ToList();
             else if (p.Category == OxygenProtocolCategory.multi_data && p.Function == (short)OxygenProtocolMultiFunction.special && p.PacketType == OxygenProtocolType.special_values)
                 data = Enumerable.Repeat(0, 40).ToList();
+            else if (p.Category == OxygenProtocolCategory.hardware && p.Function == 3)
+                data = new List<int>() { 0 };
 
             if (data == null)
                 return null;
@@ -197,6 +215,8 @@ namespace MixerInterface
         private static string Describe(OxygenPacket p)
         {
             string text = p.ToString();
+            if (text.Length > 300)
+                text = text.Substring(0, 300) + "...";
             if (p.Command == OxygenProtocolCommand.write && p.Data.Count == 1 && p.Category >= OxygenProtocolCategory.audio_input && p.Category != OxygenProtocolCategory.gui)
                 text += string.Format("  (value {0:0.###})", p.Data[0] / 1000.0);
             else if (p.Category >= OxygenProtocolCategory.surface_input && p.Category <= OxygenProtocolCategory.surface_other)
@@ -216,8 +236,8 @@ namespace MixerInterface
                 while (true)
                 {
                     IPEndPoint from = null;
-                    string json = Encoding.UTF8.GetString(socket.Receive(ref from));
-                    Console.WriteLine("{0}> {1}", name, json.Length > 400 ? json.Substring(0, 400) + "..." : json.Replace("\n", " "));
+                    string json = string.Join(" ", Encoding.UTF8.GetString(socket.Receive(ref from)).Split(new[] { '\r', '\n', ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    Console.WriteLine("{0}> {1}", name, json.Length > 400 ? json.Substring(0, 400) + "..." : json);
 
                     if (json.Contains("SCREEN_LAYOUT"))
                         this.Send(GuiPacket(0x11, subfunction, new List<int>()));
