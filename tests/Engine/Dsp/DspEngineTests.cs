@@ -61,6 +61,7 @@ namespace Oxygen.Tests.Engine.Dsp
             udp.Start();
             AbstractTaltavioDSPEngine engine = Create(family, udp);
             engine.Initialize(48000, 12, observer, new EngineSettings());
+            engine.InitMixerEntities();
             return engine;
         }
 
