@@ -275,7 +275,9 @@ namespace MixerInterface
         private bool Command(string[] w)
         {
             string c = w[0];
-            int n = w.Length > 1 ? ParseInt(w[1]) : 0;
+            int n;
+            if (w.Length < 2 || !int.TryParse(w[1].TrimStart('+'), out n))
+                n = 0;
             bool plus = this.product == "3000+";
 
             switch (c)
