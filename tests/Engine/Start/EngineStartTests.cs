@@ -1,0 +1,284 @@
+using System;
+using System.IO;
+using System.Linq;
+using OxygenEngine;
+using OxygenEngine.Model;
+using OxygenEngine.Model.Sources;
+using OxygenEngine.Plugins;
+using OxygenEngine.Plugins.Communication;
+using OxygenProxy.Common;
+using Xunit;
+
+namespace Oxygen.Tests.Engine.Start
+{
+    /// <summary>
+    /// An engine started as Program.Main starts it, against a loopback bridge and renderers.
+    /// </summary>
+    public class StartedEngine : IDisposable
+    {
+        public StartedEngine() : this("3000D", NewRoot())
+        {
+        }
+
+        public StartedEngine(string family, string root)
+        {
+            this.Root = root;
+            this.Peer = new StartPeer(family);
+            this.Program = OxygenEngine.Program.Start(this.Peer.Settings(family, root));
+            Assert.NotNull(StartPeer.WaitUntil(() => this.Program.Engine.EngineLoaded ? "loaded" : null, 10000));
+        }
+
+        public string Root { get; private set; }
+
+        public StartPeer Peer { get; private set; }
+
+        public Program Program { get; private set; }
+
+        public Mixer Mixer => this.Program.Mixer;
+
+        public SurfaceObserver Observer => this.Program.Observer;
+
+        public static string NewRoot()
+        {
+            return Path.Combine(Path.GetTempPath(), "oxygen-start-" + Guid.NewGuid().ToString("N"));
+        }
+
+        public Source Source(string name)
+        {
+            return this.Mixer.Sources.Single(s => s.Name == name);
+        }
+
+        /// <summary>
+        /// Channel 1 off, fed by MIC 1, routed to PGM only, fader at -10 dB
+        /// </summary>
+        public FaderChannel ResetChannel1()
+        {
+            FaderChannel fc = this.Mixer.FaderChannels[1];
+            fc.Start = false;
+            fc.ChB = false;
+            fc.SelectedSourceA = this.Source("MIC 1");
+            foreach (Bus bus in this.Mixer.Buses.Values)
+                fc.SetBusEnable(bus, bus.Guid == "PGM");
+            this.Observer.FaderLevelChange(1, -10);
+            this.Peer.Clear();
+            return fc;
+        }
+
+        public void Dispose()
+        {
+            this.Program.Dispose();
+            this.Peer.Dispose();
+        }
+    }
+
+    [Collection("Engine")]
+    public class EngineStartTests
+    {
+
+        [Theory]
+        [InlineData("1000D")]
+        [InlineData("3000D")]
+        [InlineData("3000+")]
+        public void Family_LoadsAgainstTheBridge_WritesTheApiDumps(string family)
+        {
+            using (StartedEngine e = new StartedEngine(family, StartedEngine.NewRoot()))
+            {
+                Assert.Equal(e.Program.Engine.AvailableBuses.Count, e.Mixer.Buses.Count);
+                Assert.True(e.Mixer.FaderChannels.Count > 0);
+                Assert.All(e.Mixer.FaderChannels.Values, fc => Assert.NotNull(fc.SelectedSourceA));
+                Assert.Contains(e.Program.Surfaces, s => s is OxygenEngine.Plugins.Surface.OxygenWebSurface);
+                Assert.Same(e.Program.Surfaces.OfType<OxygenEngine.Plugins.Surface.OxygenWebSurface>().Single(), e.Mixer.WebSurfaceEventsController);
+
+                string dumps = Path.Combine(ProxyHelper.GetTempRootFolder(), "engine");
+                Assert.True(File.Exists(Path.Combine(dumps, "dump_api_menu.json")));
+                Assert.True(File.Exists(Path.Combine(dumps, "dump_api_rangevalues.json")));
+            }
+        }
+
+        [Fact]
+        public void Settings_SurviveARestart()
+        {
+            string root = StartedEngine.NewRoot();
+            using (StartedEngine e = new StartedEngine("3000D", root))
+            {
+                FaderChannel fc = e.ResetChannel1();
+                e.Observer.FaderLevelChange(1, -12);
+                fc.SetBusEnable(e.Mixer.Buses["SUB"], true);
+            }
+
+            using (StartedEngine e = new StartedEngine("3000D", root))
+            {
+                FaderChannel fc = e.Mixer.FaderChannels[1];
+                Assert.Equal("MIC 1", fc.SelectedSourceA.Name);
+                Assert.Equal(-12, fc.Gain);
+                Assert.True(fc.IsBusEnable("PGM") && fc.IsBusEnable("SUB"));
+            }
+        }
+
+        [Fact]
+        public void ProgramSettings_ArgumentsOverrideTheFile_UnknownKeyIsRefused()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllLines(file, new[] { "# engine", "product = 3000+", "bridge = 127.0.0.1:4000", "channels = 8" });
+
+            ProgramSettings s = ProgramSettings.Read(file, new[] { "bridge=127.0.0.1:4001" });
+            Assert.Equal(ProgramSettings.Family3000plus, s.Family);
+            Assert.Equal(4001, s.Bridge.Port);
+            Assert.Equal(8, s.Channels);
+            Assert.Equal(6, ProgramSettings.Read(null, new string[0]).Channels);
+
+            Assert.Throws<ArgumentException>(() => ProgramSettings.Read(file, new[] { "port=1" }));
+        }
+    }
+
+    /// <summary>
+    /// The jobs of a running 3000D engine, driven by surface events from the loopback bridge.
+    /// </summary>
+    [Collection("Engine")]
+    public class SurfaceJobTests : IClassFixture<StartedEngine>
+    {
+        private const byte Write = 2, Button = 1, Slider = 2, Encoder = 3, Led = 4;
+        private static readonly int Muted = (int)(EngineHelper.MutedBLevel * 1000);
+        private static readonly byte Channel = (byte)OxygenProtocolCategory.surface_channel;
+
+        private readonly StartedEngine e;
+
+        public SurfaceJobTests(StartedEngine engine)
+        {
+            this.e = engine;
+        }
+
+        private bool IsAudioWrite(Dsp.WirePacket p, int value)
+        {
+            return p.Command == Write && p.Category >= (byte)OxygenProtocolCategory.audio_input && p.Category != 0xF0 && p.Data.Count == 1 && p.Data[0] == value;
+        }
+
+        private bool IsLed(Dsp.WirePacket p, OxygenProtocolChannelFunction function)
+        {
+            return p.Command == Write && p.Category == Channel && p.Index == 1 && p.Function == (short)function && p.Type == Led;
+        }
+
+        [Fact]
+        public void FaderMove_SendsTheDspGain()
+        {
+            FaderChannel fc = this.e.ResetChannel1();
+            fc.Start = true;
+            this.e.Peer.Clear();
+
+            this.e.Peer.SendEvent(Channel, 1, (int)OxygenProtocolChannelFunction.fader, Slider, -20000);
+
+            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, -20000)));
+            Assert.Equal(-20, fc.Gain);
+        }
+
+        [Fact]
+        public void OnAndBusButtons_ChangeRoutingAndLeds()
+        {
+            FaderChannel fc = this.e.ResetChannel1();
+
+            this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_onstart);
+            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, -10000)));
+            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_onstart)));
+            Assert.True(fc.Start);
+
+            this.e.Peer.Clear();
+            this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_prg);
+            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, Muted)));
+            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_prg)));
+            Assert.False(fc.IsBusEnable("PGM"));
+
+            this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_pfl);
+            Assert.NotNull(StartPeer.WaitUntil(() => fc.Pfl ? "pfl" : null));
+            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_pfl)));
+            this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_pfl);
+            Assert.NotNull(StartPeer.WaitUntil(() => fc.Pfl ? null : "off"));
+        }
+
+        [Fact]
+        public void MonitoringButton_SelectsTheControlRoomBus()
+        {
+            this.e.Peer.Press((byte)OxygenProtocolCategory.surface_output, (int)OxygenProtocolIndexOutput.control_room, (int)OxygenProtocolOutputFunction.button_sub);
+            Assert.NotNull(StartPeer.WaitUntil(() => this.e.Mixer.MonitoringControlRoom.Speaker.SelectedSource?.Name == "SUB" ? "sub" : null));
+
+            this.e.Peer.Press((byte)OxygenProtocolCategory.surface_output, (int)OxygenProtocolIndexOutput.control_room, (int)OxygenProtocolOutputFunction.button_pgm);
+            Assert.NotNull(StartPeer.WaitUntil(() => this.e.Mixer.MonitoringControlRoom.Speaker.SelectedSource?.Name == "PGM" ? "pgm" : null));
+            Assert.Equal("PGM", this.e.Mixer.MonitoringControlRoom.Speaker.DefaultSource.Name);
+        }
+
+        [Fact]
+        public void SnapshotSavedThenLoaded_RestoresTheChannels()
+        {
+            FaderChannel fc = this.e.ResetChannel1();
+            this.e.Mixer.SnapshotSettings.FaderLevel = true;
+            this.e.Mixer.SnapshotSettings.BusAssignment = true;
+
+            this.e.Observer.SnapshotButtonPress(3, true);
+            this.e.Observer.SnapshotButtonRelease(3, true);
+            Assert.True(File.Exists(Path.Combine(this.e.Root, "snapshots", "FaderChannel03.json")));
+
+            fc.SelectedSourceA = this.e.Source("MIC 2");
+            fc.SetBusEnable(this.e.Mixer.Buses["PGM"], false);
+            this.e.Observer.FaderLevelChange(1, -30);
+
+            this.e.Observer.SnapshotButtonPress(3, false);
+            this.e.Observer.SnapshotButtonRelease(3, false);
+
+            Assert.Equal("MIC 1", fc.SelectedSourceA.Name);
+            Assert.True(fc.IsBusEnable("PGM"));
+            Assert.Equal(-10, fc.Gain);
+        }
+
+        [Fact]
+        public void MenuNavigation_ShowsPages_AndASettingReachesTheModel()
+        {
+            FaderChannel fc = this.e.ResetChannel1();
+            fc.SelectedSourceA = this.e.Mixer.Sources.OfType<SourceEmpty>().First();
+            this.e.Peer.Clear();
+
+            this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_set);
+            Assert.NotNull(this.e.Peer.WaitForDisplay(m => m.Contains("SCREEN_LAYOUT") && m.Contains("set")));
+
+            this.e.Peer.SendEvent((byte)OxygenProtocolCategory.surface_other, 0, (int)OxygenProtocolOtherFunction.enc_nav1_rot_r, Encoder, 1);
+            this.e.Peer.Press((byte)OxygenProtocolCategory.surface_other, 0, (int)OxygenProtocolOtherFunction.enc_nav1_press);
+
+            Assert.NotNull(StartPeer.WaitUntil(() => fc.SelectedSourceA.Name == "MIC 1" ? "mic" : null));
+        }
+    }
+
+    /// <summary>
+    /// Remote surfaces are accepted by the token of their web API session and can be kicked.
+    /// </summary>
+    [Collection("Engine")]
+    public class RemoteClientTests
+    {
+        [Fact]
+        public void Token_AcceptedInRange_KickedClientIsRefusedOnItsNextPacket()
+        {
+            using (Mixer mixer = new Mixer())
+            using (SurfaceObserver observer = new SurfaceObserver(mixer))
+            {
+                var ep = new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 40000);
+                foreach (int refused in new[] { -1, 0, OxygenProxy.WebSocketConnection.MaxConnections })
+                {
+                    var e = new System.ComponentModel.CancelEventArgs();
+                    observer.RemoteSurfaceClientConnecting(ep, refused, e);
+                    Assert.True(e.Cancel);
+                }
+
+                var accepted = new System.ComponentModel.CancelEventArgs();
+                observer.RemoteSurfaceClientConnecting(ep, 5, accepted);
+                Assert.False(accepted.Cancel);
+                Assert.Equal("127.0.0.1", mixer.SystemState.RemoteSurfaceClients.Single(c => c.Index == 5).IpAddress);
+
+                var activity = new System.ComponentModel.CancelEventArgs();
+                observer.RemoteSurfaceClientActivity(ep, 5, activity);
+                Assert.False(activity.Cancel);
+
+                mixer.SystemState.RemoveRemoteSurfaceClient = 5;
+                observer.RemoteSurfaceClientActivity(ep, 5, activity);
+                Assert.True(activity.Cancel);
+                Assert.Empty(mixer.SystemState.RemoteSurfaceClients);
+            }
+        }
+    }
+}
