@@ -1,8 +1,10 @@
 /*
  * Extension methods used across the library: hex text of a byte array, the CRC-8 checksum of
- * the Pulsar packets and emptying of a folder.
+ * the Pulsar packets, emptying of a folder and the dictionary test used by the engine.
  */
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Text;
 
@@ -63,6 +65,14 @@ namespace GalvoRo.Extensions
 
             if (deleteFolder)
                 directory.Delete(true);
+        }
+
+        /// <summary>
+        /// True when the object is a dictionary (plain or generic).
+        /// </summary>
+        public static bool IsDictionary(this object value)
+        {
+            return value is IDictionary || (value != null && value.GetType().GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IDictionary<,>)));
         }
     }
 }
