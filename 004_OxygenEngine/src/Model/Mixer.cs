@@ -1682,11 +1682,15 @@ namespace OxygenEngine.Model
                 source.OnairStatusChange -= this.S_OnairStatusChange;
             }
 
+            List<Source> previous = new List<Source>(this.Sources);
             this.Sources.Clear();
             this.Sources.AddRange(sources);
 
             foreach (var source in this.Sources)
             {
+                if (source is IMixerEntityInitializable && !previous.Contains(source))
+                    ((IMixerEntityInitializable)source).Initialize();
+
                 SourceMicMono monoMic = source as SourceMicMono;
                 if (monoMic != null)
                 {
