@@ -65,7 +65,7 @@ namespace OxygenEngine.Plugins
         }
 
         /// <summary>
-        /// True when the two addresses share a subnet under the narrower of the two masks
+        /// True when the two addresses share a subnet under the shorter of the two masks (the prefix both cover)
         /// </summary>
         public static bool CheckSameSubnet(string ip1, string mask1, string ip2, string mask2)
         {
