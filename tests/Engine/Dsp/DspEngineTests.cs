@@ -95,6 +95,28 @@ namespace Oxygen.Tests.Engine.Dsp
         }
 
         [Fact]
+        public void Matrix3000plus_SourceOnBus_SendsItsRowToTheBusAndItsOutputs()
+        {
+            using (var peer = new BridgePeer(1, VersionWords(3, 1, 0), Levels()))
+            using (AbstractTaltavioDSPEngine engine = Start("3500D", peer, new RecordingObserver()))
+            {
+                Source mic1 = engine.AvailableSources.Single(s => s.Name == "MIC 1");
+                OxygenEngine.Model.Bus pgm = engine.AvailableBuses.Single(b => b.Name == "PGM");
+
+                engine.SetBusSource(pgm, mic1, -6);
+
+                // matrix (audio_matrix_other fn 14), row of input 0: analog out 1 (columns 0-1) and PGM left (column 50) at -6 dB,
+                // USB 2 (columns 26-27, fed by SUB) stays muted
+                WirePacket row = peer.WaitFor(p => p.Command == Write && p.Category == 0x13 && p.Function == 14 && p.Subfunction == 0 && p.Index == 0
+                    && p.Data.Count == 60 && p.Data[50] == -6000);
+                Assert.NotNull(row);
+                Assert.Equal(-6000, row.Data[0]);
+                Assert.Equal(-6000, row.Data[1]);
+                Assert.Equal((int)(OxygenEngine.Model.EngineHelper.MutedBLevel * 1000), row.Data[26]);
+            }
+        }
+
+        [Fact]
         public void BridgeNotReady_EngineStaysUnloaded()
         {
             using (var peer = new BridgePeer(0, VersionWords(2, 1, 0), Levels()))
