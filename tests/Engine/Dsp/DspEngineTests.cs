@@ -117,6 +117,25 @@ namespace Oxygen.Tests.Engine.Dsp
         }
 
         [Fact]
+        public void Automix1000D_MicEnabled_SwitchesItsInputAndSendsAutogain()
+        {
+            using (var peer = new BridgePeer(1, VersionWords(2, 1, 0), Levels()))
+            using (AbstractTaltavioDSPEngine engine = Start("1000D", peer, new RecordingObserver()))
+            {
+                var automix = (SourceMicAutoMix)engine.AvailableSources.Single(s => s is SourceMicAutoMix);
+
+                automix.Mic1Enable = true;
+
+                Assert.NotNull(peer.WaitFor(p => p.Command == Write && p.Category == AudioInput && p.Function == 104 && p.Subfunction == 1
+                    && p.Data.Count == 1 && p.Data[0] == 0));
+                WirePacket autogain = peer.WaitFor(p => p.Command == Write && p.Category == 0x14 && p.Function == 0x16);
+                Assert.NotNull(autogain);
+                Assert.Equal(new[] { 1, 0, 0, 0, 0 }, autogain.Data.Skip(4));
+                Assert.NotNull(peer.WaitFor(p => p.Command == Write && p.Category == AudioInput && p.Function == 99 && p.Subfunction == 1 && p.Data.Count == 54));
+            }
+        }
+
+        [Fact]
         public void BridgeNotReady_EngineStaysUnloaded()
         {
             using (var peer = new BridgePeer(0, VersionWords(2, 1, 0), Levels()))
