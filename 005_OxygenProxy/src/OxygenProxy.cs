@@ -296,7 +296,7 @@ namespace OxygenProxy
                         return result;
 
                     object value = body.Value;
-                    JToken token = value as JToken;
+                    JToken token = value as JToken ?? (value == null ? null : JToken.FromObject(value));
                     if (token != null)
                         value = token.ToObject(mixProps.Property.PropertyType);
 
@@ -354,7 +354,7 @@ namespace OxygenProxy
             {
                 mess.TimeStamp = DateTime.UtcNow.ToOADate();
 
-                result = JsonConvert.SerializeObject(mess, Formatting.Indented, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
+                result = JsonConvert.SerializeObject(mess, Formatting.Indented, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, EqualityComparer = new ReferenceComparer() });
             }
             catch(Exception ex)
             {
@@ -458,6 +458,22 @@ namespace OxygenProxy
 
 
 
+        }
+
+        /// <summary>
+        /// Loop check by reference: ProxyBody.Equals compares with its Value, which the serializer would take for a loop.
+        /// </summary>
+        class ReferenceComparer : System.Collections.IEqualityComparer
+        {
+            public new bool Equals(object x, object y)
+            {
+                return ReferenceEquals(x, y);
+            }
+
+            public int GetHashCode(object obj)
+            {
+                return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj);
+            }
         }
     }
 }
