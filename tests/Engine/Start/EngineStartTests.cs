@@ -20,7 +20,7 @@ namespace Oxygen.Tests.Engine.Start
         {
         }
 
-        public StartedEngine(string family, string root)
+        internal StartedEngine(string family, string root)
         {
             this.Root = root;
             this.Peer = new StartPeer(family);
@@ -148,6 +148,11 @@ namespace Oxygen.Tests.Engine.Start
             this.e = engine;
         }
 
+        private static void Seen(object value, string what)
+        {
+            Assert.True(value != null, what + ": not seen");
+        }
+
         private bool IsAudioWrite(Dsp.WirePacket p, int value)
         {
             return p.Command == Write && p.Category >= (byte)OxygenProtocolCategory.audio_input && p.Category != 0xF0 && p.Data.Count == 1 && p.Data[0] == value;
@@ -177,21 +182,21 @@ namespace Oxygen.Tests.Engine.Start
             FaderChannel fc = this.e.ResetChannel1();
 
             this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_onstart);
-            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, -10000)));
-            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_onstart)));
+            Seen(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, -10000)), "routing at -10 dB");
+            Seen(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_onstart)), "ON led");
             Assert.True(fc.Start);
 
             this.e.Peer.Clear();
             this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_prg);
-            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, Muted)));
-            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_prg)));
+            Seen(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, Muted)), "routing muted");
+            Seen(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_prg)), "PGM led");
             Assert.False(fc.IsBusEnable("PGM"));
 
             this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_pfl);
-            Assert.NotNull(StartPeer.WaitUntil(() => fc.Pfl ? "pfl" : null));
-            Assert.NotNull(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_pfl)));
+            Seen(StartPeer.WaitUntil(() => fc.Pfl ? "pfl" : null), "PFL on");
+            Seen(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_pfl)), "PFL led");
             this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_pfl);
-            Assert.NotNull(StartPeer.WaitUntil(() => fc.Pfl ? null : "off"));
+            Seen(StartPeer.WaitUntil(() => fc.Pfl ? null : "off"), "PFL off");
         }
 
         [Fact]
