@@ -61,6 +61,7 @@ namespace Oxygen.Tests.Engine.Dsp
             udp.Start();
             AbstractTaltavioDSPEngine engine = Create(family, udp);
             engine.Initialize(48000, 12, observer, new EngineSettings());
+            engine.InitMixerEntities();
             return engine;
         }
 
@@ -90,6 +91,47 @@ namespace Oxygen.Tests.Engine.Dsp
 
                 Assert.True(WaitUntil(() => observer.PostGainLevelsL.ContainsKey(mic1)), "no vu meter level");
                 Assert.Equal(-(mic1.VuMeterPostGain.EngineIdL + 1), observer.PostGainLevelsL[mic1]);
+            }
+        }
+
+        [Fact]
+        public void Matrix3000plus_SourceOnBus_SendsItsRowToTheBusAndItsOutputs()
+        {
+            using (var peer = new BridgePeer(1, VersionWords(3, 1, 0), Levels()))
+            using (AbstractTaltavioDSPEngine engine = Start("3500D", peer, new RecordingObserver()))
+            {
+                Source mic1 = engine.AvailableSources.Single(s => s.Name == "MIC 1");
+                OxygenEngine.Model.Bus pgm = engine.AvailableBuses.Single(b => b.Name == "PGM");
+
+                engine.SetBusSource(pgm, mic1, -6);
+
+                // matrix (audio_matrix_other fn 14), row of input 0: analog out 1 (columns 0-1) and PGM left (column 50) at -6 dB,
+                // USB 2 (columns 26-27, fed by SUB) stays muted
+                WirePacket row = peer.WaitFor(p => p.Command == Write && p.Category == 0x13 && p.Function == 14 && p.Subfunction == 0 && p.Index == 0
+                    && p.Data.Count == 60 && p.Data[50] == -6000);
+                Assert.NotNull(row);
+                Assert.Equal(-6000, row.Data[0]);
+                Assert.Equal(-6000, row.Data[1]);
+                Assert.Equal((int)(OxygenEngine.Model.EngineHelper.MutedBLevel * 1000), row.Data[26]);
+            }
+        }
+
+        [Fact]
+        public void Automix1000D_MicEnabled_SwitchesItsInputAndSendsAutogain()
+        {
+            using (var peer = new BridgePeer(1, VersionWords(2, 1, 0), Levels()))
+            using (AbstractTaltavioDSPEngine engine = Start("1000D", peer, new RecordingObserver()))
+            {
+                var automix = (SourceMicAutoMix)engine.AvailableSources.Single(s => s is SourceMicAutoMix);
+
+                automix.Mic1Enable = true;
+
+                Assert.NotNull(peer.WaitFor(p => p.Command == Write && p.Category == AudioInput && p.Function == 104 && p.Subfunction == 1
+                    && p.Data.Count == 1 && p.Data[0] == 0));
+                WirePacket autogain = peer.WaitFor(p => p.Command == Write && p.Category == 0x14 && p.Function == 0x16);
+                Assert.NotNull(autogain);
+                Assert.Equal(new[] { 1, 0, 0, 0, 0 }, autogain.Data.Skip(4));
+                Assert.NotNull(peer.WaitFor(p => p.Command == Write && p.Category == AudioInput && p.Function == 99 && p.Subfunction == 1 && p.Data.Count == 54));
             }
         }
 
