@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Communication;
@@ -12,14 +13,25 @@ namespace Oxygen.Tests.Engine.Communication
 {
     /// <summary>
     /// The remote-surface links on loopback: a client with a token connects to the engine's server
-    /// (TCP :26001 with a 4-byte token, WebSocket :26000 with the token header), packets go both
-    /// ways into the right queue, and a refused token gives no connection.
+    /// (TCP with a 4-byte token, WebSocket with the token header; on a free port instead of
+    /// 26001/26000), packets go both ways into the right queue, and a refused token gives no connection.
     /// </summary>
     public abstract class RemoteSurfaceLinkTests
     {
+        protected readonly int port = FreePort();
+
         protected abstract AbstractOxygenCommunication CreateServer();
 
         protected abstract AbstractOxygenCommunication CreateClient(int token);
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
 
         private static bool WaitFor(Func<bool> condition)
         {
@@ -107,15 +119,15 @@ namespace Oxygen.Tests.Engine.Communication
 
     public class TcpRemoteSurfaceLinkTests : RemoteSurfaceLinkTests
     {
-        protected override AbstractOxygenCommunication CreateServer() => new OxygenTcpServerCommunication(IPAddress.Loopback);
+        protected override AbstractOxygenCommunication CreateServer() => new OxygenTcpServerCommunication(IPAddress.Loopback, this.port);
 
-        protected override AbstractOxygenCommunication CreateClient(int token) => new OxygenTcpClientCommunication("127.0.0.1", token);
+        protected override AbstractOxygenCommunication CreateClient(int token) => new OxygenTcpClientCommunication("127.0.0.1", token, this.port);
     }
 
     public class WebSocketRemoteSurfaceLinkTests : RemoteSurfaceLinkTests
     {
-        protected override AbstractOxygenCommunication CreateServer() => new OxygenWSServerCommunication(IPAddress.Loopback);
+        protected override AbstractOxygenCommunication CreateServer() => new OxygenWSServerCommunication(IPAddress.Loopback, this.port);
 
-        protected override AbstractOxygenCommunication CreateClient(int token) => new OxygenWSClientCommunication("127.0.0.1", token);
+        protected override AbstractOxygenCommunication CreateClient(int token) => new OxygenWSClientCommunication("127.0.0.1", token, this.port);
     }
 }

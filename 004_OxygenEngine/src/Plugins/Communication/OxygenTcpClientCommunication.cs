@@ -20,10 +20,11 @@ namespace OxygenEngine.Plugins.Communication
         private double utcPackets = 0.0;
         bool failedToConnect = false;
 
-        public OxygenTcpClientCommunication(string serverIp, int token)
+        public OxygenTcpClientCommunication(string serverIp, int token, int serverPort = 26001)
             : base()
         {
             index = token;
+            port = serverPort;
             Interval = 1;
             UseDiagnostics = true;
             ThreadName = "OxygenTcpClientCommunication";

@@ -38,11 +38,12 @@ namespace OxygenEngine.Plugins.Communication
         }
 
         /// <summary>
-        /// Server that listens on the given address only (port 26001).
+        /// Server that listens on the given address only (port 26001 unless another is given).
         /// </summary>
-        public OxygenTcpServerCommunication(IPAddress address) : this()
+        public OxygenTcpServerCommunication(IPAddress address, int port = 26001) : this()
         {
             this.address = address;
+            this.port = port;
         }
 
         public override bool Reinitialize()

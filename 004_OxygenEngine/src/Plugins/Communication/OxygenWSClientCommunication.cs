@@ -35,9 +35,10 @@ namespace OxygenEngine.Plugins.Communication
 
         public override ConcurrentQueue<OxygenPacket> SurfaceInputQueue { get; protected set; }
 
-        public OxygenWSClientCommunication(string serverIp, int token)
+        public OxygenWSClientCommunication(string serverIp, int token, int serverPort = 26000)
         {
             index = token;
+            port = serverPort;
 
             Interval = 1;
             UseDiagnostics = true;

@@ -58,11 +58,12 @@ namespace OxygenEngine.Plugins.Communication
         }
 
         /// <summary>
-        /// Server that listens on the given address only (port 26000).
+        /// Server that listens on the given address only (port 26000 unless another is given).
         /// </summary>
-        public OxygenWSServerCommunication(IPAddress address) : this()
+        public OxygenWSServerCommunication(IPAddress address, int port = 26000) : this()
         {
             this.address = address;
+            this.port = port;
         }
 
         public override void Dispose()
