@@ -4,7 +4,7 @@ using System.Text.Json;
 using QuaraTo;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Surface.Interfaces;
-using OxygenEngine.Plugins.SystemHelper;
+using static OxygenEngine.Plugins.SystemHelper;
 using OxygenProxy;
 using OxygenProxy.Models;
 using OxygenUpdater;
@@ -18,7 +18,7 @@ namespace OxygenEngine.Model.Settings
 
 		public PerformanceSettings(MixerInfo mixerInfo)
 		{
-			if (MixerVersion.IsProductCompatible(Product.Twenty_Four))
+			if (SystemHelper.MixerVersion.IsProductCompatible(Product.Twenty_Four))
 				displayRefreshInterval = RefreshInterval._80;
 
 			this.mixerInfo = mixerInfo;

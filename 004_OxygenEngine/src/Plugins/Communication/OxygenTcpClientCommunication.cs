@@ -20,10 +20,11 @@ namespace OxygenEngine.Plugins.Communication
         private double utcPackets = 0.0;
         bool failedToConnect = false;
 
-        public OxygenTcpClientCommunication(string serverIp, int token)
+        public OxygenTcpClientCommunication(string serverIp, int token, int serverPort = 26001)
             : base()
         {
             index = token;
+            port = serverPort;
             Interval = 1;
             UseDiagnostics = true;
             ThreadName = "OxygenTcpClientCommunication";
@@ -49,11 +50,13 @@ namespace OxygenEngine.Plugins.Communication
             Stop();
             Stats = null;
 
-            if (socket != null)
+            // The loop may still drop a failed socket meanwhile: close the one taken here.
+            OxygenTcpClient closing = socket;
+            socket = null;
+            if (closing != null)
             {
-                socket.Close();
-                socket.Dispose();
-                socket = null;
+                closing.Close();
+                closing.Dispose();
             }
         }
 

@@ -31,6 +31,7 @@ namespace OxygenEngine.Plugins.Communication
         public override ConcurrentQueue<OxygenPacket> SurfaceInputQueue { get; protected set; }
 
         private int port = 26000;
+        private IPAddress address = IPAddress.Any;
         
         bool disposed = false;
 
@@ -54,6 +55,15 @@ namespace OxygenEngine.Plugins.Communication
 
             webSocketServerFactory = new WebSocketServerFactory();
             openSockets = new Dictionary<int, WebSocket>();
+        }
+
+        /// <summary>
+        /// Server that listens on the given address only (port 26000 unless another is given).
+        /// </summary>
+        public OxygenWSServerCommunication(IPAddress address, int port = 26000) : this()
+        {
+            this.address = address;
+            this.port = port;
         }
 
         public override void Dispose()
@@ -86,7 +96,7 @@ namespace OxygenEngine.Plugins.Communication
             
             try
             {
-                listener = new TcpListener(IPAddress.Any, port);
+                listener = new TcpListener(address, port);
                 listener.Start();
             }
             catch (Exception e)

@@ -1,6 +1,5 @@
 namespace OxygenEngine.Plugins.Surface
 {
-    using Taltavio.Library.Base;
     using OxygenEngine.Model;
     using OxygenEngine.Model.Buses;
     using OxygenEngine.Model.Sources;
@@ -259,7 +258,7 @@ namespace OxygenEngine.Plugins.Surface
             {
                 Command = OxygenProtocolCommand.write,
                 Category = OxygenProtocolCategory.surface_output,
-                Function = 3,
+                Function = 165,
                 Subfunction = (short)index,
                 PacketType = OxygenProtocolType.encoder,
                 Data = new List<int> { -1, value ? 1 : 0, (int)cutAttLevel }
@@ -524,9 +523,9 @@ namespace OxygenEngine.Plugins.Surface
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.button_ext2)
                         (this.observer as IMonitoringSurfaceObserver).ButtonMonitoringCrmExt2Press();
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.enc_spk_press)
-                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringCrmSpkGainPress();
+                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringCrmSpkGainPress(false);
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.enc_hdp_press)
-                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringCrmHdpGainPress();
+                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringCrmHdpGainPress(false);
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.button_sel)
                         (this.observer as IMonitoringSurfaceObserver).ButtonMonitoringCrmSpkPress();
                 }
@@ -550,9 +549,9 @@ namespace OxygenEngine.Plugins.Surface
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.button_ext2)
                         (this.observer as IMonitoringSurfaceObserver).ButtonMonitoringStExt2Press();
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.enc_spk_press)
-                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringStSpkGainPress();
+                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringStSpkGainPress(false);
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.enc_hdp_press)
-                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringStHdpGainPress();
+                        (this.observer as IMonitoringSurfaceObserver).KnobMonitoringStHdpGainPress(false);
                     else if (btn == OxygenProtocolOutputFunction3000plusButton.button_sel)
                         (this.observer as IMonitoringSurfaceObserver).ButtonMonitoringStSpkPress();
                     else if (packetFunction == 19)

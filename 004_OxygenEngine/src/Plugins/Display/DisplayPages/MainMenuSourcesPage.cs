@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using OxygenProxy.Logger;
 using OxygenProxy.Models.Interfaces;
-using OxygenEngine.Constants;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Engine.TaltavioDSP;
@@ -23,7 +22,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages
         private IDisplayPage eqAdv1Page;
         private bool autoFill;
 
-        public MainMenuSourcesPage(DisplayPageManager pageManager, IDisplayPage eqAdv1Page,bool autoFill) : base()
+        public MainMenuSourcesPage(DisplayPageManager pageManager, IDisplayPage eqAdv1Page,bool autoFill = true) : base()
         {
             this.TemplateName = "menu-main";
 
