@@ -13,7 +13,7 @@ namespace Oxygen.Tests.Remoter
     /// </summary>
     public class InstanceTests
     {
-        private class Info : GalvoRo.ApplicationInfo
+        private class Info : global::GalvoRo.ApplicationInfo
         {
         }
 
