@@ -154,8 +154,8 @@ namespace OxygenEngine
 
             // 6. surfaces
             this.AddSurface(CreateSurface(s.Family, this.Udp));
-            this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenWSServerCommunication(s.RemoteAddress))));
-            this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenTcpServerCommunication(s.RemoteAddress))));
+            this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenWSServerCommunication(s.RemoteAddress, s.RemoteWsPort))));
+            this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenTcpServerCommunication(s.RemoteAddress, s.RemoteTcpPort))));
             this.AddSurface(new OxygenWebSurface());
 
             // 7. displays
@@ -420,6 +420,8 @@ namespace OxygenEngine
             this.HdmiRenderer = new IPEndPoint(IPAddress.Loopback, 30003);
             this.ProxyAddress = IPAddress.Loopback.ToString();
             this.RemoteAddress = IPAddress.Loopback;
+            this.RemoteWsPort = 26000;
+            this.RemoteTcpPort = 26001;
             this.Easy = true;
             this.QmlGui = true;
             this.SettingsFolder = Path.Combine(root, "settings");
@@ -446,6 +448,10 @@ namespace OxygenEngine
         public string ProxyAddress { get; set; }
 
         public IPAddress RemoteAddress { get; set; }
+
+        public int RemoteWsPort { get; set; }
+
+        public int RemoteTcpPort { get; set; }
 
         public bool Easy { get; set; }
 
@@ -522,6 +528,8 @@ namespace OxygenEngine
                 case "hdmi": this.HdmiRenderer = ParseEndPoint(value); break;
                 case "proxy": this.ProxyAddress = IPAddress.Parse(value).ToString(); break;
                 case "remote": this.RemoteAddress = IPAddress.Parse(value); break;
+                case "ws_port": this.RemoteWsPort = int.Parse(value); break;
+                case "tcp_port": this.RemoteTcpPort = int.Parse(value); break;
                 case "easy": this.Easy = bool.Parse(value); break;
                 case "timesync": this.TimeSync = bool.Parse(value); break;
                 case "qml": this.QmlGui = bool.Parse(value); break;

@@ -60,11 +60,22 @@ namespace Oxygen.Tests.Engine.Start
                 LcdRenderer = (IPEndPoint)this.lcd.Client.LocalEndPoint,
                 HdmiRenderer = (IPEndPoint)this.hdmi.Client.LocalEndPoint,
                 Easy = false,
+                RemoteWsPort = FreeTcpPort(),
+                RemoteTcpPort = FreeTcpPort(),
                 SettingsFolder = Path.Combine(root, "settings"),
                 SnapshotsFolder = Path.Combine(root, "snapshots"),
                 TemplatesFolder = Path.Combine(root, "templates"),
                 LogsFolder = Path.Combine(root, "logs")
             };
+        }
+
+        private static int FreeTcpPort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
 
         /// <summary>
