@@ -22,6 +22,8 @@ namespace Oxygen.Tests.Engine.Start
 
         internal StartedEngine(string family, string root)
         {
+            // surfaces left registered by earlier tests of the process would receive this engine's calls
+            SurfaceManager.Instance.Surfaces.Clear();
             this.Root = root;
             this.Peer = new StartPeer(family);
             this.Program = OxygenEngine.Program.Start(this.Peer.Settings(family, root));
