@@ -179,6 +179,7 @@ namespace OxygenEngine
             this.PropertyInstance = new MixerPropertyInstance(this.Mixer);
             this.PropertyInstance.Initialize(s.Product);
             this.PropertyInstance.InitializeAPI();
+            this.Mixer.SystemState.FireFileSaveRequest("dump_api.json");
             this.Proxy = new global::OxygenProxy.OxygenProxy(this.Mixer);
             this.Proxy.WebMenuUpdateRequest += m => this.PropertyInstance.InitializeApiUpdate(m);
             this.Proxy.WebMenuReinitRequest += m => this.PropertyInstance.InitializeAPI();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Linq;
 using OxygenEngine;
 using OxygenEngine.Model;
@@ -83,6 +84,10 @@ namespace Oxygen.Tests.Engine.Start
         [InlineData("3000+")]
         public void Family_LoadsAgainstTheBridge_WritesTheApiDumps(string family)
         {
+            string dumps = Path.Combine(ProxyHelper.GetTempRootFolder(), "engine");
+            foreach (string name in new[] { "dump_api.json", "dump_api_menu.json", "dump_api_rangevalues.json" })
+                File.Delete(Path.Combine(dumps, name));
+
             using (StartedEngine e = new StartedEngine(family, StartedEngine.NewRoot()))
             {
                 Assert.Equal(e.Program.Engine.AvailableBuses.Count, e.Mixer.Buses.Count);
@@ -91,9 +96,9 @@ namespace Oxygen.Tests.Engine.Start
                 Assert.Contains(e.Program.Surfaces, s => s is OxygenEngine.Plugins.Surface.OxygenWebSurface);
                 Assert.Same(e.Program.Surfaces.OfType<OxygenEngine.Plugins.Surface.OxygenWebSurface>().Single(), e.Mixer.WebSurfaceEventsController);
 
-                string dumps = Path.Combine(ProxyHelper.GetTempRootFolder(), "engine");
                 Assert.True(File.Exists(Path.Combine(dumps, "dump_api_menu.json")));
                 Assert.True(File.Exists(Path.Combine(dumps, "dump_api_rangevalues.json")));
+                Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(dumps, "dump_api.json")), 10000));
             }
         }
 

@@ -122,6 +122,14 @@ namespace OxygenEngine.Model.Settings
 
         #region requests
 
+        /// <summary>
+        /// Ask for one of the API dump files (dump_api.json, dump_api_menu.json, dump_api_rangevalues.json)
+        /// </summary>
+        public void FireFileSaveRequest(string filePath)
+        {
+            this.FileSaveRequest?.Invoke(filePath);
+        }
+
         public void FireUpdateCheckRequest()
         {
             this.UpdateCheckRequest?.Invoke();
