@@ -97,18 +97,20 @@ namespace Oxygen.Tests.Engine.Start
             }
         }
 
-        [Fact]
-        public void Settings_SurviveARestart()
+        [Theory]
+        [InlineData("3000D")]
+        [InlineData("3000+")]
+        public void Settings_SurviveARestart(string family)
         {
             string root = StartedEngine.NewRoot();
-            using (StartedEngine e = new StartedEngine("3000D", root))
+            using (StartedEngine e = new StartedEngine(family, root))
             {
                 FaderChannel fc = e.ResetChannel1();
                 e.Observer.FaderLevelChange(1, -12);
                 fc.SetBusEnable(e.Mixer.Buses["SUB"], true);
             }
 
-            using (StartedEngine e = new StartedEngine("3000D", root))
+            using (StartedEngine e = new StartedEngine(family, root))
             {
                 FaderChannel fc = e.Mixer.FaderChannels[1];
                 Assert.Equal("MIC 1", fc.SelectedSourceA.Name);

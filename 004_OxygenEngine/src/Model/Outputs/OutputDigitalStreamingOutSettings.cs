@@ -928,6 +928,9 @@ namespace OxygenEngine.Model.Outputs
             // manager on every save.
             SurfaceManager.Instance.InvokeMethod("SetStreamingMonitorURL", StreamURL);
 
+            string folder = Path.GetDirectoryName(this.settingsPath);
+            if (!string.IsNullOrEmpty(folder) && !Directory.Exists(folder))
+                Directory.CreateDirectory(folder);
             // A StreamWriter opened on a path truncates the file, so each save fully replaces the
             // previous content.
             using (StreamWriter file = new StreamWriter(this.settingsPath))

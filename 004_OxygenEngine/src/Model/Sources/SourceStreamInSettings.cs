@@ -331,10 +331,13 @@ namespace OxygenEngine.Model.Sources
         /// <summary>
         /// Rebuilds the whole settings file on each call, overwriting what was there. OutputSource
         /// and OutputGain are always written as 0 and -10. Nothing here catches an IO failure, so
-        /// it reaches the caller of the setter that triggered the save.
+        /// it reaches the caller of the setter that triggered the save. A missing folder is created.
         /// </summary>
         void SaveSettings()
         {
+            string folder = Path.GetDirectoryName(settingsPath);
+            if (!string.IsNullOrEmpty(folder) && !Directory.Exists(folder))
+                Directory.CreateDirectory(folder);
             using (StreamWriter file = new StreamWriter(settingsPath))
             {
                 using (JsonWriter writer = new JsonTextWriter(file))
