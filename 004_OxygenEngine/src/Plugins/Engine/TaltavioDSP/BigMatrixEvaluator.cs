@@ -40,6 +40,10 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
         /// </summary>
         private List<VirtualBus> virtualBusList = new List<VirtualBus>();
 
+        /// <summary> i bus virtuali sono usati sia dal thread di avvio (InitMixerEntities) sia dal loop del motore
+        /// </summary>
+        private readonly object virtualBusLock = new object();
+
         /// <summary> cache dei gain valori da ricordare
         /// </summary>
         /// <remarks>
@@ -77,9 +81,12 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
                     strValue.ValueR = gainValue;
             }
 
-            UpdateVirtualBusCache(bus, source, strValue, out var ignoreCommand, out var busSelectionChanged);
-
-            var outputList = GetBusConnectedOutputs(bus);
+            List<Output> outputList;
+            lock (virtualBusLock)
+            {
+                UpdateVirtualBusCache(bus, source, strValue, out var ignoreCommand, out var busSelectionChanged);
+                outputList = GetBusConnectedOutputs(bus);
+            }
 
             foreach (var output in outputList)
             {
@@ -110,7 +117,8 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
                 foreach (var keyToRemove in keysToRemove)
                     dicSourceOutputCache.TryRemove(keyToRemove, out _);
 
-                virtualBusList.RemoveAll(x => x.BusEntity == entity);
+                lock (virtualBusLock)
+                    virtualBusList.RemoveAll(x => x.BusEntity == entity);
             }
 
             if (entity is Source src)
@@ -120,38 +128,43 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
                     dicSourceOutputCache.TryRemove(keyToRemove, out _);
 
                 // se stiamo eliminando un source, lo rimuoviamo anche dagli ingressi dei bus virtuali
-                foreach (var virtualBus in virtualBusList)
-                    if (virtualBus.GainValues.ContainsKey(src))
-                        virtualBus.GainValues.Remove(src);
+                lock (virtualBusLock)
+                    foreach (var virtualBus in virtualBusList)
+                        if (virtualBus.GainValues.ContainsKey(src))
+                            virtualBus.GainValues.Remove(src);
             }
         }
 
         public void RemoveAllEntities()
         {
             dicOutputGainCache.Clear();
-            virtualBusList.Clear();
+            lock (virtualBusLock)
+                virtualBusList.Clear();
             dicSourceOutputCache.Clear();
         }
 
         public List<Output> SetBusGainSingleSel(IBus bus, IBusInputEntity input, double gain, out bool selectionChanged)
         {
             StereoGainValue StrValue = new StereoGainValue(gain);
-            UpdateVirtualBusCache(bus, input, StrValue, out var ignoreCommand, out selectionChanged);
-
-            if (ignoreCommand)
+            lock (virtualBusLock)
             {
-                return null;
+                UpdateVirtualBusCache(bus, input, StrValue, out var ignoreCommand, out selectionChanged);
+
+                if (ignoreCommand)
+                {
+                    return null;
+                }
+
+                var outputList = GetBusConnectedOutputs(bus);
+
+                foreach (var output in outputList)
+                {
+                    if (selectionChanged)
+                        UpdateSourceOuputCache(output);
+                }
+
+                return outputList;
             }
-
-            var outputList = GetBusConnectedOutputs(bus);
-
-            foreach (var output in outputList)
-            {
-                if (selectionChanged)
-                    UpdateSourceOuputCache(output);
-            }
-
-            return outputList;
         }
 
         public StereoGainValue GetOutputGain(Output output)
@@ -159,7 +172,8 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
             if (!dicOutputGainCache.TryGetValue(output, out var gainValue))
                 gainValue = new StereoGainValue();
 
-            return GetOutputGain(output, gainValue);
+            lock (virtualBusLock)
+                return GetOutputGain(output, gainValue);
         }
 
         private StereoGainValue GetOutputGain(IMixerEntity busEntity, StereoGainValue gainBaseValue)
@@ -201,21 +215,24 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
 
         public void SetBusOutput(IBusInputEntity bus, Output output)
         {
-            // azzera le connessioni precedenti
-            var virtualBus = virtualBusList.FirstOrDefault(x => x.BusEntity == output);
-
-            if (virtualBus != null)
-                virtualBus.GainValues.Clear();
-            else
+            lock (virtualBusLock)
             {
-                virtualBus = new VirtualBus(output);
-                virtualBusList.Add(virtualBus);
+                // azzera le connessioni precedenti
+                var virtualBus = virtualBusList.FirstOrDefault(x => x.BusEntity == output);
+
+                if (virtualBus != null)
+                    virtualBus.GainValues.Clear();
+                else
+                {
+                    virtualBus = new VirtualBus(output);
+                    virtualBusList.Add(virtualBus);
+                }
+
+                if (bus != null)
+                    virtualBus.GainValues.Add(bus, new StereoGainValue(0));
+
+                UpdateSourceOuputCache(output);
             }
-
-            if (bus != null)
-                virtualBus.GainValues.Add(bus, new StereoGainValue(0));
-
-            UpdateSourceOuputCache(output);
         }
 
         public ConcurrentDictionary<(IBusInputEntity, IMixerEntity), StereoGainValue> SourceOutputCache => dicSourceOutputCache;
