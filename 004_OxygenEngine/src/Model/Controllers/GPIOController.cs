@@ -1222,6 +1222,8 @@ namespace OxygenEngine.Model.Controllers
         private void SendProxyUpdate()
         {
             //sends info to proxy
+            mixerGpioValues.GPIStatus = gpioSetting.GPIStatusAPI;
+            mixerGpioValues.GPOStatus = gpioSetting.GPOStatusAPI;
             gpioSetting.GPIOStatusAPI = JsonConvert.SerializeObject(mixerGpioValues);
         }
 
