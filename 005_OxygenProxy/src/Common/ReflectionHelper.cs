@@ -199,9 +199,10 @@ namespace OxygenProxy.Common
         #region Private methods
 
         /// <summary>
-        /// Each object is walked fully once, where it is first met. An item of a collection met again (the same
-        /// source in Sources and in SourcesMicrophone) gets its keys under that collection too, but what lies
-        /// below it is walked only where it was not walked before, so shared objects cannot multiply the walk.
+        /// Each object is walked fully once, where it is first met. An object met again (the same source in
+        /// Sources and in SourcesMicrophone, the GPIO settings under Mixer.GPIOSettings and under a source's
+        /// GPIOController) gets its keys there too, but what lies below it is walked only where it was not
+        /// walked before, so shared objects cannot multiply the walk.
         /// </summary>
         private static void CollectProperties(Product product, object obj, string path, Dictionary<string, MixerPropertyInfo> result, HashSet<object> visited, List<object> ancestors, bool firstVisit)
         {
@@ -230,9 +231,11 @@ namespace OxygenProxy.Common
                             CollectChildProperties(product, item.Value, key + PathSeparator + item.Key, result, visited, ancestors, itemFirstVisit);
                     }
                 }
-                else if (IsModelObject(value) && visited.Add(value))
+                else if (IsModelObject(value) && !ancestors.Contains(value))
                 {
-                    CollectChildProperties(product, value, key, result, visited, ancestors, true);
+                    bool valueFirstVisit = visited.Add(value);
+                    if (valueFirstVisit || firstVisit)
+                        CollectChildProperties(product, value, key, result, visited, ancestors, valueFirstVisit);
                 }
             }
         }
