@@ -38,6 +38,7 @@ namespace MixerInterface
         private readonly object sendLock = new object();
         private readonly Dictionary<string, string> lastPrinted = new Dictionary<string, string>();
         private bool menuOnHdmi;
+        private readonly int[] gpioWords = new int[40];
 
         #endregion
 
@@ -155,7 +156,7 @@ namespace MixerInterface
             else if (p.Category == OxygenProtocolCategory.multi_data && p.Function == (short)OxygenProtocolMultiFunction.signals && p.PacketType == OxygenProtocolType.signals)
                 data = Enumerable.Repeat(-60000, 200).ToList();
             else if (p.Category == OxygenProtocolCategory.multi_data && p.Function == (short)OxygenProtocolMultiFunction.special && p.PacketType == OxygenProtocolType.special_values)
-                data = Enumerable.Repeat(0, 40).ToList();
+                data = this.gpioWords.ToList();
             else if (p.Category == OxygenProtocolCategory.hardware && p.Function == 3)
                 data = new List<int>() { 0 };
 
@@ -327,6 +328,10 @@ namespace MixerInterface
                     return this.Button(OxygenProtocolCategory.surface_input, 0, (short)OxygenProtocolInputFunction.button_bluetooth);
                 case "phone":
                     return this.Button(OxygenProtocolCategory.surface_input, 0, (short)OxygenProtocolInputFunction.button_phone);
+                case "gpio":
+                    if (n >= this.gpioWords.Length) return false;
+                    this.gpioWords[n] = w.Length > 2 && w[2] == "on" ? 1 : 0;
+                    return true;
                 case "menu":
                     return this.ToggleMenuOnHdmi();
                 case "home":
@@ -489,6 +494,7 @@ namespace MixerInterface
             "snap <n> | snapsave <n>  snapshot button: load, or long press to store\n" +
             "key <n>                  smart key\n" +
             "meter | bt | phone       multifunction meter, Bluetooth and telephone buttons\n" +
+            "gpio <word> on|off       a word of the GPIO/telephone/Bluetooth status (1000D: 0-3 mic 2/3 GPIs, 8, 10-14 GPIs)\n" +
             "menu                     1000D/2000D: swap the menu onto the HDMI output\n" +
             "home|left|right|esc      menu keys\n" +
             "knob <1-4> left|right|press   menu knobs\n" +

@@ -25,6 +25,7 @@ namespace WebApi
         /// <summary>Keys whose commands api/Help lists by default: the [Path]-tagged sections of the Mixer.</summary>
         public string HelpKeys { get; set; } = ".SurfaceSettings;.AudioSettings;.Sources;.Outputs;.FaderChannels;.MonitoringControlRoom;.MonitoringStudio;.MonitorSettings;.GPIOSettings;.IpSettings;.DateTimeSettings;.AccessCode;.SystemState;.BusSpeedSettings;.VoltageStatus;.ColorSettings;.DisplaySettings;.EnergySavingSettings;.SnapshotSettings;.Devices;.PerformanceSettings";
         public string WebSurfaceStatusKey { get; set; } = ".WebSurfaceStatus";
+        public string GPIOStatusKey { get; set; } = ".GPIOSettings.GPIOStatusAPI";
         public string WebSurfacePrefix { get; set; } = ".WebSurfaceEventsController.";
         public string SmartKeysPrefix { get; set; } = ".SmartKeys.";
 

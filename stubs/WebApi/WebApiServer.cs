@@ -1,8 +1,9 @@
 // Stand-in for the mixer's web API server (HTTP, port 5000), which is not part of this project.
 // Written from its callers: the Remoter's WebRequestAPI (http://<ip>:5000/api/<url>, JSON bodies,
 // MessageResponse replies), 005's MessageRequest*/MessageResponse* shapes, Credentials, WebClient,
-// WebSurfaceEvent, APIMethods and the smart-key entities, and the engine properties that OxygenProxy
-// reaches (Mixer.APICommands, WebSurfaceStatus, WebSurfaceEventsController, SmartKeys, SystemState).
+// WebSurfaceEvent, APIMethods, MixerGPIO and the smart-key entities, and the engine properties that OxygenProxy
+// reaches (Mixer.APICommands, WebSurfaceStatus, WebSurfaceEventsController, SmartKeys, SystemState,
+// GPIOSettings.GPIOStatusAPI).
 // Every answer comes from the engine through EngineRelay; the server keeps only the login sessions.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -69,6 +70,7 @@ namespace WebApi
             this.AddRoute("POST", "Property", "", "MessageRequest, Data {Command: key, Value}: writes a mixer property, returns its new value", this.PostProperty, false);
             this.AddRoute("GET", "WebSurface", "", "Web surface status", this.GetWebSurface, false);
             this.AddRoute("POST", "WebSurface", "{control}", "MessageRequestWebSurface: web surface event (ChannelFader, ChannelButtonPGM...)", this.PostWebSurface, false);
+            this.AddRoute("GET", "SystemGPIO", "", "GPIO status of the mixer (MixerGPIO)", this.GetSystemGPIO, false);
             this.AddRoute("GET", "Macros", "", "Smart-key macros", this.GetMacros, false);
             this.AddRoute("POST", "Macros", "", "MessageRequestMacro: adds (empty Guid) or edits a macro", this.PostMacro, false);
             this.AddRoute("DELETE", "Macros", "", "MessageRequestGuid: deletes a macro", this.DeleteMacro, false);
@@ -361,6 +363,16 @@ namespace WebApi
 
             // OxygenWebSurface's setters take the event as JSON text.
             return this.Write(this.settings.WebSurfacePrefix + argument, JsonConvert.SerializeObject(e));
+        }
+
+        private MessageResponse GetSystemGPIO(HttpListenerRequest request, string argument, string body)
+        {
+            // The engine's GPIO controller writes the status as JSON; it is empty until a GPIO first changes.
+            string status = this.ReadString(this.settings.GPIOStatusKey);
+            if (status == null)
+                return Error(ErrorEngine, "The engine gave no GPIO status");
+
+            return new MessageResponseSystemGPIO(status.Length == 0 ? new MixerGPIO() : (MixerGPIO)new MixerGPIO().Parse(status));
         }
 
         private MessageResponse GetMacros(HttpListenerRequest request, string argument, string body)
