@@ -10,6 +10,8 @@ using OxygenProxy.Models.SmartKeys;
 using OxygenProxy.Models.SmartKeys.Commands;
 using OxygenProxy.Models.SmartKeys.Devices;
 using OxygenRemoter;
+using OxygenRemoter.Controls;
+using OxygenRemoter.Controls.GPIOPanels;
 using Xunit;
 
 namespace Oxygen.Tests.Remoter
@@ -205,6 +207,38 @@ namespace Oxygen.Tests.Remoter
                 remoter.MonitoringButton(OxygenRemoter.Common.MixersModel.MixerType.Studio, OxygenEngine.Plugins.OxygenProtocolOutputFunction3000plusButton.button_sub);
 
                 Assert.True(subLit.Wait(10000), "studio SUB not selected");
+            }
+        }
+
+        [Fact]
+        public void AGPIThatTheBridgeReportsLightsTheGPIOPanel()
+        {
+            using (Manager remoter = new Manager())
+            using (O1KGPIOPanel panel = new O1KGPIOPanel())
+            {
+                remoter.GPIOPanel = panel;
+                string message;
+                Assert.True(remoter.Connect("127.0.0.1", "admin", string.Empty, out message), message);
+                Assert.NotNull(panel.GPIO);
+                GPIOLed gpi = (GPIOLed)panel.Controls["gpiTelco"];
+                Assert.False(gpi.LedOn);
+
+                // GPI 1A (word 8 of a 1000D bridge's GPIO status); the window's timer asks again and again.
+                engine.Bridge.StandardInput.WriteLine("gpio 8 on");
+                try
+                {
+                    Stopwatch sw = Stopwatch.StartNew();
+                    while (!gpi.LedOn && sw.ElapsedMilliseconds < 15000)
+                    {
+                        Thread.Sleep(250);
+                        remoter.RefreshGPIO();
+                    }
+                    Assert.True(gpi.LedOn, "GPI not shown");
+                }
+                finally
+                {
+                    engine.Bridge.StandardInput.WriteLine("gpio 8 off");
+                }
             }
         }
 

@@ -1,9 +1,10 @@
 /*
  * The Remoter's main window: a borderless window with its own title bar (move, connection,
- * brightness, link state, MIDI surfaces, about, minimize, exit), one strip per mixer channel and
- * the Monitor panel. It connects through Manager with the login saved in Settings, shows the
- * mixer's state that Manager's client reports, and turns the strips' and the Monitor's presses
- * into Manager's actions. A timer blinks the leds and moves the counters on.
+ * brightness, link state, MIDI surfaces, about, minimize, exit), one strip per mixer channel,
+ * the Monitor panel and, for a mixer that gives its GPIO state, the GPIO panel under it. It connects
+ * through Manager with the login saved in Settings, shows the mixer's state that Manager's client
+ * reports, and turns the strips' and the Monitor's presses into Manager's actions. A timer blinks
+ * the leds, moves the counters on and asks for the GPIO state every second.
  */
 using System;
 using System.Collections.Generic;
@@ -20,6 +21,7 @@ using OxygenProxy.Models.SmartKeys.Commands;
 using OxygenProxy.Models.SmartKeys.Devices;
 using OxygenRemoter.Common.MixersModel;
 using OxygenRemoter.Controls;
+using OxygenRemoter.Controls.GPIOPanels;
 using EngineLedState = OxygenEngine.Model.ButtonLedState;
 
 namespace OxygenRemoter
@@ -33,12 +35,15 @@ namespace OxygenRemoter
         private readonly Dictionary<int, ChannelStrip> strips = new Dictionary<int, ChannelStrip>();
         private MixerConfig mixer = null;
         private Point dragStart = Point.Empty;
+        private DateTime gpioRead = DateTime.MinValue;
+        private bool gpioShown = false;
 
         private System.Windows.Forms.Panel pnlTop;
         private OxygenControlsLibrary.Controls.Label lblTitle;
         private MixerFormButton btnMove, btnConfig, btnBrightness, btnStream, btnSurfaces, btnAbout, btnMinimize, btnExit;
         private FlowLayoutPanel pnlStrips;
         private Monitor monitor;
+        private O1KGPIOPanel gpioPanel;
         private ContextMenuStrip mnuMacros;
         private Timer tmrRefresh;
 
@@ -49,6 +54,7 @@ namespace OxygenRemoter
         public FrmMain()
         {
             InitializeComponent();
+            manager.GPIOPanel = gpioPanel;
             manager.AddLog += (t, l) => LoggerEngine.Instance.AppendLog(l, t);
         }
 
@@ -100,6 +106,7 @@ namespace OxygenRemoter
             btnBrightness.Image = mixer.UseFullBrightness ? OxygenRemoterCore.Properties.Resources.BrighnessOn : OxygenRemoterCore.Properties.Resources.BrighnessOff;
             lblTitle.Text = Program.AppInstance + " - " + (string.IsNullOrEmpty(mixer.Alias) ? mixer.IpAddress : mixer.Alias);
             AttachClient(manager.Client);
+            ShowGPIOPanel(gpioPanel.GPIO != null);
             manager.StartMidiSurfaces(settings.SurfaceConfig.MidiSurfaces);
         }
 
@@ -110,7 +117,21 @@ namespace OxygenRemoter
             strips.Clear();
             pnlStrips.Controls.Clear();
             monitor.Reset();
+            ShowGPIOPanel(false);
             lblTitle.Text = Program.AppInstance;
+        }
+
+        /// <summary>
+        /// Shows the GPIO panel of a mixer that gives its GPIO state under the Monitor, the window
+        /// growing by the panel's height.
+        /// </summary>
+        private void ShowGPIOPanel(bool show)
+        {
+            if (gpioShown == show) return;
+            gpioShown = show;
+            this.ClientSize = new Size(this.ClientSize.Width, this.ClientSize.Height + (show ? gpioPanel.Height : -gpioPanel.Height));
+            gpioPanel.Location = new Point(monitor.Left + (monitor.Width - gpioPanel.Width) / 2, this.ClientSize.Height - gpioPanel.Height);
+            gpioPanel.Visible = show;
         }
 
         private void Ui(MethodInvoker action)
@@ -436,6 +457,11 @@ namespace OxygenRemoter
             DateTime utc = DateTime.UtcNow;
             monitor.Timer(utc);
             foreach (ChannelStrip strip in strips.Values) strip.Blink(utc);
+            if (manager.IsConnected && utc.Subtract(gpioRead).TotalSeconds >= 1)
+            {
+                gpioRead = utc;
+                if (manager.RefreshGPIO()) ShowGPIOPanel(true);
+            }
             btnStream.Image = manager.IsConnected ? OxygenRemoterCore.Properties.Resources.StreamOn : OxygenRemoterCore.Properties.Resources.StreamOff;
         }
 
@@ -509,6 +535,9 @@ namespace OxygenRemoter
             this.monitor.ContextMenuStrip = this.mnuMacros;
             AttachMonitor();
 
+            this.gpioPanel = new O1KGPIOPanel();
+            this.gpioPanel.Visible = false;
+
             this.pnlStrips = new FlowLayoutPanel();
             this.pnlStrips.Dock = DockStyle.Fill;
             this.pnlStrips.FlowDirection = FlowDirection.LeftToRight;
@@ -519,6 +548,8 @@ namespace OxygenRemoter
             this.Controls.Add(this.pnlStrips);
             this.Controls.Add(this.monitor);
             this.Controls.Add(this.pnlTop);
+            this.Controls.Add(this.gpioPanel);
+            this.gpioPanel.BringToFront();
 
             this.tmrRefresh = new Timer();
             this.tmrRefresh.Interval = 50;

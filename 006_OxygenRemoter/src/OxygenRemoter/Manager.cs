@@ -2,7 +2,7 @@
  * The Remoter's controller: logs in to the mixer's web API, opens the remote-surface link
  * (WebSocket :26000, with the session token) and drives the mixer through the engine's
  * OxygenRemoteSurfaceClient. The window and the MIDI surfaces (RemoterSurfaceObserver) call its
- * actions; the mixer's state comes back as the events of Client.
+ * actions; the mixer's state comes back as the events of Client, its GPIO state through the web API.
  */
 using System;
 using System.Collections.Generic;
@@ -22,6 +22,7 @@ using OxygenProxy.Models.SmartKeys;
 using OxygenProxy.Models.SmartKeys.Commands;
 using OxygenProxy.Models.SmartKeys.Devices;
 using OxygenRemoter.Common.MixersModel;
+using OxygenRemoter.Controls;
 
 namespace OxygenRemoter
 {
@@ -61,6 +62,11 @@ namespace OxygenRemoter
         /// 5 seconds).
         /// </summary>
         public int ConnectTimeout { get; set; } = 12000;
+
+        /// <summary>
+        /// The panel that shows the mixer's GPIO state; RefreshGPIO fills it.
+        /// </summary>
+        public IGPIOPanel GPIOPanel { get; set; }
 
         #endregion Properties
 
@@ -104,6 +110,7 @@ namespace OxygenRemoter
             if (!Open(ip, token, out message)) return false;
 
             Api = api;
+            RefreshGPIO();
             return true;
         }
 
@@ -154,6 +161,7 @@ namespace OxygenRemoter
             Client = null;
             communication = null;
             Api = null;
+            if (GPIOPanel != null) GPIOPanel.GPIO = null;
         }
 
         public void Dispose()
@@ -250,6 +258,25 @@ namespace OxygenRemoter
         }
 
         #endregion Master section
+
+        #region GPIO
+
+        /// <summary>
+        /// Reads the mixer's GPIO status through the web API and hands it to GPIOPanel; false when
+        /// the mixer does not give it.
+        /// </summary>
+        public bool RefreshGPIO()
+        {
+            MessageResponse reply;
+            // A short timeout: the window's timer asks again.
+            if (Api == null || !Api.Send("SystemGPIO?token=" + Api.Token, "GET", null, 2000, out reply) || reply.Data == null) return false;
+
+            MixerGPIO gpio = (MixerGPIO)new MixerGPIO().Parse(JToken.FromObject(reply.Data).ToString());
+            if (GPIOPanel != null) GPIOPanel.GPIO = gpio;
+            return true;
+        }
+
+        #endregion GPIO
 
         #region MIDI surfaces
 
