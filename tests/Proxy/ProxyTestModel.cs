@@ -44,6 +44,14 @@ namespace Oxygen.Tests.Proxy
             get { return new List<TestChannel> { this.FaderChannels[1] }; }
         }
 
+        /// <summary>
+        /// A channel again as a plain property, as the engine's GPIO settings hang under Mixer and under a source.
+        /// </summary>
+        public TestChannel Selected
+        {
+            get { return this.FaderChannels[2]; }
+        }
+
         [OxygenIgnore(Product.o1k)]
         public int NotOn1000 { get; set; }
 

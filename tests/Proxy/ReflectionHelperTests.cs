@@ -41,6 +41,7 @@ namespace Oxygen.Tests.Proxy
             MixerPropertyInfo gain = big[".FaderChannels.1.Gain"];
             Assert.Same(mixer.FaderChannels[1], gain.Instance);
             Assert.Same(mixer.FaderChannels[1], big[".FirstChannels.0.Gain"].Instance);
+            Assert.Same(mixer.FaderChannels[2], big[".Selected.Gain"].Instance);
             Assert.DoesNotContain(big.Keys, k => k.Contains(".Owner."));
             Assert.True(big.ContainsKey(".NotOn1000"));
             Assert.DoesNotContain(big.Keys, k => k.StartsWith(".Hidden"));
