@@ -9,6 +9,7 @@
 using GalvoRo;
 using GalvoRo.Logger;
 using GalvoRo.Logger.implementations.FileLoggers;
+using MidiDevices.InterfaceWrapper;
 using Newtonsoft.Json;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Controllers;
@@ -19,6 +20,8 @@ using OxygenEngine.Plugins.Display;
 using OxygenEngine.Plugins.Engine.Interfaces;
 using OxygenEngine.Plugins.Engine.TaltavioDSP;
 using OxygenEngine.Plugins.Surface;
+using OxygenEngine.Plugins.Surface.Interfaces;
+using OxygenEngine.Plugins.Surface.Midi;
 using OxygenProxy.Logger;
 using OxygenUpdater;
 using System;
@@ -69,6 +72,8 @@ namespace OxygenEngine
         public SurfaceObserver Observer { get; private set; }
 
         public List<AbstractOxygenSurface> Surfaces { get; private set; } = new List<AbstractOxygenSurface>();
+
+        public List<IMidiSurface> MidiSurfaces { get; private set; } = new List<IMidiSurface>();
 
         public DisplayManager DisplayManager { get; private set; }
 
@@ -157,6 +162,8 @@ namespace OxygenEngine
             this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenWSServerCommunication(s.RemoteAddress, s.RemoteWsPort))));
             this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenTcpServerCommunication(s.RemoteAddress, s.RemoteTcpPort))));
             this.AddSurface(new OxygenWebSurface());
+            foreach (MidiDeviceData device in s.MidiDevices)
+                this.AddMidiSurface(device);
 
             // 7. displays
             this.DisplayManager = new DisplayManager(this.CreateDisplays());
@@ -285,6 +292,35 @@ namespace OxygenEngine
             surface.Initialize(this.Observer);
         }
 
+        /// <summary>
+        /// The MIDI surface of a device of the settings, picked by the device's name, joins as the physical
+        /// surface does; a device that is not present is logged and left out
+        /// </summary>
+        private void AddMidiSurface(MidiDeviceData device)
+        {
+            IMidiSurface surface;
+            try
+            {
+                surface = MidiSurfaceFactory.CreateMidiSurface(device);
+            }
+            catch (Exception ex)
+            {
+                EngineLogger.AddLog(ENUM_LogType.LOG_ERROR, "MIDI surface " + device.Name + ": " + ex.Message);
+                return;
+            }
+            if (surface == null)
+            {
+                EngineLogger.AddLog(ENUM_LogType.LOG_ERROR, "No MIDI surface for the device " + device.Name);
+                return;
+            }
+
+            this.MidiSurfaces.Add(surface);
+            SurfaceManager.Instance.Add(surface);
+            // every MIDI surface has Initialize(ISurfaceObserver), not all through an interface
+            SurfaceManager.Instance.InvokeMethod(surface, "SetColorSettings", this.Mixer.ColorSettings);
+            SurfaceManager.Instance.InvokeMethod(surface, "Initialize", this.Observer);
+        }
+
         #endregion
 
         #region settings
@@ -323,7 +359,7 @@ namespace OxygenEngine
                     saved.Dispose();
             }
 
-            foreach (AbstractOxygenSurface surface in this.Surfaces)
+            foreach (ISurface surface in this.Surfaces.Concat<ISurface>(this.MidiSurfaces))
                 this.Observer.FullSurfaceRefresh(surface);
         }
 
@@ -393,6 +429,11 @@ namespace OxygenEngine
                 SurfaceManager.Instance.Remove(surface);
                 surface.Dispose();
             }
+            foreach (IMidiSurface surface in this.MidiSurfaces)
+            {
+                SurfaceManager.Instance.Remove(surface);
+                surface.Dispose();
+            }
             this.Engine.Dispose();
             this.Observer.Dispose();
             this.Mixer.Dispose();
@@ -428,6 +469,7 @@ namespace OxygenEngine
             this.SnapshotsFolder = Path.Combine(root, "snapshots");
             this.TemplatesFolder = Path.Combine(root, "templates");
             this.LogsFolder = Path.Combine(root, "logs");
+            this.MidiDevices = new List<MidiDeviceData>();
         }
 
         public string Family { get; set; }
@@ -466,6 +508,11 @@ namespace OxygenEngine
         public string TemplatesFolder { get; set; }
 
         public string LogsFolder { get; set; }
+
+        /// <summary>
+        /// MIDI devices used as surfaces: "name[:starting channel];..."
+        /// </summary>
+        public List<MidiDeviceData> MidiDevices { get; set; }
 
         public Product Product
         {
@@ -537,8 +584,27 @@ namespace OxygenEngine
                 case "snapshots": this.SnapshotsFolder = Path.GetFullPath(value); break;
                 case "templates": this.TemplatesFolder = Path.GetFullPath(value); break;
                 case "logs": this.LogsFolder = Path.GetFullPath(value); break;
+                case "midi": this.MidiDevices = ParseMidiDevices(value); break;
                 default: throw new ArgumentException("Unknown setting " + key);
             }
+        }
+
+        private static List<MidiDeviceData> ParseMidiDevices(string value)
+        {
+            List<MidiDeviceData> devices = new List<MidiDeviceData>();
+            foreach (string entry in value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                MidiDeviceData device = new MidiDeviceData() { Name = entry.Trim() };
+                int colon = device.Name.LastIndexOf(':');
+                int channel;
+                if (colon > 0 && int.TryParse(device.Name.Substring(colon + 1), out channel))
+                {
+                    device.Name = device.Name.Substring(0, colon).Trim();
+                    device.StartingChannelID = channel;
+                }
+                devices.Add(device);
+            }
+            return devices;
         }
 
         private static IPEndPoint ParseEndPoint(string value)

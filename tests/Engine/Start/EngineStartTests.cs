@@ -20,13 +20,15 @@ namespace Oxygen.Tests.Engine.Start
         {
         }
 
-        internal StartedEngine(string family, string root)
+        internal StartedEngine(string family, string root, Action<ProgramSettings> configure = null)
         {
             // surfaces left registered by earlier tests of the process would receive this engine's calls
             SurfaceManager.Instance.Surfaces.Clear();
             this.Root = root;
             this.Peer = new StartPeer(family);
-            this.Program = OxygenEngine.Program.Start(this.Peer.Settings(family, root));
+            ProgramSettings settings = this.Peer.Settings(family, root);
+            configure?.Invoke(settings);
+            this.Program = OxygenEngine.Program.Start(settings);
             Assert.NotNull(StartPeer.WaitUntil(() => this.Program.Engine.EngineLoaded ? "loaded" : null, 10000));
         }
 
@@ -123,8 +125,9 @@ namespace Oxygen.Tests.Engine.Start
             string file = Path.GetTempFileName();
             File.WriteAllLines(file, new[] { "# engine", "product = 3000+", "bridge = 127.0.0.1:4000", "channels = 8" });
 
-            ProgramSettings s = ProgramSettings.Read(file, new[] { "bridge=127.0.0.1:4001" });
+            ProgramSettings s = ProgramSettings.Read(file, new[] { "bridge=127.0.0.1:4001", "midi=X-Touch-Ext:9; MIDI Mix" });
             Assert.Equal(ProgramSettings.Family3000plus, s.Family);
+            Assert.Equal(new[] { "X-Touch-Ext/9", "MIDI Mix/0" }, s.MidiDevices.Select(d => d.Name + "/" + d.StartingChannelID));
             Assert.Equal(4001, s.Bridge.Port);
             Assert.Equal(8, s.Channels);
             Assert.Equal(6, ProgramSettings.Read(null, new string[0]).Channels);

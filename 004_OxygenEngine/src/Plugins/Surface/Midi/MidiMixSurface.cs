@@ -127,7 +127,7 @@ namespace OxygenEngine.Plugins.Surface.Midi
 
         private void Device_EncCChange(MidiMixControl control, int channelId, int value)
         {
-            this.observer.EncoderBChange(this.GetEngineChannelIdFromSurfaceId(channelId), value);
+            this.observer.EncoderCChange(this.GetEngineChannelIdFromSurfaceId(channelId), value);
         }
 
         private void Device_ButtonRecPressed(MidiMixButton button, int channelId, int value)
