@@ -1,7 +1,8 @@
 /*
  * Routes engine work to the console's screens. The constructor sorts the supplied displays into a
- * navigable menu display and a plain HDMI display. Initialize hooks each Display's requests and
- * starts the background loop. Each loop pass takes at most one packet from the UDP GUI input queue
+ * navigable menu display and a plain HDMI display. Initialize hooks each Display's requests, shows
+ * the chosen HDMI home page on the HDMI display (again whenever the choice changes) and starts the
+ * background loop. Each loop pass takes at most one packet from the UDP GUI input queue
  * and turns GUI responses into display state: Active flags, pending refreshes or layout failures.
  * MenuOnHdmiOut swaps which of the two displays is on screen, restarting the GUI and waiting for
  * the target display when needed, and Dispose detaches the same handlers before disposing each
@@ -90,6 +91,13 @@ namespace OxygenEngine
                         dis.DisplayRefreshRequest += Disp_FireDisplayRefreshRequest;
                     }
                 }
+            }
+
+            Display hdmi = HdmiOut as Display;
+            if (hdmi != null)
+            {
+                mixer.DisplaySettings.HdmiHomePageChanged += hdmi.PageChangeRequest;
+                hdmi.PageChangeRequest(mixer.DisplaySettings.HdmiHomePage);
             }
 
             Start(); // start loop execution

@@ -241,6 +241,17 @@ namespace Oxygen.Tests.Engine.Start
         }
 
         [Fact]
+        public void HdmiLayoutChosen_IsShownOnTheHdmiOutput()
+        {
+            OxygenEngine.Model.Settings.DisplaySettings ds = this.e.Mixer.DisplaySettings;
+            this.e.Peer.Clear();
+
+            ds.HdmiHomePageIndex = ds.HdmiHomePages.FindIndex(p => p.TemplateName == "hdmi-home3");
+
+            Assert.NotNull(this.e.Peer.WaitForDisplay(m => m.Contains("SCREEN_LAYOUT") && m.Contains("\"hdmi-home3\"")));
+        }
+
+        [Fact]
         public void MenuNavigation_ShowsPages_AndASettingReachesTheModel()
         {
             FaderChannel fc = this.e.ResetChannel1();

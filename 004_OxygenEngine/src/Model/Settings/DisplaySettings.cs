@@ -1,6 +1,7 @@
 /*
  * Display settings: the home pages offered on the LCD and on the HDMI output (filled by the
- * displays), the selected LCD home page and HDMI home page (kept by name) and the display dimmers.
+ * displays), the selected LCD home page and HDMI home page (kept by name; a change is announced to the
+ * HDMI display) and the display dimmers.
  */
 using Newtonsoft.Json;
 using OxygenEngine.Plugins;
@@ -13,6 +14,9 @@ namespace OxygenEngine.Model.Settings
 {
     public class DisplaySettings
     {
+        public delegate void HdmiHomePageChangedHandler(IDisplayPage page);
+        public event HdmiHomePageChangedHandler HdmiHomePageChanged;
+
         private string hdmiHomePageName = string.Empty;
         private int lcdHomePageIndex;
 
@@ -57,7 +61,24 @@ namespace OxygenEngine.Model.Settings
         public string HDMIHomePageName
         {
             get { return this.hdmiHomePageName; }
-            set { this.hdmiHomePageName = value ?? string.Empty; }
+            set
+            {
+                if (this.hdmiHomePageName == (value ?? string.Empty))
+                    return;
+
+                this.hdmiHomePageName = value ?? string.Empty;
+                this.HdmiHomePageChanged?.Invoke(this.HdmiHomePage);
+            }
+        }
+
+        /// <summary>
+        /// Home page shown on the HDMI output (the first one while none is chosen)
+        /// </summary>
+        [JsonIgnore]
+        [Browsable(false)]
+        public IDisplayPage HdmiHomePage
+        {
+            get { return this.HdmiHomePageIndex >= 0 ? this.HdmiHomePages[this.HdmiHomePageIndex] : this.HdmiHomePages.FirstOrDefault(); }
         }
 
         [JsonIgnore]
