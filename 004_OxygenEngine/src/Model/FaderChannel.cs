@@ -371,6 +371,10 @@ namespace OxygenEngine.Model
 
             if (refresh)
                 SurfaceManager.Instance.InvokeMethod("SetBusLed", this.ID, bus, this.ActiveSource, this.GetBusLedState(bus));
+
+            // the PFL key has its own led on the surfaces (their bus leds know PGM, SUB, AUX1, AUX2 only)
+            if (bus.Guid == PflBusGuid)
+                SurfaceManager.Instance.InvokeMethod("SetPflLed", this.ID, this.Pfl ? this.State | FaderChannelState.on : FaderChannelState.off);
         }
 
         /// <summary>

@@ -199,6 +199,7 @@ namespace Oxygen.Tests.Engine.Start
             this.e.Peer.Clear();
             this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_pfl);
             Seen(StartPeer.WaitUntil(() => fc.Pfl ? "pfl" : null), "PFL on");
+            Seen(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_pfl)), "PFL led");
             double offset;
             this.e.Program.Engine.OffsetManager.OutGainOffsets.TryGetValue(this.e.Program.Engine.BusPfl, out offset);
             Seen(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, (int)Math.Round(offset * 1000))), "PFL routing at 0 dB");
