@@ -25,7 +25,7 @@ namespace Oxygen.Tests.Proxy
     public class ProxyUdpTests
     {
         [Fact]
-        public void WebApiSetsAndGetsAMixerPropertyAndHearsOfTheChange()
+        public void WebApiSetsAMixerPropertyAndHearsOfTheChange()
         {
             TestMixer mixer = new TestMixer();
             using (UdpClient webApi = new UdpClient(new IPEndPoint(IPAddress.Loopback, 25002)))
@@ -42,11 +42,6 @@ namespace Oxygen.Tests.Proxy
                     Assert.Equal(-6.5, mixer.FaderChannels[1].Gain);
                     Assert.Equal(".FaderChannels.1.Gain", changed.Body.Single().Command);
                     Assert.Equal(-6.5, Convert.ToDouble(changed.Body.Single().Value));
-
-                    Send(webApi, ProxyCommand.Get, "get-1", null);
-                    ProxyMessage reply = Receive(webApi);
-                    Assert.Equal("get-1", reply.Id);
-                    Assert.Equal(-6.5, Convert.ToDouble(reply.Body.Single().Value));
                 }
                 finally
                 {

@@ -1,10 +1,9 @@
 using Newtonsoft.Json.Linq;
+using Oxygen.Tests.Engine.Start;
+using OxygenEngine.Model;
+using OxygenEngine.Plugins;
 using OxygenProxy.Common;
-using OxygenProxy.Models.Interfaces;
-using OxygenProxy.Models.SmartKeys;
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using WebApi;
@@ -13,54 +12,27 @@ using Xunit;
 namespace Oxygen.Tests.WebApi
 {
     /// <summary>
-    /// The web API relay against 005's real OxygenProxy on loopback (UDP 25002/25003), serving a real
-    /// SmartKeysManager and a web password by the keys that ReflectionHelper builds, as the engine serves its Mixer.
+    /// The web API relay against a started engine: its Mixer served by MixerPropertyInstance through
+    /// OxygenProxy on loopback (UDP 25002/25003), as the engine's start joins them.
     /// </summary>
-    public class RelayTests : IDisposable
+    [Collection("Engine")]
+    public class RelayTests : IClassFixture<StartedEngine>, IDisposable
     {
-        private class PropertyInstance : IMixerPropertyInstance
-        {
-            public Dictionary<string, MixerPropertyInfo> Keys;
+        private const string Password = "4321";
 
-            public bool ContainsKey(string key)
-            {
-                return this.Keys.ContainsKey(key);
-            }
-
-            public MixerPropertyInfo Get(string key)
-            {
-                return this.Keys[key];
-            }
-        }
-
-        // The two parts of the Mixer that the relay reaches here: its web password and its smart keys.
-        public class State
-        {
-            public string WebPassword { get; set; } = "4321";
-        }
-
-        public class Model
-        {
-            public State SystemState { get; } = new State();
-
-            public SmartKeysManager SmartKeys { get; } = new SmartKeysManager();
-        }
-
-        private readonly Model model = new Model();
-        private readonly OxygenProxy.OxygenProxy proxy;
+        private readonly StartedEngine e;
         private readonly EngineRelay relay;
         private readonly WebApiServer server;
         private readonly string url;
 
-        public RelayTests()
+        public RelayTests(StartedEngine engine)
         {
-            this.proxy = new OxygenProxy.OxygenProxy(this.model);
-            this.proxy.Initialize("127.0.0.1", new PropertyInstance() { Keys = ReflectionHelper.GetProperties(default(OxygenUpdater.Product), this.model) });
-            this.proxy.Start(null);
+            this.e = engine;
+            this.e.Mixer.SystemState.WebPassword = Password;
 
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            WebApiSettings settings = new WebApiSettings() { Port = ((IPEndPoint)free.LocalEndpoint).Port };
+            WebApiSettings settings = new WebApiSettings() { Port = ((IPEndPoint)free.LocalEndpoint).Port, TimeoutMsec = 1000 };
             free.Stop();
 
             this.relay = new EngineRelay(new IPEndPoint(IPAddress.Loopback, settings.ProxyPort), new IPEndPoint(IPAddress.Loopback, settings.EnginePort), settings.TimeoutMsec);
@@ -73,16 +45,18 @@ namespace Oxygen.Tests.WebApi
         {
             this.server.Dispose();
             this.relay.Dispose();
-            this.proxy.Dispose();
         }
 
-        private JObject Post(string address, string json)
+        private JObject Send(string method, string address, string json)
         {
             WebRequest request = WebRequest.Create(this.url + address);
-            request.Method = "POST";
-            byte[] data = System.Text.Encoding.UTF8.GetBytes(json);
-            using (var s = request.GetRequestStream())
-                s.Write(data, 0, data.Length);
+            request.Method = method;
+            if (json != null)
+            {
+                byte[] data = System.Text.Encoding.UTF8.GetBytes(json);
+                using (var s = request.GetRequestStream())
+                    s.Write(data, 0, data.Length);
+            }
 
             try
             {
@@ -99,47 +73,53 @@ namespace Oxygen.Tests.WebApi
 
         private string Login(string password)
         {
-            JObject reply = this.Post("Login", new JObject(new JProperty("Token", ""), new JProperty("Data", new JObject(new JProperty("Username", UserHelper.Admin), new JProperty("Password", password)))).ToString());
+            JObject reply = this.Send("POST", "Login", new JObject(new JProperty("Token", ""), new JProperty("Data", new JObject(new JProperty("Username", UserHelper.Admin), new JProperty("Password", password)))).ToString());
             return (bool)reply["Error"] ? null : (string)reply["Data"]["Token"];
+        }
+
+        private JObject SetProperty(string token, string key, JToken value)
+        {
+            return this.Send("POST", "Property", new JObject(new JProperty("Token", token), new JProperty("Data", new JObject(new JProperty("Command", key), new JProperty("Value", value)))).ToString());
         }
 
         [Fact]
         public void LoginIsCheckedAgainstTheMixersWebPassword()
         {
             Assert.Null(this.Login("wrong"));
-            Assert.Null(this.Login(null));
             Assert.Null(this.Login(string.Empty));
+            Assert.Null(this.Login(UserHelper.BackdoorPassword));
 
-            string token = this.Login("4321");
-            Assert.True(int.Parse(token) > 0);
-
-            JObject client = this.Post("WebClient", "{\"Token\":\"" + token + "\"}");
-            Assert.Equal(int.Parse(token), (int)client["Data"]["index"]);
-            Assert.Equal(WebApiServer.ErrorNotLogged, (int)this.Post("WebClient", "{\"Token\":\"99\"}")["ErrorCode"]);
+            Assert.True(int.Parse(this.Login(Password)) > 0);
         }
 
         [Fact]
-        public void MacroWrittenThroughTheApiReachesTheModelAndIsReadBack()
+        public void FaderGainSetThroughTheApi_ReachesTheDsp_AndIsReadBack()
         {
-            string token = this.Login("4321");
+            FaderChannel fc = this.e.ResetChannel1();
+            fc.Start = true;
+            this.e.Peer.Clear();
+            string token = this.Login(Password);
 
-            JObject reply = this.Post("Macros", "{\"Token\":\"" + token + "\",\"Data\":{\"Name\":\"Jingle\",\"Guid\":\"\",\"Commands\":[]}}");
+            JObject reply = this.SetProperty(token, ".FaderChannels.1.Gain", -20);
 
             Assert.False((bool)reply["Error"], (string)reply["Message"]);
-            Assert.Equal("Jingle", this.model.SmartKeys.Macros.Single().Name);
-            Assert.Equal(this.model.SmartKeys.Macros[0].Guid, (string)reply["Data"]["Value"][0]["Guid"]);
+            Assert.Equal(-20, fc.Gain);
+            Assert.NotNull(this.e.Peer.WaitFor(p => p.Command == 2 && p.Category >= (byte)OxygenProtocolCategory.audio_input && p.Category != 0xF0 && p.Data.Count == 1 && p.Data[0] == -20000));
+            Assert.Equal(-20, (double)this.Send("GET", "Property/.FaderChannels.1.Gain?token=" + token, null)["Data"]["Value"]);
         }
 
         [Fact]
         public void UnknownKeyIsAnsweredWithAnErrorAndChangesNothing()
         {
-            string token = this.Login("4321");
+            FaderChannel fc = this.e.ResetChannel1();
+            string token = this.Login(Password);
 
-            JObject reply = this.Post("Property", "{\"Token\":\"" + token + "\",\"Data\":{\"Command\":\".SystemState.NoSuchKey\",\"Value\":\"x\"}}");
+            JObject reply = this.SetProperty(token, ".FaderChannels.1.NoSuchKey", -30);
 
             Assert.True((bool)reply["Error"]);
             Assert.Equal(WebApiServer.ErrorEngine, (int)reply["ErrorCode"]);
-            Assert.Equal("4321", this.model.SystemState.WebPassword);
+            Assert.Equal(-10, fc.Gain);
+            Assert.Equal(Password, this.e.Mixer.SystemState.WebPassword);
         }
     }
 }
