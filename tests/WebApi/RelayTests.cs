@@ -32,7 +32,7 @@ namespace Oxygen.Tests.WebApi
 
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            WebApiSettings settings = new WebApiSettings() { Port = ((IPEndPoint)free.LocalEndpoint).Port, TimeoutMsec = 1000 };
+            WebApiSettings settings = new WebApiSettings() { Port = ((IPEndPoint)free.LocalEndpoint).Port };
             free.Stop();
 
             this.relay = new EngineRelay(new IPEndPoint(IPAddress.Loopback, settings.ProxyPort), new IPEndPoint(IPAddress.Loopback, settings.EnginePort), settings.TimeoutMsec);
