@@ -38,10 +38,10 @@ namespace Oxygen.Tests.Proxy
                     proxy.Start(null);
 
                     Send(webApi, ProxyCommand.Set, "set-1", -6.5);
-                    ProxyMessage changed = Receive(webApi);
+                    // other proxies (engines of earlier tests) may send to 25002 too: wait for this proxy's notice
+                    ProxyBody changed;
+                    while ((changed = Receive(webApi).Body.FirstOrDefault(b => b.Command == ".FaderChannels.1.Gain" && Convert.ToDouble(b.Value) == -6.5)) == null) { }
                     Assert.Equal(-6.5, mixer.FaderChannels[1].Gain);
-                    Assert.Equal(".FaderChannels.1.Gain", changed.Body.Single().Command);
-                    Assert.Equal(-6.5, Convert.ToDouble(changed.Body.Single().Value));
                 }
                 finally
                 {
