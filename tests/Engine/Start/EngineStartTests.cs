@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Linq;
 using OxygenEngine;
 using OxygenEngine.Model;
@@ -20,13 +21,15 @@ namespace Oxygen.Tests.Engine.Start
         {
         }
 
-        internal StartedEngine(string family, string root)
+        internal StartedEngine(string family, string root, Action<ProgramSettings> configure = null)
         {
             // surfaces left registered by earlier tests of the process would receive this engine's calls
             SurfaceManager.Instance.Surfaces.Clear();
             this.Root = root;
             this.Peer = new StartPeer(family);
-            this.Program = OxygenEngine.Program.Start(this.Peer.Settings(family, root));
+            ProgramSettings settings = this.Peer.Settings(family, root);
+            configure?.Invoke(settings);
+            this.Program = OxygenEngine.Program.Start(settings);
             Assert.NotNull(StartPeer.WaitUntil(() => this.Program.Engine.EngineLoaded ? "loaded" : null, 10000));
         }
 
@@ -83,6 +86,10 @@ namespace Oxygen.Tests.Engine.Start
         [InlineData("3000+")]
         public void Family_LoadsAgainstTheBridge_WritesTheApiDumps(string family)
         {
+            string dumps = Path.Combine(ProxyHelper.GetTempRootFolder(), "engine");
+            foreach (string name in new[] { "dump_api.json", "dump_api_menu.json", "dump_api_rangevalues.json" })
+                File.Delete(Path.Combine(dumps, name));
+
             using (StartedEngine e = new StartedEngine(family, StartedEngine.NewRoot()))
             {
                 Assert.Equal(e.Program.Engine.AvailableBuses.Count, e.Mixer.Buses.Count);
@@ -91,9 +98,9 @@ namespace Oxygen.Tests.Engine.Start
                 Assert.Contains(e.Program.Surfaces, s => s is OxygenEngine.Plugins.Surface.OxygenWebSurface);
                 Assert.Same(e.Program.Surfaces.OfType<OxygenEngine.Plugins.Surface.OxygenWebSurface>().Single(), e.Mixer.WebSurfaceEventsController);
 
-                string dumps = Path.Combine(ProxyHelper.GetTempRootFolder(), "engine");
                 Assert.True(File.Exists(Path.Combine(dumps, "dump_api_menu.json")));
                 Assert.True(File.Exists(Path.Combine(dumps, "dump_api_rangevalues.json")));
+                Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(dumps, "dump_api.json")), 10000));
             }
         }
 
@@ -125,8 +132,9 @@ namespace Oxygen.Tests.Engine.Start
             string file = Path.GetTempFileName();
             File.WriteAllLines(file, new[] { "# engine", "product = 3000+", "bridge = 127.0.0.1:4000", "channels = 8" });
 
-            ProgramSettings s = ProgramSettings.Read(file, new[] { "bridge=127.0.0.1:4001" });
+            ProgramSettings s = ProgramSettings.Read(file, new[] { "bridge=127.0.0.1:4001", "midi=X-Touch-Ext:9; MIDI Mix" });
             Assert.Equal(ProgramSettings.Family3000plus, s.Family);
+            Assert.Equal(new[] { "X-Touch-Ext/9", "MIDI Mix/0" }, s.MidiDevices.Select(d => d.Name + "/" + d.StartingChannelID));
             Assert.Equal(4001, s.Bridge.Port);
             Assert.Equal(8, s.Channels);
             Assert.Equal(6, ProgramSettings.Read(null, new string[0]).Channels);
