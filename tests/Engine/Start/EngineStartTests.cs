@@ -207,6 +207,7 @@ namespace Oxygen.Tests.Engine.Start
             this.e.Peer.Clear();
             this.e.Peer.Press(Channel, 1, (int)OxygenProtocolChannelFunction.button_pfl);
             Seen(StartPeer.WaitUntil(() => fc.Pfl ? "pfl" : null), "PFL on");
+            Seen(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_pfl)), "PFL led");
             double offset;
             this.e.Program.Engine.OffsetManager.OutGainOffsets.TryGetValue(this.e.Program.Engine.BusPfl, out offset);
             Seen(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, (int)Math.Round(offset * 1000))), "PFL routing at 0 dB");
@@ -246,6 +247,17 @@ namespace Oxygen.Tests.Engine.Start
             Assert.Equal("MIC 1", fc.SelectedSourceA.Name);
             Assert.True(fc.IsBusEnable("PGM"));
             Assert.Equal(-10, fc.Gain);
+        }
+
+        [Fact]
+        public void HdmiLayoutChosen_IsShownOnTheHdmiOutput()
+        {
+            OxygenEngine.Model.Settings.DisplaySettings ds = this.e.Mixer.DisplaySettings;
+            this.e.Peer.Clear();
+
+            ds.HdmiHomePageIndex = ds.HdmiHomePages.FindIndex(p => p.TemplateName == "hdmi-home3");
+
+            Assert.NotNull(this.e.Peer.WaitForDisplay(m => m.Contains("SCREEN_LAYOUT") && m.Contains("\"hdmi-home3\"")));
         }
 
         [Fact]
