@@ -262,6 +262,33 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
 
         protected abstract void SetGpioTelBtDataPackage(List<int> data);
 
+        /// <summary>
+        /// Telephone (words 18-22) and bluetooth (words 24-27) status of a one-board GPIO-TEL-BT data package
+        /// </summary>
+        protected static void SetTelBtStatus(SourceTelephone telephone, SourceBluetooth bluetooth, List<int> data)
+        {
+            if (data.Count > 22)
+            {
+                telephone.Hook = data[18] > 0;
+                telephone.Ring = data[19] > 0;
+                telephone.Line_presence = data[20] > 0;
+                telephone.Telset = data[21] > 0;
+                telephone.ForceLinePresence = data[22] > 0;
+            }
+            if (data.Count > 29)
+            {
+                bluetooth.Connectable = true;
+                int statusLink = data[24];
+                int status = data[25];
+                int callStatus = data[26];
+                int playingStatus = data[27];
+                bluetooth.SetConnectedFromMixer((statusLink & 0x10) > 0);
+                bluetooth.StreamingA2dp = (status == 0x09 && playingStatus == 0x01);
+                bluetooth.IncomingCall = (status == 0x0b && callStatus == 0x02);
+                bluetooth.OngoingCall = callStatus == 0x03 || callStatus == 0x04;
+            }
+        }
+
         public override void SetBusOutput(IBusInputEntity bus, Output output)
         {
         }

@@ -104,26 +104,7 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
                 booleans.Add(data[11] > 0);
                 booleans.Add(data[12] > 0);
             }
-            if (data.Count > 22)
-            {
-                this.telephone.Hook = data[18] > 0;
-                this.telephone.Ring = data[19] > 0;
-                this.telephone.Line_presence = data[20] > 0;
-                this.telephone.Telset = data[21] > 0;
-                this.telephone.ForceLinePresence = data[22] > 0;
-            }
-            if (data.Count > 29)
-            {
-                this.bluetooth.Connectable = true;
-                int statusLink = data[24];
-                int status = data[25];
-                int callStatus = data[26];
-                int playingStatus = data[27];
-                this.bluetooth.SetConnectedFromMixer((statusLink & 0x10) > 0);
-                this.bluetooth.StreamingA2dp = (status == 0x09 && playingStatus == 0x01);
-                this.bluetooth.IncomingCall = (status == 0x0b && callStatus == 0x02);
-                this.bluetooth.OngoingCall = callStatus == 0x03 || callStatus == 0x04;
-            }
+            SetTelBtStatus(this.telephone, this.bluetooth, data);
             if (booleans.Count > 0)
                 observer.GPIStatusUpdate(booleans);
         }
