@@ -24,6 +24,7 @@ using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenEngine.Plugins.Surface.Midi;
 using OxygenProxy.Logger;
 using OxygenUpdater;
+using QuaraTo;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -178,8 +179,19 @@ namespace OxygenEngine
             this.Mixer.Snapshots.LoadFaderChannelSnapshots();
             this.Mixer.Snapshots.LoadEqSnapshots();
             this.Mixer.Snapshots.LoadCompressorSnapshots();
+            // the console's own smart keys K1-K8; the saved settings are copied onto the keys that exist
+            for (int i = 1; i <= 8; i++)
+                if (!this.Mixer.SmartKeys.KeySettings.ContainsKey(i.ToString()))
+                    this.Mixer.SmartKeyController.AddSmartKey(false);
             this.LoadSettings();
             this.Mixer.SystemState.StateSaveRequest += this.SaveSettings;
+
+            // network discovery: the announcement carries the product and the mixer's name and description
+            PulsarSender.Instance.OutputPulsar.Category = s.Category;
+            PulsarSender.Instance.OutputPulsar.ProductName = this.Mixer.SystemState.CurrentMixerVersion.name;
+            PulsarSender.Instance.OutputPulsar.ProductDescription = this.Mixer.SystemState.MixerInfo.Description;
+            if (this.Mixer.PerformanceSettings.PulsarEnabled)
+                PulsarSender.Instance.StartSend();
             this.Engine.EngineReinitRequest += this.Engine_EngineReinitRequest;
 
             // 9. web API bridge and Easy server
@@ -417,6 +429,7 @@ namespace OxygenEngine
         {
             EnginePopup.ShowPopupWidgetRequest -= this.EnginePopup_ShowPopupWidgetRequest;
             EngineLogger.ShowMessageRequest -= this.EngineLogger_ShowMessageRequest;
+            PulsarSender.Instance.StopSend();
 
             this.SaveSettings();
 
@@ -525,6 +538,20 @@ namespace OxygenEngine
                     case Family3000D: return Product.Bridge_DigitalAES;
                     case Family3000plus: return Product.o3kplusXLR;
                     default: return Product.Bridge_AES3_Dante8x8;
+                }
+            }
+        }
+
+        public ProductCategory Category
+        {
+            get
+            {
+                switch (this.Family)
+                {
+                    case Family2000D: return ProductCategory.oxygen2000;
+                    case Family3000D: return ProductCategory.oxygen3000;
+                    case Family3000plus: return ProductCategory.oxygen3000plus;
+                    default: return ProductCategory.oxygen1000;
                 }
             }
         }

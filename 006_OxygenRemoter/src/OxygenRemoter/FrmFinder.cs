@@ -118,7 +118,7 @@ namespace OxygenRemoter
         private void Receiver_PulsarChanged(PulsarPacket packet)
         {
             if (packet == null || string.IsNullOrEmpty(packet.Ip)) return;
-            UpdateList(packet.Ip, packet.Ip + "  " + packet.ProductName + "  " + packet.ProductDescription);
+            UpdateList(packet.Ip, packet.Ip + "  " + packet.Category + "  " + packet.ProductName + "  " + packet.ProductDescription);
         }
 
         private void Receiver_PulsarStopped(PulsarPacket packet)

@@ -8,6 +8,8 @@ using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Communication;
 using OxygenProxy.Common;
+using OxygenProxy.Models.SmartKeys;
+using QuaraTo;
 using Xunit;
 
 namespace Oxygen.Tests.Engine.Start
@@ -123,6 +125,44 @@ namespace Oxygen.Tests.Engine.Start
                 Assert.Equal("MIC 1", fc.SelectedSourceA.Name);
                 Assert.Equal(-12, fc.Gain);
                 Assert.True(fc.IsBusEnable("PGM") && fc.IsBusEnable("SUB"));
+            }
+        }
+
+        [Fact]
+        public void StartedEngine_IsListedByAPulsarReceiver_WithItsProduct()
+        {
+            PulsarPacket.MultiCastAddress = "127.0.0.1";
+            PulsarPacket found = null;
+            PulsarReceiver receiver = new PulsarReceiver();
+            receiver.NewPulsarArrived += p => found = p;
+            receiver.Start(null);
+            try
+            {
+                using (new StartedEngine())
+                    Assert.True(SpinWait.SpinUntil(() => found != null, 10000));
+            }
+            finally
+            {
+                receiver.Stop();
+            }
+            Assert.Equal(ProductCategory.oxygen3000, found.Category);
+        }
+
+        [Fact]
+        public void SmartKeys_OneToEightFromTheFirstStart_KeepTheirModeOverARestart()
+        {
+            string root = StartedEngine.NewRoot();
+            using (StartedEngine e = new StartedEngine("1000D", root))
+            {
+                Assert.Equal(Enumerable.Range(1, 8).Select(i => i.ToString()), e.Mixer.SmartKeys.KeySettings.Keys.OrderBy(int.Parse));
+                Assert.All(e.Mixer.SmartKeys.KeySettings.Values, k => Assert.False(k.IsErasable));
+                e.Mixer.SmartKeys.KeySettings["3"].Mode = SmarKeyMode.pushmacro;
+            }
+
+            using (StartedEngine e = new StartedEngine("1000D", root))
+            {
+                Assert.Equal(8, e.Mixer.SmartKeys.KeySettings.Count);
+                Assert.Equal(SmarKeyMode.pushmacro, e.Mixer.SmartKeys.KeySettings["3"].Mode);
             }
         }
 
