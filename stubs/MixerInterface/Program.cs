@@ -330,7 +330,7 @@ namespace MixerInterface
                     return this.Button(OxygenProtocolCategory.surface_input, 0, (short)OxygenProtocolInputFunction.button_phone);
                 case "gpio":
                     if (n >= this.gpioWords.Length) return false;
-                    this.gpioWords[n] = w.Length > 2 && w[2] == "on" ? 1 : 0;
+                    this.gpioWords[n] = w.Length < 3 || w[2] == "off" ? 0 : w[2] == "on" ? 1 : ParseInt(w[2]);
                     return true;
                 case "menu":
                     return this.ToggleMenuOnHdmi();
@@ -360,6 +360,24 @@ namespace MixerInterface
         {
             this.Send(Event(category, index, function, OxygenProtocolType.button, (int)OxygenProtocolButtonEvent.press));
             this.Send(Event(category, index, function, OxygenProtocolType.button, (int)OxygenProtocolButtonEvent.release));
+            return true;
+        }
+
+        /// <summary>
+        /// Knob presses as the surface reports them: press (and release), long (press, very long press, release after it), hold, release
+        /// </summary>
+        private static readonly Dictionary<string, OxygenProtocolButtonEvent[]> KnobPresses = new Dictionary<string, OxygenProtocolButtonEvent[]>()
+        {
+            { "press", new[] { OxygenProtocolButtonEvent.press, OxygenProtocolButtonEvent.release } },
+            { "long", new[] { OxygenProtocolButtonEvent.press, OxygenProtocolButtonEvent.very_long_press, OxygenProtocolButtonEvent.release_after_very_long } },
+            { "hold", new[] { OxygenProtocolButtonEvent.press } },
+            { "release", new[] { OxygenProtocolButtonEvent.release } }
+        };
+
+        private bool Press(OxygenProtocolCategory category, int index, short function, OxygenProtocolButtonEvent[] events)
+        {
+            foreach (OxygenProtocolButtonEvent e in events)
+                this.Send(Event(category, index, function, OxygenProtocolType.button, (int)e));
             return true;
         }
 
@@ -436,20 +454,21 @@ namespace MixerInterface
             if (knob < 1 || knob > 4)
                 return false;
 
+            OxygenProtocolButtonEvent[] events;
             if (this.IsHdmiMenuProduct)
             {
                 int ch = this.channels - 4 + knob;
-                if (action == "press")
-                    return this.Channel(ch, OxygenProtocolChannelFunction.enc_gain_press);
+                if (KnobPresses.TryGetValue(action, out events))
+                    return this.Press(OxygenProtocolCategory.surface_channel, ch, (short)OxygenProtocolChannelFunction.enc_gain_press, events);
                 this.Send(Event(OxygenProtocolCategory.surface_channel, ch, (short)(action == "left" ? OxygenProtocolChannelFunction.enc_gain_rot_l : OxygenProtocolChannelFunction.enc_gain_rot_r), OxygenProtocolType.encoder, 1));
                 return true;
             }
 
-            if (action == "press")
+            if (KnobPresses.TryGetValue(action, out events))
             {
                 OxygenProtocolOtherFunction3000plusButton[] plusPress = { OxygenProtocolOtherFunction3000plusButton.enc_nav1_press, OxygenProtocolOtherFunction3000plusButton.enc_nav2_press, OxygenProtocolOtherFunction3000plusButton.enc_nav3_press, OxygenProtocolOtherFunction3000plusButton.enc_nav4_press };
                 OxygenProtocolOtherFunction[] press = { OxygenProtocolOtherFunction.enc_nav1_press, OxygenProtocolOtherFunction.enc_nav2_press, OxygenProtocolOtherFunction.enc_nav3_press, OxygenProtocolOtherFunction.enc_nav4_press };
-                return this.Other(plus ? (short)plusPress[knob - 1] : (short)press[knob - 1]);
+                return this.Press(OxygenProtocolCategory.surface_other, 0, plus ? (short)plusPress[knob - 1] : (short)press[knob - 1], events);
             }
 
             bool left = action == "left";
@@ -494,10 +513,11 @@ namespace MixerInterface
             "snap <n> | snapsave <n>  snapshot button: load, or long press to store\n" +
             "key <n>                  smart key\n" +
             "meter | bt | phone       multifunction meter, Bluetooth and telephone buttons\n" +
-            "gpio <word> on|off       a word of the GPIO/telephone/Bluetooth status (1000D: 0-3 mic 2/3 GPIs, 8, 10-14 GPIs)\n" +
+            "gpio <word> on|off|<n>   a word of the GPIO/telephone/Bluetooth status (1000D: 0-3 mic 2/3 GPIs, 8, 10-14 GPIs;\n" +
+            "                         18 telephone hook, 24 Bluetooth link (16), 25-27 Bluetooth state and call; see README)\n" +
             "menu                     1000D/2000D: swap the menu onto the HDMI output\n" +
             "home|left|right|esc      menu keys\n" +
-            "knob <1-4> left|right|press   menu knobs\n" +
+            "knob <1-4> left|right|press|long|hold|release   menu knobs (hold and release: press and release apart)\n" +
             "quit";
 
         #endregion

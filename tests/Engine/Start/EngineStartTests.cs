@@ -127,6 +127,26 @@ namespace Oxygen.Tests.Engine.Start
         }
 
         [Fact]
+        public void BluetoothStreamingInTheStatusWords_BringsTheBtSourceOnline_ItsGainReachesTheDsp()
+        {
+            using (StartedEngine e = new StartedEngine("1000D", StartedEngine.NewRoot()))
+            {
+                Source bt = e.Source("BT");
+                int[] words = new int[40];
+                words[24] = 0x10;
+                words[25] = 0x09;
+                words[27] = 0x01;
+                e.Peer.GpioWords = words;
+                Assert.NotNull(StartPeer.WaitUntil(() => bt.ConnectionState == SourceConnectionState.online ? "online" : null));
+
+                e.Peer.Clear();
+                bt.GainValue = bt.GainValue == 3 ? 4 : 3;
+                double offset = e.Program.Engine.OffsetManager.SourceGainOffsets[bt];
+                Assert.NotNull(e.Peer.WaitFor(p => p.Command == 2 && p.Category == (byte)OxygenProtocolCategory.audio_input && p.Data.SequenceEqual(new[] { (int)Math.Round((bt.GainValue + offset) * 1000) })));
+            }
+        }
+
+        [Fact]
         public void ProgramSettings_ArgumentsOverrideTheFile_UnknownKeyIsRefused()
         {
             string file = Path.GetTempFileName();

@@ -47,6 +47,11 @@ namespace Oxygen.Tests.Engine.Start
         public ConcurrentQueue<string> DisplayMessages { get; } = new ConcurrentQueue<string>();
 
         /// <summary>
+        /// Words of the GPIO/telephone/Bluetooth status (multi_data fn 5) the bridge answers; unanswered while null
+        /// </summary>
+        public int[] GpioWords { get; set; }
+
+        /// <summary>
         /// Settings of an engine that talks to this peer, with its folders under root
         /// </summary>
         public ProgramSettings Settings(string family, string root)
@@ -154,6 +159,8 @@ namespace Oxygen.Tests.Engine.Start
                     words.Add(0x01 | 0x02 | (0x0F << 5));
                     this.Send(new WirePacket { Command = Response, Category = MultiData, Function = 15, Type = SpecialValues, Data = words });
                 }
+                else if (p.Category == MultiData && p.Function == 5 && this.GpioWords != null)
+                    this.Send(new WirePacket { Command = Response, Category = MultiData, Function = 5, Type = SpecialValues, Data = this.GpioWords.ToList() });
             }
         }
 
