@@ -2,9 +2,11 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using Newtonsoft.Json;
+using Oxygen.Tests.Engine.Start;
 using OxygenProxy.Models;
 using OxygenProxy.Models.SmartKeys;
 using OxygenProxy.Models.SmartKeys.Commands;
@@ -188,6 +190,28 @@ namespace Oxygen.Tests.Remoter
                 midiMix.Feed(new byte[] { 0xB0, 0x13, 64 });
 
                 Assert.True(WaitFor(seen, 4, OxygenEngine.Model.EngineHelper.GetGaindBFromFaderMidiValue(64)), "MIDI fader not applied");
+            }
+        }
+
+        [Fact]
+        public void ALocalMidiSurfaceFollowsTheMixersBusKeysAndFaders()
+        {
+            VirtualMidi.VirtualMidiDevice xTouch = VirtualMidi.VirtualMidiDevices.Plug("X-Touch-Ext " + Guid.NewGuid().ToString("N"));
+            using (Manager remoter = new Manager())
+            {
+                string message;
+                Assert.True(remoter.Connect("127.0.0.1", "admin", string.Empty, out message), message);
+                remoter.StartMidiSurfaces(new[] { new MidiSurface() { DeviceName = xTouch.Name, StartingChannel = 1 } });
+                int sent = xTouch.SentMessages.Count;
+
+                // PGM of channel 1 on the mixer's surface lights the PGM key of strip 1 (note 0x10).
+                engine.Bridge.StandardInput.WriteLine("pgm 1");
+                Assert.NotNull(StartPeer.WaitUntil(() => xTouch.SentMessages.Skip(sent).FirstOrDefault(m => m.SequenceEqual(new byte[] { 0x90, 0x10, 0x7F })), 10000));
+
+                // A fader moved on the mixer's surface moves motor fader 5 (control 0x4A).
+                engine.Bridge.StandardInput.WriteLine("fader 5 -15");
+                byte level = (byte)OxygenEngine.Model.EngineHelper.GetFaderMidiValueFromdB(-15);
+                Assert.NotNull(StartPeer.WaitUntil(() => xTouch.SentMessages.Skip(sent).FirstOrDefault(m => m.SequenceEqual(new byte[] { 0xB0, 0x4A, level })), 10000));
             }
         }
 

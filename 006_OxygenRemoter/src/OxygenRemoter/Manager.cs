@@ -23,6 +23,7 @@ using OxygenProxy.Models.SmartKeys.Commands;
 using OxygenProxy.Models.SmartKeys.Devices;
 using OxygenRemoter.Common.MixersModel;
 using OxygenRemoter.Controls;
+using EngineLedState = OxygenEngine.Model.ButtonLedState;
 
 namespace OxygenRemoter
 {
@@ -139,6 +140,7 @@ namespace OxygenRemoter
 
             communication = comm;
             Client = new OxygenRemoteSurfaceClient(comm);
+            FollowMixer(Client);
             Client.Initialize();
             message = string.Empty;
             RaiseAddLog(ENUM_LogType.INFO, "Connected to " + ip);
@@ -296,7 +298,7 @@ namespace OxygenRemoter
                     if (surface == null) continue;
                     // Every MIDI surface has Initialize(ISurfaceObserver), not all through an interface.
                     surface.GetType().GetMethod("Initialize", new[] { typeof(ISurfaceObserver) })?.Invoke(surface, new object[] { surfaceObserver });
-                    midiSurfaces.Add(surface);
+                    lock (midiSurfaces) midiSurfaces.Add(surface);
                 }
                 catch (Exception ex)
                 {
@@ -312,9 +314,39 @@ namespace OxygenRemoter
                 try { surface.Dispose(); }
                 catch { }
             }
-            midiSurfaces.Clear();
+            lock (midiSurfaces) midiSurfaces.Clear();
             surfaceObserver?.Dispose();
             surfaceObserver = null;
+        }
+
+        /// <summary>
+        /// Hands the mixer's state that the client reports to the MIDI surfaces, through the calls
+        /// that the engine makes on them.
+        /// </summary>
+        private void FollowMixer(OxygenRemoteSurfaceClient client)
+        {
+            client.ButtonOnStartChange += (i, c, s) => ToMidiSurfaces("SetOnStartButtonLed", i, c, s);
+            client.ButtonPFLChange += (i, c, s) => ToMidiSurfaces("SetPflLed", i, s == EngineLedState.off ? OxygenEngine.Model.FaderChannelState.off : OxygenEngine.Model.FaderChannelState.on);
+            client.ButtonPGMChange += (i, c, s) => ToMidiSurfaces("SetBusButtonLed", i, "PGM", c, s);
+            client.ButtonSUBChange += (i, c, s) => ToMidiSurfaces("SetBusButtonLed", i, "SUB", c, s);
+            client.ButtonAUX1Change += (i, c, s) => ToMidiSurfaces("SetBusButtonLed", i, "AUX1", c, s);
+            client.ButtonAUX2Change += (i, c, s) => ToMidiSurfaces("SetBusButtonLed", i, "AUX2", c, s);
+            client.ButtonF1Change += (i, c, s) => ToMidiSurfaces("SetFButtonLed", i, 1, null, s, OxygenEngine.Model.Sources.FModesButton.none);
+            client.ButtonCHbChange += (i, c, s) => ToMidiSurfaces("SetChBLed", i, null, s);
+            client.FaderLevelChange += (i, db) => ToMidiSurfaces("SetFaderlevel", null, i, db);
+            client.ChannelVumeterChange += (i, l, r) => ToMidiSurfaces("SetChannelVumeterLevels", i, l, r);
+        }
+
+        /// <summary>
+        /// Calls the method on every MIDI surface that has it; SurfaceManager skips the others.
+        /// </summary>
+        private void ToMidiSurfaces(string method, params object[] args)
+        {
+            lock (midiSurfaces)
+            {
+                foreach (IMidiSurface surface in midiSurfaces)
+                    SurfaceManager.Instance.InvokeMethod(surface, method, args);
+            }
         }
 
         #endregion MIDI surfaces
