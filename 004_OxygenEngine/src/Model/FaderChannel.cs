@@ -425,6 +425,9 @@ namespace OxygenEngine.Model
             FaderChannelState state = this.State;
             Source src = this.ActiveSource;
 
+            SurfaceManager.Instance.InvokeMethod(surface, "SetChannelActiveSource", this.ID, src);
+            SurfaceManager.Instance.InvokeMethod(surface, "SetChannelSourceA", this.ID, this.selectedSourceA);
+            SurfaceManager.Instance.InvokeMethod(surface, "SetChannelSourceB", this.ID, this.selectedSourceB);
             SurfaceManager.Instance.InvokeMethod(surface, "SetOnStartLed", this.ID, src, state, state);
             SurfaceManager.Instance.InvokeMethod(surface, "SetFaderLed", this.ID, src, state);
             SurfaceManager.Instance.InvokeMethod(surface, "SetPflLed", this.ID, this.Pfl ? state | FaderChannelState.on : FaderChannelState.off);
@@ -514,6 +517,7 @@ namespace OxygenEngine.Model
                 old.ButtonColorEdit -= this.ActiveSource_ButtonColorEdit;
                 old.FaderColorEdit -= this.ActiveSource_FaderColorEdit;
                 old.FButtonStatusChange -= this.ActiveSource_FButtonStatusChange;
+                old.BalPanValueChange -= this.ActiveSource_BalPanValueChange;
                 if (old != this.ActiveSource)
                     this.ActiveSourceRemoved?.Invoke(this, old);
             }
@@ -526,6 +530,7 @@ namespace OxygenEngine.Model
                 src.ButtonColorEdit += this.ActiveSource_ButtonColorEdit;
                 src.FaderColorEdit += this.ActiveSource_FaderColorEdit;
                 src.FButtonStatusChange += this.ActiveSource_FButtonStatusChange;
+                src.BalPanValueChange += this.ActiveSource_BalPanValueChange;
             }
 
             this.ActiveSourceF1 = false;
@@ -548,6 +553,14 @@ namespace OxygenEngine.Model
         {
             if (buttonIndex == 1)
                 this.ActiveSourceF1 = state != ButtonLedState.off;
+        }
+
+        /// <summary>
+        /// The engine applies the balance with the bus gains: send them again
+        /// </summary>
+        private void ActiveSource_BalPanValueChange(double balPanValue)
+        {
+            this.SendAllBusGains();
         }
 
         private void ActiveSource_ButtonColorEdit()

@@ -98,7 +98,7 @@ namespace OxygenEngine.Plugins
 
                 try
                 {
-                    mi.Invoke(surface, args);
+                    mi.Invoke(surface, ConvertEnumArguments(mi, args));
                 }
                 catch (TargetInvocationException ex)
                 {
@@ -148,10 +148,29 @@ namespace OxygenEngine.Plugins
             if (parameterType.IsInstanceOfType(arg))
                 return true;
 
-            // numeric widening as done by reflection (int -> double ...)
+            // an enum of another type with the same underlying type is handed over by value (ConvertEnumArguments)
             Type argType = arg.GetType();
+            if (parameterType.IsEnum && argType.IsEnum)
+                return Enum.GetUnderlyingType(parameterType) == Enum.GetUnderlyingType(argType);
+
+            // numeric widening as done by reflection (int -> double ...)
             return parameterType.IsPrimitive && argType.IsPrimitive && parameterType != typeof(bool) && argType != typeof(bool) &&
                 Type.GetTypeCode(parameterType) > Type.GetTypeCode(argType);
+        }
+
+        /// <summary>
+        /// An enum argument given to a parameter of another enum type is handed over by value
+        /// </summary>
+        private static object[] ConvertEnumArguments(MethodInfo mi, object[] args)
+        {
+            ParameterInfo[] pars = mi.GetParameters();
+            object[] converted = (object[])args.Clone();
+            for (int i = 0; i < pars.Length; i++)
+            {
+                if (converted[i] != null && pars[i].ParameterType.IsEnum && converted[i].GetType() != pars[i].ParameterType)
+                    converted[i] = Enum.ToObject(pars[i].ParameterType, converted[i]);
+            }
+            return converted;
         }
 
         #endregion

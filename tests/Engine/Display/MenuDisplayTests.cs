@@ -1,18 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using OxygenEngine;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Settings;
+using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Communication;
 using OxygenEngine.Plugins.Display;
 using OxygenEngine.Plugins.Display.DisplayPages;
 using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages;
+using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.AudioSettings;
 using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.LightAndDisplay;
+using OxygenEngine.Plugins.Display.DisplayPages.SourcesPages;
 using OxygenEngine.Plugins.Engine.TaltavioDSP;
+using OxygenProxy.Logger;
 using OxygenUpdater;
 using Xunit;
 
@@ -86,6 +92,61 @@ namespace Oxygen.Tests.Engine.Display
         {
             this.observer.ButtonMenuHomePress();
             this.observer.ButtonMenuHomePress();
+        }
+
+        /// <summary>
+        /// What the renderer received since the last call, without blanks
+        /// </summary>
+        private string RendererReceived()
+        {
+            StringBuilder sb = new StringBuilder();
+            this.renderer.Client.ReceiveTimeout = 300;
+            try
+            {
+                IPEndPoint from = null;
+                while (true)
+                    sb.Append(Encoding.UTF8.GetString(this.renderer.Receive(ref from)));
+            }
+            catch (SocketException)
+            {
+            }
+            return new string(sb.ToString().Where(c => !char.IsWhiteSpace(c)).ToArray());
+        }
+
+        [Fact]
+        public void SetPageConfirmsTheChosenSourceAndShowsItWhenReopened()
+        {
+            EngineLogger.LastError = string.Empty;
+            this.observer.ButtonSetPress(1);
+            SetPage page = Assert.IsAssignableFrom<SetPage>(this.menu.CurrentPage);
+
+            this.observer.KnobRight(1);
+            this.observer.KnobPress(1);
+            Source chosen = this.mixer.FaderChannels[1].SelectedSourceA;
+            Assert.Same(chosen, page.Source);
+
+            this.observer.ButtonMenuEscPress();
+            this.RendererReceived();
+            this.observer.ButtonSetPress(1);
+            int index = this.mixer.Sources.IndexOf(chosen);
+            Assert.Contains("\"id\":\"wheel1\",\"property\":\"savedValue\",\"value\":" + index, this.RendererReceived());
+            Assert.DoesNotContain("SetEqEnableLed", EngineLogger.LastError);
+        }
+
+        [Fact]
+        public void InputModeWheelIsConfirmedByTheModel()
+        {
+            this.OpenMainMenu();
+            this.observer.KnobPress(1);
+            this.observer.KnobPress(1);
+            this.observer.KnobPress(1);
+            Assert.IsType<InputModePage1000>(this.menu.CurrentPage);
+
+            this.RendererReceived();
+            this.observer.KnobRight(1);
+            this.observer.KnobPress(1);
+            Assert.Equal(InputModeStereo1_2Mono_2Telco_2Mic.twoMono, this.mixer.AudioSettings.Line1Mode_1k2k);
+            Assert.Contains("\"id\":\"wheel1\",\"property\":\"savedValue\",\"value\":1", this.RendererReceived());
         }
 
         [Fact]

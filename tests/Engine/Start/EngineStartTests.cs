@@ -127,6 +127,20 @@ namespace Oxygen.Tests.Engine.Start
         }
 
         [Fact]
+        public void OutputMode_3000plus_TheOutputEnabledSendsItsGain()
+        {
+            using (StartedEngine e = new StartedEngine("3000+", StartedEngine.NewRoot()))
+            {
+                e.Mixer.AudioSettings.InputMode.Tel2Mode_3500 = OxygenEngine.Model.Settings.InputMode3500Tel2.telco;
+                e.Peer.Clear();
+
+                e.Mixer.AudioSettings.InputMode.Tel2Mode_3500 = OxygenEngine.Model.Settings.InputMode3500Tel2.telephone;
+
+                Assert.NotNull(e.Peer.WaitFor(p => p.Command == 2 && p.Category == (byte)OxygenProtocolCategory.audio2_output && p.Data.SequenceEqual(new[] { 0 })));
+            }
+        }
+
+        [Fact]
         public void ProgramSettings_ArgumentsOverrideTheFile_UnknownKeyIsRefused()
         {
             string file = Path.GetTempFileName();
@@ -247,6 +261,26 @@ namespace Oxygen.Tests.Engine.Start
             Assert.Equal("MIC 1", fc.SelectedSourceA.Name);
             Assert.True(fc.IsBusEnable("PGM"));
             Assert.Equal(-10, fc.Gain);
+        }
+
+        [Fact]
+        public void PanChange_SendsTheBusGainsWithTheBalance()
+        {
+            FaderChannel fc = this.e.ResetChannel1();
+            fc.Start = true;
+            this.e.Peer.Clear();
+
+            Source mic = this.e.Source("MIC 1");
+            mic.BalPanValue = 0.5;
+            try
+            {
+                Seen(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, -10500)), "left at -10.5 dB");
+                Seen(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, -9500)), "right at -9.5 dB");
+            }
+            finally
+            {
+                mic.BalPanValue = 0;
+            }
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using OxygenEngine.Model.Buses;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Display;
+using OxygenEngine.Plugins.Engine.Interfaces;
 using OxygenProxy;
 using OxygenProxy.Models.Interfaces;
 using System;
@@ -75,6 +76,27 @@ namespace OxygenEngine.Model.Outputs
         [Browsable(false)]
         [JsonIgnore]
         public bool UsbOutput { get; set; }
+
+        /// <summary>
+        /// Enabled by the input/output modes; the 3000+ engine connects or removes the output
+        /// </summary>
+        [Browsable(false)]
+        [JsonIgnore]
+        public override bool Enabled
+        {
+            get { return base.Enabled; }
+            set
+            {
+                if (this.enabled == value)
+                    return;
+
+                base.Enabled = value;
+
+                IOxygen3500Engine engine = AbstractEngine.Instance as IOxygen3500Engine;
+                if (engine != null)
+                    engine.SetEntityEnabled(this, value);
+            }
+        }
 
         [DisplayName("Custom name")]
         public string CustomName
