@@ -40,6 +40,7 @@ namespace OxygenEngine
         private const int Frequency = 48000;
         private const string SettingsFileName = "mixer.json";
         private const string EngineSettingsFileName = "engine_settings.json";
+        private const int VersionWaitMs = 3000;
 
         private static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings()
         {
@@ -127,7 +128,7 @@ namespace OxygenEngine
                 Directory.CreateDirectory(folder);
             LoggerEngine.Instance.AddAppender(new YearMonthDayLoggerLE() { RootFolder = s.LogsFolder, Application = "OxygenEngine" });
 
-            // 1. the product, before anything reads it
+            // 1. the product, until the bridge's version reply names it
             SystemHelper.MixerVersion.Product = s.Product;
             SystemHelper.MixerVersion.ChannelCount = s.Channels;
             SystemHelper.QmlGUI = s.QmlGui;
@@ -157,6 +158,10 @@ namespace OxygenEngine
             this.Engine.InitDefaults();
             this.Engine.InitLevels();
 
+            // the bridge's version reply names the product variant that the surfaces, menus and settings are built for
+            this.Engine.UpdateDSPVersion();
+            SpinWait.SpinUntil(() => this.Engine.DSPVersion.DSPVersionFirstRead, VersionWaitMs);
+
             // 6. surfaces
             this.AddSurface(CreateSurface(s.Family, this.Udp));
             this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenWSServerCommunication(s.RemoteAddress, s.RemoteWsPort))));
@@ -184,7 +189,7 @@ namespace OxygenEngine
 
             // 9. web API bridge and Easy server
             this.PropertyInstance = new MixerPropertyInstance(this.Mixer);
-            this.PropertyInstance.Initialize(s.Product);
+            this.PropertyInstance.Initialize(SystemHelper.MixerVersion.Product);
             this.PropertyInstance.InitializeAPI();
             this.Mixer.SystemState.FireFileSaveRequest("dump_api.json");
             this.Proxy = new global::OxygenProxy.OxygenProxy(this.Mixer);

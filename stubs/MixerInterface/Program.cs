@@ -8,6 +8,7 @@
  *
  *   mono MixerInterface.exe [product=1000D|2000D|3000D|3000+] [bridge=127.0.0.1:30000]
  *        [engine=127.0.0.1:30001] [lcd=127.0.0.1:30002] [hdmi=127.0.0.1:30003] [channels=N] [verbose=true]
+ *        [variant=XLR|Digital (3000+; Digital has the Dante modules), dante|usb (1000D/2000D)]
  * Type "help" for the commands.
  */
 using OxygenEngine.Plugins;
@@ -31,6 +32,7 @@ namespace MixerInterface
 
         private readonly Dictionary<string, string> args;
         private readonly string product;
+        private readonly string variant;
         private readonly int channels;
         private readonly bool verbose;
         private readonly UdpClient bridge;
@@ -48,6 +50,7 @@ namespace MixerInterface
         {
             this.args = args;
             this.product = this.Arg("product", "1000D").ToUpperInvariant();
+            this.variant = this.Arg("variant", this.product == "3000+" ? "XLR" : "DANTE").ToUpperInvariant();
             this.channels = int.Parse(this.Arg("channels", this.product == "2000D" ? "12" : this.product == "3000D" ? "10" : this.product == "3000+" ? "16" : "6"));
             this.verbose = bool.Parse(this.Arg("verbose", "false"));
             this.engine = ParseEndPoint(this.Arg("engine", "127.0.0.1:30001"));
@@ -189,15 +192,24 @@ namespace MixerInterface
         }
 
         /// <summary>
+        /// Bridge target config: 1 = Dante (1000D/2000D) or Digital (3000+), 0 = USB or XLR
+        /// </summary>
+        private int TargetConfig
+        {
+            get { return this.variant == "DANTE" || this.variant == "DIGITAL" ? 1 : 0; }
+        }
+
+        /// <summary>
         /// Version words: bridge word, master, DSP1, five channel boards, DSP2..FPGA, 3000+ module presence
+        /// (the Digital variant with its Dante modules)
         /// </summary>
         private List<int> VersionWords()
         {
             int version = 1 << 24;
-            List<int> words = new List<int>() { (2 << 24) | (1 << 16) | (this.TargetId << 8) | (this.ChannelBoards << 2) };
+            List<int> words = new List<int>() { (2 << 24) | (1 << 16) | (this.TargetId << 8) | (this.ChannelBoards << 2) | this.TargetConfig };
             words.AddRange(Enumerable.Repeat(version, 16));
 
-            int modules = 0x01 | 0x02;
+            int modules = 0x01 | 0x02 | (this.variant == "DIGITAL" ? 0x04 | 0x08 : 0);
             for (int i = 0; i < this.ChannelBoards && i < 4; i++)
                 modules |= 1 << (5 + i);
             words.Add(modules);

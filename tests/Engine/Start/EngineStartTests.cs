@@ -21,12 +21,12 @@ namespace Oxygen.Tests.Engine.Start
         {
         }
 
-        internal StartedEngine(string family, string root, Action<ProgramSettings> configure = null)
+        internal StartedEngine(string family, string root, Action<ProgramSettings> configure = null, int config = 0)
         {
             // surfaces left registered by earlier tests of the process would receive this engine's calls
             SurfaceManager.Instance.Surfaces.Clear();
             this.Root = root;
-            this.Peer = new StartPeer(family);
+            this.Peer = new StartPeer(family, config);
             ProgramSettings settings = this.Peer.Settings(family, root);
             configure?.Invoke(settings);
             this.Program = OxygenEngine.Program.Start(settings);
@@ -101,6 +101,34 @@ namespace Oxygen.Tests.Engine.Start
                 Assert.True(File.Exists(Path.Combine(dumps, "dump_api_menu.json")));
                 Assert.True(File.Exists(Path.Combine(dumps, "dump_api_rangevalues.json")));
                 Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(dumps, "dump_api.json")), 10000));
+            }
+        }
+
+        [Fact]
+        public void Bridge3000plusDigital_EnablesDanteSources_AndListsDanteInInputOutputMode()
+        {
+            using (StartedEngine e = new StartedEngine("3000+", StartedEngine.NewRoot(), null, 1))
+            {
+                Assert.True(e.Program.Engine.AvailableSources.Single(s => s.Guid == "DANTE 1").Enabled);
+
+                e.Observer.ButtonMenuHomePress();
+                e.Observer.ButtonMenuHomePress();
+                for (int i = 0; i < 3; i++)
+                    e.Observer.KnobPress(1);
+                var page = Assert.IsType<OxygenEngine.Plugins.Display.DisplayPages.MainMenuPage>(e.Program.DisplayManager.Menu.CurrentPage);
+                Assert.Equal("INPUT/OUTPUT MODE", page.PageName);
+                Assert.Equal("DANTE", page.PageKnob2.PageName);
+            }
+        }
+
+        [Fact]
+        public void Bridge1000DUsb_GivesTheUsbModel()
+        {
+            using (StartedEngine e = new StartedEngine("1000D", StartedEngine.NewRoot(), null, 0))
+            {
+                Assert.Equal(OxygenUpdater.Product.Bridge_AES3_USB8x8, SystemHelper.MixerVersion.Product);
+                Assert.True(e.Program.Engine.AvailableSources.Single(s => s.Guid == "USB1").Enabled);
+                Assert.False(e.Program.Engine.AvailableSources.Single(s => s.Guid == "DANTE 1").Enabled);
             }
         }
 

@@ -15,7 +15,8 @@ namespace Oxygen.Tests.Engine.Start
 {
     /// <summary>
     /// Loopback peer of a started engine: the bridge (status and version answers for a product family,
-    /// the surface events a test sends) and the two display renderers (layout ready answers).
+    /// the surface events a test sends) and the two display renderers (layout ready answers). Config 1 reports
+    /// the Dante variant (1000D/2000D Dante, 3000+ Digital with its Dante modules), 0 the USB / XLR one.
     /// </summary>
     public class StartPeer : IDisposable
     {
@@ -27,11 +28,13 @@ namespace Oxygen.Tests.Engine.Start
         private readonly List<Thread> threads = new List<Thread>();
         private readonly int targetId;
         private readonly int boards;
+        private readonly int config;
         private volatile bool running = true;
         private IPEndPoint engine;
 
-        public StartPeer(string family)
+        public StartPeer(string family, int config = 0)
         {
+            this.config = config;
             this.targetId = family == "3000D" ? 1 : family == "3000+" ? 3 : 2;
             this.boards = family == "3000+" ? 4 : 1;
             foreach (UdpClient socket in new[] { this.bridge, this.lcd, this.hdmi })
@@ -149,9 +152,9 @@ namespace Oxygen.Tests.Engine.Start
                     this.Send(new WirePacket { Command = Response, Category = Info, Function = 6, Data = new List<int> { this.targetId, 1, 0, this.boards, 1, 1, 0, 0 } });
                 else if (p.Category == MultiData && p.Function == 15)
                 {
-                    List<int> words = new List<int> { (2 << 24) | (1 << 16) | (this.targetId << 8) | (this.boards << 2) };
+                    List<int> words = new List<int> { (2 << 24) | (1 << 16) | (this.targetId << 8) | (this.boards << 2) | this.config };
                     words.AddRange(Enumerable.Repeat(1 << 24, 16));
-                    words.Add(0x01 | 0x02 | (0x0F << 5));
+                    words.Add(0x01 | 0x02 | (0x0F << 5) | (this.config == 1 ? 0x04 | 0x08 : 0));
                     this.Send(new WirePacket { Command = Response, Category = MultiData, Function = 15, Type = SpecialValues, Data = words });
                 }
             }

@@ -10,7 +10,8 @@
  *
  * Version (read: cmd read, cat multi_data, fn 15, type special_values; reply the same with cmd response).
  * Each version word holds major in bits 24+ and minor in bits 16-19. [0..7] as the abstract engine reads them:
- *   [0] bridge word (bits 24+ major, 16-19 minor, 8-11 target id, 2-4 channel boards, 0-1 config)
+ *   [0] bridge word (bits 24+ major, 16-19 minor, 8-11 target id, 2-4 channel boards, 0-1 config: 1000D/2000D
+ *       0 USB, 1 Dante; 3000+ 0 XLR, 1 Digital, which sets the product)
  *   [1] master  [2] DSP1  [3..7] channel boards 1..5
  *   optional [8] DSP2 [9] uDSP1 [10] uDSP2 [11] matrix uDSP [12] RTC [13..15] Dante DSP1..3 [16] FPGA
  *   [17] 3000+ module presence bits: 0 audio module 1, 1 audio module 2, 2 Dante module 1, 3 Dante modules 2-3,
@@ -20,6 +21,7 @@
 using System.Collections.Generic;
 using System.Text;
 using OxygenEngine.Plugins.Communication;
+using OxygenUpdater;
 
 namespace OxygenEngine.Plugins.Engine.TaltavioDSP
 {
@@ -149,6 +151,8 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
             SetVersionNumber(version.FPGA, data, 16);
 
             TaltavioDSPBridgeVersion3000plus bridge3000plus = bridge as TaltavioDSPBridgeVersion3000plus;
+            if (bridge3000plus != null)
+                SystemHelper.MixerVersion.Product = bridge.TargetConfig == TaltavioDSPBridgeTargetConfigO1k.dante ? Product.o3kplusDigital : Product.o3kplusXLR;
             if (bridge3000plus != null && data.Count > 17)
             {
                 int modules = data[17];
