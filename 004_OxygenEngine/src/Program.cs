@@ -190,6 +190,7 @@ namespace OxygenEngine
                     this.Mixer.SmartKeyController.AddSmartKey(false);
             this.LoadSettings();
             this.Mixer.SystemState.StateSaveRequest += this.SaveSettings;
+            this.Engine.EngineReinitRequest += this.Engine_EngineReinitRequest;
 
             // network discovery: the announcement carries the product and the mixer's name and description
             PulsarSender.Instance.OutputPulsar.Category = s.Category;
@@ -197,7 +198,6 @@ namespace OxygenEngine
             PulsarSender.Instance.OutputPulsar.ProductDescription = this.Mixer.SystemState.MixerInfo.Description;
             if (this.Mixer.PerformanceSettings.PulsarEnabled)
                 PulsarSender.Instance.StartSend();
-            this.Engine.EngineReinitRequest += this.Engine_EngineReinitRequest;
 
             // 9. web API bridge and Easy server
             this.PropertyInstance = new MixerPropertyInstance(this.Mixer);
