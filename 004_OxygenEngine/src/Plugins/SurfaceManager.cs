@@ -159,16 +159,21 @@ namespace OxygenEngine.Plugins
         }
 
         /// <summary>
-        /// An enum argument given to a parameter of another enum type is handed over by value
+        /// An enum argument given to a parameter of another enum type is handed over by value; the
+        /// arguments are copied only then, as they serve every surface
         /// </summary>
         private static object[] ConvertEnumArguments(MethodInfo mi, object[] args)
         {
             ParameterInfo[] pars = mi.GetParameters();
-            object[] converted = (object[])args.Clone();
+            object[] converted = args;
             for (int i = 0; i < pars.Length; i++)
             {
-                if (converted[i] != null && pars[i].ParameterType.IsEnum && converted[i].GetType() != pars[i].ParameterType)
-                    converted[i] = Enum.ToObject(pars[i].ParameterType, converted[i]);
+                if (args[i] == null || !pars[i].ParameterType.IsEnum || args[i].GetType() == pars[i].ParameterType)
+                    continue;
+
+                if (converted == args)
+                    converted = (object[])args.Clone();
+                converted[i] = Enum.ToObject(pars[i].ParameterType, args[i]);
             }
             return converted;
         }
