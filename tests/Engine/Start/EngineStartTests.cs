@@ -219,12 +219,11 @@ namespace Oxygen.Tests.Engine.Start
         {
             using (StartedEngine e = new StartedEngine("3000+", StartedEngine.NewRoot()))
             {
-                e.Mixer.AudioSettings.InputMode.Tel2Mode_3500 = OxygenEngine.Model.Settings.InputMode3500Tel2.telco;
                 e.Peer.Clear();
+                e.Mixer.AudioSettings.InputMode.OutAnalog1Mode_3500 = OxygenEngine.Model.Settings.OutputMode3500OutAnalog.twoMono;
 
-                e.Mixer.AudioSettings.InputMode.Tel2Mode_3500 = OxygenEngine.Model.Settings.InputMode3500Tel2.telephone;
-
-                Assert.NotNull(e.Peer.WaitFor(p => p.Command == 2 && p.Category == (byte)OxygenProtocolCategory.audio2_output && p.Data.SequenceEqual(new[] { 0 })));
+                Assert.NotNull(e.Peer.WaitFor(p => p.Command == 2 && p.Category == (byte)OxygenProtocolCategory.audio_output && p.Function == 1 && p.Data.SequenceEqual(new[] { 0 })));
+                Assert.NotNull(e.Peer.WaitFor(p => p.Command == 2 && p.Category == (byte)OxygenProtocolCategory.audio_output && p.Function == 2 && p.Data.SequenceEqual(new[] { 0 })));
             }
         }
 

@@ -438,22 +438,22 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
             this.outAnalog6 = new OutputAnalogStereo("ANALOG 6") { Guid = "ANALOG6_OUTPUT" };
             this.outAnalog7 = new OutputAnalogStereo("ANALOG 7") { Guid = "ANALOG7_OUTPUT" };
             this.outAnalog8 = new OutputAnalogStereo("ANALOG 8") { Guid = "ANALOG8_OUTPUT" };
-            this.outAnalog1Left = new OutputAnalogSimple("ANALOG 1 L") { Guid = "ANALOG1L_OUTPUT" };
-            this.outAnalog2Left = new OutputAnalogSimple("ANALOG 2 L") { Guid = "ANALOG2L_OUTPUT" };
-            this.outAnalog3Left = new OutputAnalogSimple("ANALOG 3 L") { Guid = "ANALOG3L_OUTPUT" };
-            this.outAnalog4Left = new OutputAnalogSimple("ANALOG 4 L") { Guid = "ANALOG4L_OUTPUT" };
-            this.outAnalog5Left = new OutputAnalogSimple("ANALOG 5 L") { Guid = "ANALOG5L_OUTPUT" };
-            this.outAnalog6Left = new OutputAnalogSimple("ANALOG 6 L") { Guid = "ANALOG6L_OUTPUT" };
-            this.outAnalog7Left = new OutputAnalogSimple("ANALOG 7 L") { Guid = "ANALOG7L_OUTPUT" };
-            this.outAnalog8Left = new OutputAnalogSimple("ANALOG 8 L") { Guid = "ANALOG8L_OUTPUT" };
-            this.outAnalog1Right = new OutputAnalogSimple("ANALOG 1 R") { Guid = "ANALOG1R_OUTPUT" };
-            this.outAnalog2Right = new OutputAnalogSimple("ANALOG 2 R") { Guid = "ANALOG2R_OUTPUT" };
-            this.outAnalog3Right = new OutputAnalogSimple("ANALOG 3 R") { Guid = "ANALOG3R_OUTPUT" };
-            this.outAnalog4Right = new OutputAnalogSimple("ANALOG 4 R") { Guid = "ANALOG4R_OUTPUT" };
-            this.outAnalog5Right = new OutputAnalogSimple("ANALOG 5 R") { Guid = "ANALOG5R_OUTPUT" };
-            this.outAnalog6Right = new OutputAnalogSimple("ANALOG 6 R") { Guid = "ANALOG6R_OUTPUT" };
-            this.outAnalog7Right = new OutputAnalogSimple("ANALOG 7 R") { Guid = "ANALOG7R_OUTPUT" };
-            this.outAnalog8Right = new OutputAnalogSimple("ANALOG 8 R") { Guid = "ANALOG8R_OUTPUT" };
+            this.outAnalog1Left = new OutputAnalogSimple("ANALOG 1 L") { Guid = "ANALOG1L_OUTPUT", Enabled = false };
+            this.outAnalog2Left = new OutputAnalogSimple("ANALOG 2 L") { Guid = "ANALOG2L_OUTPUT", Enabled = false };
+            this.outAnalog3Left = new OutputAnalogSimple("ANALOG 3 L") { Guid = "ANALOG3L_OUTPUT", Enabled = false };
+            this.outAnalog4Left = new OutputAnalogSimple("ANALOG 4 L") { Guid = "ANALOG4L_OUTPUT", Enabled = false };
+            this.outAnalog5Left = new OutputAnalogSimple("ANALOG 5 L") { Guid = "ANALOG5L_OUTPUT", Enabled = false };
+            this.outAnalog6Left = new OutputAnalogSimple("ANALOG 6 L") { Guid = "ANALOG6L_OUTPUT", Enabled = false };
+            this.outAnalog7Left = new OutputAnalogSimple("ANALOG 7 L") { Guid = "ANALOG7L_OUTPUT", Enabled = false };
+            this.outAnalog8Left = new OutputAnalogSimple("ANALOG 8 L") { Guid = "ANALOG8L_OUTPUT", Enabled = false };
+            this.outAnalog1Right = new OutputAnalogSimple("ANALOG 1 R") { Guid = "ANALOG1R_OUTPUT", Enabled = false };
+            this.outAnalog2Right = new OutputAnalogSimple("ANALOG 2 R") { Guid = "ANALOG2R_OUTPUT", Enabled = false };
+            this.outAnalog3Right = new OutputAnalogSimple("ANALOG 3 R") { Guid = "ANALOG3R_OUTPUT", Enabled = false };
+            this.outAnalog4Right = new OutputAnalogSimple("ANALOG 4 R") { Guid = "ANALOG4R_OUTPUT", Enabled = false };
+            this.outAnalog5Right = new OutputAnalogSimple("ANALOG 5 R") { Guid = "ANALOG5R_OUTPUT", Enabled = false };
+            this.outAnalog6Right = new OutputAnalogSimple("ANALOG 6 R") { Guid = "ANALOG6R_OUTPUT", Enabled = false };
+            this.outAnalog7Right = new OutputAnalogSimple("ANALOG 7 R") { Guid = "ANALOG7R_OUTPUT", Enabled = false };
+            this.outAnalog8Right = new OutputAnalogSimple("ANALOG 8 R") { Guid = "ANALOG8R_OUTPUT", Enabled = false };
             this.outDigital1 = new OutputDigitalStereoSampleRate("DIGITAL 1") { Guid = "DIGITAL1_OUTPUT" };
             this.outDigital2 = new OutputDigitalStereoSampleRate("DIGITAL 2") { Guid = "DIGITAL2_OUTPUT" };
             this.outUsb1 = new OutputDigitalStereo("USB 1") { Guid = "USB1_OUTPUT", SubCategory = "USB", Gain = new RangeValue() { MinValue = -24, MaxValue = -12, Step = 0.1 } };
@@ -581,6 +581,11 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
             // outputs sharing the same output channel: the enabled one gets its gain, the other is muted
             AddOutputSwitch(outTelco1, outTelephone1);
             AddOutputSwitch(outTelco2, outTelephone2);
+            for (int i = 0; i < analogStereo.Count; i++)
+            {
+                AddOutputSwitch(analogLeft[i], analogStereo[i]);
+                AddOutputSwitch(analogRight[i], analogStereo[i]);
+            }
 
             #endregion
 
