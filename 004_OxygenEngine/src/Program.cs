@@ -164,7 +164,10 @@ namespace OxygenEngine
             SpinWait.SpinUntil(() => this.Engine.DSPVersion.DSPVersionFirstRead, VersionWaitMs);
 
             // 6. surfaces
-            this.AddSurface(CreateSurface(s.Family, this.Udp));
+            // the hardware surface takes its channel boards from the version reply
+            AbstractOxygenSurface surface = CreateSurface(s.Family, this.Udp);
+            surface.DSPVersionUpdate(this.Engine.DSPVersion);
+            this.AddSurface(surface);
             this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenWSServerCommunication(s.RemoteAddress, s.RemoteWsPort))));
             this.AddSurface(new OxygenRemoteSurfaceServer(this.StartServer(new OxygenTcpServerCommunication(s.RemoteAddress, s.RemoteTcpPort))));
             this.AddSurface(new OxygenWebSurface());

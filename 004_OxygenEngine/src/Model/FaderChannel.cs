@@ -3,7 +3,9 @@
  * on/start switch and the buses the channel is routed to. Every change that alters what a bus
  * receives raises EngineGainChange with the gain this channel sends its active source to that bus:
  * the fader gain while the channel is on and the bus is enabled, 0 dB on the PFL bus (pre-fader
- * listen) while PFL is enabled, muted otherwise. The Mixer sums the channels and drives the engine.
+ * listen) while PFL is enabled, muted otherwise; on AUX1/AUX2 the active source's PRE FADER mode sends
+ * 0 dB while the channel is on, PRE FADER ALWAYS ON 0 dB. The Mixer sums the channels and drives the engine.
+ * The active source's gain and EQ switch are handed to the surfaces that show them per channel.
  * Snapshot values arriving while the channel is on are kept pending and applied when it goes off.
  */
 using Newtonsoft.Json;
@@ -432,6 +434,12 @@ namespace OxygenEngine.Model
             SurfaceManager.Instance.InvokeMethod(surface, "SetFaderLed", this.ID, src, state);
             SurfaceManager.Instance.InvokeMethod(surface, "SetPflLed", this.ID, this.Pfl ? state | FaderChannelState.on : FaderChannelState.off);
             SurfaceManager.Instance.InvokeMethod(surface, "SetChBLed", this.ID, src, this.chB ? ButtonLedState.on : ButtonLedState.off);
+            if (src != null)
+            {
+                SurfaceManager.Instance.InvokeMethod(surface, "SetChannelSourceGain", this.ID, src.GainValue);
+                if (src.Eq != null)
+                    SurfaceManager.Instance.InvokeMethod(surface, "SetEqButtonLed", this.ID, src, src.Eq.Enable, this.EqPageShowing);
+            }
 
             if (AbstractEngine.Instance != null)
             {
@@ -518,6 +526,9 @@ namespace OxygenEngine.Model
                 old.FaderColorEdit -= this.ActiveSource_FaderColorEdit;
                 old.FButtonStatusChange -= this.ActiveSource_FButtonStatusChange;
                 old.BalPanValueChange -= this.ActiveSource_BalPanValueChange;
+                old.AUXModeChanged -= this.ActiveSource_AUXModeChanged;
+                old.GainValueChange -= this.ActiveSource_GainValueChange;
+                old.EqEvent -= this.ActiveSource_EqEvent;
                 if (old != this.ActiveSource)
                     this.ActiveSourceRemoved?.Invoke(this, old);
             }
@@ -531,6 +542,9 @@ namespace OxygenEngine.Model
                 src.FaderColorEdit += this.ActiveSource_FaderColorEdit;
                 src.FButtonStatusChange += this.ActiveSource_FButtonStatusChange;
                 src.BalPanValueChange += this.ActiveSource_BalPanValueChange;
+                src.AUXModeChanged += this.ActiveSource_AUXModeChanged;
+                src.GainValueChange += this.ActiveSource_GainValueChange;
+                src.EqEvent += this.ActiveSource_EqEvent;
             }
 
             this.ActiveSourceF1 = false;
@@ -563,6 +577,24 @@ namespace OxygenEngine.Model
             this.SendAllBusGains();
         }
 
+        /// <summary>
+        /// The AUX buses take the source's PRE/POST FADER mode with the bus gains: send them again
+        /// </summary>
+        private void ActiveSource_AUXModeChanged(string busId, OutputMode mode)
+        {
+            this.SendAllBusGains();
+        }
+
+        private void ActiveSource_GainValueChange(double gain)
+        {
+            SurfaceManager.Instance.InvokeMethod("SetChannelSourceGain", this.ID, gain);
+        }
+
+        private void ActiveSource_EqEvent(bool enable)
+        {
+            SurfaceManager.Instance.InvokeMethod("SetEqButtonLed", this.ID, this.ActiveSource, enable, this.EqPageShowing);
+        }
+
         private void ActiveSource_ButtonColorEdit()
         {
             this.ButtonColorEdit?.Invoke(this);
@@ -581,10 +613,26 @@ namespace OxygenEngine.Model
             if (!this.IsBusEnable(bus))
                 return EngineHelper.MutedBLevel;
 
-            if (bus.Guid == PflBusGuid)
+            OutputMode mode = this.GetAuxOutputMode(bus);
+            if (bus.Guid == PflBusGuid || mode == OutputMode.Pre_fader_always_on)
                 return 0;
 
-            return this.start ? this.gain : EngineHelper.MutedBLevel;
+            if (!this.start)
+                return EngineHelper.MutedBLevel;
+            return mode == OutputMode.Pre_fader ? 0 : this.gain;
+        }
+
+        /// <summary>
+        /// PRE/POST FADER mode of the active source on an AUX bus; the other buses are post fader
+        /// </summary>
+        private OutputMode GetAuxOutputMode(Bus bus)
+        {
+            Source src = this.ActiveSource;
+            if (src != null && bus.Guid == "AUX1")
+                return src.AUXOutputMode1;
+            if (src != null && bus.Guid == "AUX2")
+                return src.AUXOutputMode2;
+            return OutputMode.Post_fader;
         }
 
         private void SendBusGain(Bus bus, Source source)

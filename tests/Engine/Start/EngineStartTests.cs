@@ -7,6 +7,7 @@ using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Communication;
+using OxygenEngine.Plugins.Surface;
 using OxygenProxy.Common;
 using OxygenProxy.Models.SmartKeys;
 using QuaraTo;
@@ -31,6 +32,7 @@ namespace Oxygen.Tests.Engine.Start
             this.Peer = new StartPeer(family, config);
             ProgramSettings settings = this.Peer.Settings(family, root);
             configure?.Invoke(settings);
+            this.Settings = settings;
             this.Program = OxygenEngine.Program.Start(settings);
             Assert.NotNull(StartPeer.WaitUntil(() => this.Program.Engine.EngineLoaded ? "loaded" : null, 10000));
         }
@@ -40,6 +42,8 @@ namespace Oxygen.Tests.Engine.Start
         public StartPeer Peer { get; private set; }
 
         public Program Program { get; private set; }
+
+        public ProgramSettings Settings { get; private set; }
 
         public Mixer Mixer => this.Program.Mixer;
 
@@ -227,6 +231,28 @@ namespace Oxygen.Tests.Engine.Start
             }
         }
 
+        [Theory]
+        [InlineData("2000D", 8)]
+        [InlineData("3000+", 1)]
+        public void ChannelBoardsOfTheVersionReply_LightTheChannelLeds_2000DMenuOnTheLastGainKnobs(string family, int channel)
+        {
+            byte surfaceChannel = (byte)OxygenProtocolCategory.surface_channel;
+            using (StartedEngine e = new StartedEngine(family, StartedEngine.NewRoot()))
+            {
+                e.Peer.Clear();
+                e.Peer.Press(surfaceChannel, channel, (int)OxygenProtocolChannelFunction.button_prg);
+                Assert.NotNull(e.Peer.WaitFor(p => p.Command == 2 && p.Category == surfaceChannel && p.Index == channel && p.Function == (short)OxygenProtocolChannelFunction.button_prg && p.Type == 4));
+
+                if (family != "2000D")
+                    return;
+                for (int ch = 9; ch <= 12; ch++)
+                    e.Peer.SendEvent(surfaceChannel, ch, (int)OxygenProtocolChannelFunction.enc_gain_press, 1, 1);
+                for (int ch = 9; ch <= 12; ch++)
+                    e.Peer.SendEvent(surfaceChannel, ch, (int)OxygenProtocolChannelFunction.enc_gain_press, 1, 2);
+                Assert.NotNull(e.Peer.WaitForDisplay(m => m.Contains("SCREEN_LAYOUT") && m.Contains("menu-main")));
+            }
+        }
+
         [Fact]
         public void ProgramSettings_ArgumentsOverrideTheFile_UnknownKeyIsRefused()
         {
@@ -368,6 +394,93 @@ namespace Oxygen.Tests.Engine.Start
             {
                 mic.BalPanValue = 0;
             }
+        }
+
+        [Fact]
+        public void SourceGainChange_TurnsTheRemoteStripKnob()
+        {
+            FaderChannel fc = this.e.ResetChannel1();
+            // the Remoter's link
+            var comm = new OxygenWSClientCommunication("127.0.0.1", 1, this.e.Settings.RemoteWsPort);
+            var client = new OxygenRemoteSurfaceClient(comm);
+            var gains = new System.Collections.Concurrent.ConcurrentQueue<double>();
+            client.GainLevelChange += (channel, level) => { if (channel == 1) gains.Enqueue(level); };
+            try
+            {
+                comm.Start();
+                client.Initialize();
+                Seen(StartPeer.WaitUntil(() => comm.Status == SocketStatus.Open ? "open" : null, 10000), "remote client connected");
+
+                Source mic = fc.ActiveSource;
+                mic.GainValue = mic.GainValue == 2 ? 3 : 2;
+                Seen(StartPeer.WaitUntil(() => gains.Contains(mic.GainValue) ? "gain" : null), "strip 1 gain");
+            }
+            finally
+            {
+                client.Dispose();
+            }
+        }
+
+        [Fact]
+        public void EqSwitchedOn_LightsTheChannelEqLed()
+        {
+            Source mic = this.e.ResetChannel1().ActiveSource;
+            try
+            {
+                mic.Eq.EqMode = OxygenEngine.Model.Eq.EqMode.locked_on;
+                Seen(this.e.Peer.WaitFor(p => this.IsLed(p, OxygenProtocolChannelFunction.button_eq) && p.Data[0] != 0), "EQ led on");
+            }
+            finally
+            {
+                mic.Eq.EqMode = OxygenEngine.Model.Eq.EqMode.unlocked;
+            }
+        }
+
+        [Fact]
+        public void AuxPreFaderMode_SendsTheAuxBusAt0dB_PostFaderAtTheFaderGain()
+        {
+            FaderChannel fc = this.e.ResetChannel1();
+            Bus aux1 = this.e.Mixer.Buses["AUX1"];
+            fc.SetBusEnable(aux1, true);
+            fc.Start = true;
+            double offset;
+            this.e.Program.Engine.OffsetManager.OutGainOffsets.TryGetValue(aux1, out offset);
+            Source mic = fc.ActiveSource;
+            try
+            {
+                this.e.Peer.Clear();
+                mic.AUXOutputMode1 = OutputMode.Pre_fader;
+                Seen(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, (int)Math.Round(offset * 1000))), "AUX1 at 0 dB");
+
+                this.e.Peer.Clear();
+                mic.AUXOutputMode1 = OutputMode.Post_fader;
+                Seen(this.e.Peer.WaitFor(p => this.IsAudioWrite(p, (int)Math.Round((offset - 10) * 1000))), "AUX1 at the fader's -10 dB");
+            }
+            finally
+            {
+                mic.AUXOutputMode1 = OutputMode.Post_fader;
+            }
+        }
+
+        [Fact]
+        public void OutputGainSetElsewhere_IsShownByTheOpenOutputPage()
+        {
+            byte other = (byte)OxygenProtocolCategory.surface_other;
+            this.e.Peer.Clear();
+            this.e.Peer.Press(other, 0, (int)OxygenProtocolOtherFunction.button_nav_1);
+            this.e.Peer.Press(other, 0, (int)OxygenProtocolOtherFunction.button_nav_1);
+            Seen(this.e.Peer.WaitForDisplay(m => m.Contains("menu-main")), "main menu");
+            string path = "MAIN";
+            foreach (var step in new[] { Tuple.Create(OxygenProtocolOtherFunction.enc_nav1_press, "AUDIO"), Tuple.Create(OxygenProtocolOtherFunction.enc_nav3_press, "OUTPUTS"), Tuple.Create(OxygenProtocolOtherFunction.enc_nav1_press, "ANALOG"), Tuple.Create(OxygenProtocolOtherFunction.enc_nav1_press, "PGM") })
+            {
+                path += " / " + step.Item2;
+                this.e.Peer.Press(other, 0, (int)step.Item1);
+                Seen(this.e.Peer.WaitForDisplay(m => m.Contains(path + "\"")), path);
+            }
+
+            // the property that the web API sets
+            this.e.Mixer.Outputs.First(o => o.Name == "PGM").GainValue = -5;
+            Seen(this.e.Peer.WaitForDisplay(m => m.Contains("knob3") && m.Contains("-5.0 dB")), "gain -5.0 dB on the page");
         }
 
         [Fact]

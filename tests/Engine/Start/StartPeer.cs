@@ -15,7 +15,7 @@ namespace Oxygen.Tests.Engine.Start
 {
     /// <summary>
     /// Loopback peer of a started engine: the bridge (status and version answers for a product family,
-    /// the surface events a test sends) and the two display renderers (layout ready answers). Config 1 reports
+    /// the surface events a test sends) and the two display renderers (layout ready and display active answers). Config 1 reports
     /// the Dante variant (1000D/2000D Dante, 3000+ Digital with its Dante modules), 0 the USB / XLR one.
     /// </summary>
     public class StartPeer : IDisposable
@@ -36,7 +36,7 @@ namespace Oxygen.Tests.Engine.Start
         {
             this.config = config;
             this.targetId = family == "3000D" ? 1 : family == "3000+" ? 3 : 2;
-            this.boards = family == "3000+" ? 4 : 1;
+            this.boards = family == "3000+" ? 4 : family == "2000D" ? 2 : 1;
             foreach (UdpClient socket in new[] { this.bridge, this.lcd, this.hdmi })
                 socket.Client.ReceiveTimeout = 200;
 
@@ -178,7 +178,10 @@ namespace Oxygen.Tests.Engine.Start
                 string json = Encoding.UTF8.GetString(data);
                 this.DisplayMessages.Enqueue(json);
                 if (json.Contains("SCREEN_LAYOUT"))
+                {
                     this.Send(new WirePacket { Command = Response, Category = Gui, Function = 0x11, Subfunction = subfunction });
+                    this.Send(new WirePacket { Command = Response, Category = Gui, Function = 0x10, Subfunction = subfunction, Data = new List<int> { 1 } });
+                }
             }
         }
 

@@ -1,7 +1,7 @@
 /*
  * A mixer output: it plays the bus (or bus-like entity) selected for it, unless a talkback override
- * input is set, which then wins. Its gain is applied  through the engine, or through the bus
- * entity named as its GainEntity when it has one. Settings are copied, compared and cloned by value; the
+ * input is set, which then wins. Its gain is applied  through the engine and shown by the output pages, or
+ * through the bus entity named as its GainEntity when it has one. Settings are copied, compared and cloned by value; the
  * selected bus is kept by guid so saved settings can be resolved against the running mixer.
  */
 using Newtonsoft.Json;
@@ -242,6 +242,7 @@ namespace OxygenEngine.Model.Outputs
                 this.Gain.SavedValue = value;
                 if (AbstractEngine.Instance != null)
                     AbstractEngine.Instance.SetOutputGain(this, value, false);
+                SurfaceManager.Instance.InvokeMethod("SetOutputConfigGainConfirmed", this, value);
             }
         }
 
@@ -258,6 +259,7 @@ namespace OxygenEngine.Model.Outputs
                 this.Gain.InstantValue = value;
                 if (AbstractEngine.Instance != null)
                     AbstractEngine.Instance.SetOutputGain(this, value, false);
+                SurfaceManager.Instance.InvokeMethod("SetOutputConfigGainInstant", this, value);
             }
         }
 
