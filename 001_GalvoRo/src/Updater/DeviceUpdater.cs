@@ -484,9 +484,10 @@ namespace GalvoRo.Updater
 
             Task.Delay(500).Wait();
 
-            // Run firmware installer script
+            // Run firmware installer script, by its full path: under Mono a relative name is looked for in the
+            // program's current folder, not in WorkingDirectory
 
-            string fename = "./" + FirmwareSHFilename;
+            string fename = fe;
             try
             {
                 Process.Start(new ProcessStartInfo
