@@ -9,6 +9,7 @@
 using GalvoRo;
 using GalvoRo.Logger;
 using GalvoRo.Logger.implementations.FileLoggers;
+using GalvoRo.Updater;
 using MidiDevices.InterfaceWrapper;
 using Newtonsoft.Json;
 using OxygenEngine.Model;
@@ -22,6 +23,7 @@ using OxygenEngine.Plugins.Engine.TaltavioDSP;
 using OxygenEngine.Plugins.Surface;
 using OxygenEngine.Plugins.Surface.Interfaces;
 using OxygenEngine.Plugins.Surface.Midi;
+using OxygenProxy.Common;
 using OxygenProxy.Logger;
 using OxygenUpdater;
 using QuaraTo;
@@ -51,6 +53,7 @@ namespace OxygenEngine
 
         private readonly ProgramSettings settings;
         private readonly object saveLock = new object();
+        private string factorySettings;
 
         #endregion
 
@@ -84,6 +87,8 @@ namespace OxygenEngine
         public global::OxygenProxy.OxygenProxy Proxy { get; private set; }
 
         public OxygenEasyServerCommunication Easy { get; private set; }
+
+        public OxygenEngineUpdater Updater { get; private set; }
 
         #endregion
 
@@ -188,8 +193,10 @@ namespace OxygenEngine
             for (int i = 1; i <= 8; i++)
                 if (!this.Mixer.SmartKeys.KeySettings.ContainsKey(i.ToString()))
                     this.Mixer.SmartKeyController.AddSmartKey(false);
-            this.LoadSettings();
+            this.factorySettings = this.SettingsJson();
+            this.LoadSettings(this.SettingsFile);
             this.Mixer.SystemState.StateSaveRequest += this.SaveSettings;
+            this.JoinServiceRequests();
             this.Engine.EngineReinitRequest += this.Engine_EngineReinitRequest;
 
             // network discovery: the announcement carries the product and the mixer's name and description
@@ -349,22 +356,22 @@ namespace OxygenEngine
         }
 
         /// <summary>
-        /// Apply the saved mixer settings; without a file the engine's defaults stay
+        /// Apply mixer settings saved in a file; without the file the engine's defaults stay
         /// </summary>
-        private void LoadSettings()
+        private void LoadSettings(string file)
         {
-            if (File.Exists(this.SettingsFile))
+            if (File.Exists(file))
             {
                 Mixer saved = null;
                 AbstractEngine.Deserializing = true;
                 SurfaceManager.Instance.Deserializing = true;
                 try
                 {
-                    saved = JsonConvert.DeserializeObject<Mixer>(File.ReadAllText(this.SettingsFile), JsonSettings);
+                    saved = JsonConvert.DeserializeObject<Mixer>(File.ReadAllText(file), JsonSettings);
                 }
                 catch (Exception ex)
                 {
-                    EngineLogger.AddLog(ENUM_LogType.LOG_ERROR, "Cannot read the settings " + this.SettingsFile + ": " + ex.Message);
+                    EngineLogger.AddLog(ENUM_LogType.LOG_ERROR, "Cannot read the settings " + file + ": " + ex.Message);
                 }
                 finally
                 {
@@ -383,15 +390,145 @@ namespace OxygenEngine
 
         public void SaveSettings()
         {
+            this.SaveSettings(this.SettingsFile);
+        }
+
+        private void SaveSettings(string file)
+        {
             lock (this.saveLock)
             {
-                this.Mixer.PrepareForSerialize();
-                string json = JsonConvert.SerializeObject(this.Mixer, Formatting.Indented, JsonSettings);
-                File.WriteAllText(this.SettingsFile + ".tmp", json);
-                if (File.Exists(this.SettingsFile))
-                    File.Delete(this.SettingsFile);
-                File.Move(this.SettingsFile + ".tmp", this.SettingsFile);
+                File.WriteAllText(file + ".tmp", this.SettingsJson());
+                if (File.Exists(file))
+                    File.Delete(file);
+                File.Move(file + ".tmp", file);
             }
+        }
+
+        private string SettingsJson()
+        {
+            this.Mixer.PrepareForSerialize();
+            return JsonConvert.SerializeObject(this.Mixer, Formatting.Indented, JsonSettings);
+        }
+
+        #endregion
+
+        #region service menu
+
+        /// <summary>
+        /// The SERVICE menu's requests: configuration save, restore and factory reset, logs to the USB
+        /// stick, software upgrade
+        /// </summary>
+        private void JoinServiceRequests()
+        {
+            SystemState state = this.Mixer.SystemState;
+            state.ConfigSave += this.SystemState_ConfigSave;
+            state.ConfigSavedFilesRequest += this.SystemState_ConfigSavedFilesRequest;
+            state.ConfigRestoreRequest += this.SystemState_ConfigRestoreRequest;
+            state.FactoryRestoreRequest += this.SystemState_FactoryRestoreRequest;
+            state.LogsSaveRequest += this.SystemState_LogsSaveRequest;
+
+            this.Updater = new OxygenEngineUpdater(this.settings.UpdateAddress);
+            this.Updater.UpdatePhaseProgressChange += this.Updater_UpdatePhaseProgressChange;
+            state.UpdateCheckRequest += this.SystemState_UpdateCheckRequest;
+            state.LocalUpdateCheckRequest += () => this.Updater.LocalUpdateFileCheck(this.settings.UsbFolder);
+            state.DownloadRequest += () => this.Updater.StartDownloadAndUnzipAsync((UpdateReleaseType)state.RemoteReleaseType);
+            state.DownloadCancel += this.Updater.Cancel;
+            state.CopyFromUSBRequest += () => this.Updater.StartCopyAndUnzipAsync(this.settings.UsbFolder);
+            state.InstallUpdateRequest += fromUsb => this.Updater.InstallUpdate();
+        }
+
+        /// <summary>
+        /// The folder of the USB stick or of the micro-SD card (the menu names it sd or usd)
+        /// </summary>
+        private string MediaFolder(ConfigSaveLocation location)
+        {
+            return location == ConfigSaveLocation.usb ? this.settings.UsbFolder : this.settings.SdFolder;
+        }
+
+        /// <summary>
+        /// A missing media folder refuses the action with the engine's message
+        /// </summary>
+        private static bool MediaPresent(string folder, string action)
+        {
+            if (Directory.Exists(folder))
+                return true;
+
+            EngineLogger.ShowMessageAndAddLog(MessageBoxType.danger, action + ": " + folder + " not found");
+            return false;
+        }
+
+        private void SystemState_ConfigSave(ConfigSaveLocation location, string name)
+        {
+            string folder = this.MediaFolder(location);
+            if (!MediaPresent(folder, "Configuration save"))
+                return;
+
+            this.SaveSettings(Path.Combine(folder, name + ".json"));
+            EngineLogger.ShowMessageAndAddLog(MessageBoxType.info, "Configuration " + name + " saved");
+        }
+
+        private List<string> SystemState_ConfigSavedFilesRequest(ConfigSaveLocation location)
+        {
+            string folder = this.MediaFolder(location);
+            return Directory.Exists(folder) ? Directory.GetFiles(folder, "*.json").OrderBy(f => f).ToList() : new List<string>();
+        }
+
+        private void SystemState_ConfigRestoreRequest(string file)
+        {
+            this.LoadSettings(file);
+            this.SaveSettings();
+        }
+
+        /// <summary>
+        /// The settings of a first start (taken before the saved ones were applied) become the current ones
+        /// </summary>
+        private void SystemState_FactoryRestoreRequest()
+        {
+            lock (this.saveLock)
+                File.WriteAllText(this.SettingsFile, this.factorySettings);
+            this.LoadSettings(this.SettingsFile);
+        }
+
+        private void SystemState_LogsSaveRequest()
+        {
+            if (!MediaPresent(this.settings.UsbFolder, "Logs save"))
+                return;
+
+            foreach (string file in Directory.GetFiles(this.settings.LogsFolder))
+                File.Copy(file, Path.Combine(this.settings.UsbFolder, Path.GetFileName(file)), true);
+            EngineLogger.ShowMessageAndAddLog(MessageBoxType.info, "Logs saved");
+        }
+
+        private void SystemState_UpdateCheckRequest()
+        {
+            SystemState state = this.Mixer.SystemState;
+            state.RemoteMixerVersion.Checking = true;
+            SurfaceManager.Instance.InvokeMethod("SetRemoteVersion", state.RemoteMixerVersion);
+
+            UpdateVersionInfo info = this.Updater.CheckUpdate((DeviceReleaseType)state.RemoteReleaseType);
+            if (info != null)
+                state.RemoteMixerVersion.version_number = info.BuildType;
+            state.RemoteMixerVersion.Error = info == null;
+            state.RemoteMixerVersion.Checking = false;
+            SurfaceManager.Instance.InvokeMethod("SetRemoteVersion", state.RemoteMixerVersion);
+        }
+
+        /// <summary>
+        /// The updater's progress is the update state that the pages show; a download reports each block, the
+        /// pages only each new percentage
+        /// </summary>
+        private void Updater_UpdatePhaseProgressChange(UpdateStatus status)
+        {
+            UpdateState state = this.Mixer.SystemState.UpdateState;
+            if (state.Phase == status.Phase && state.Percentage == status.Percentage && status.Phase == UpdatePhase.downloading)
+                return;
+
+            state.Phase = status.Phase;
+            state.Percentage = status.Percentage;
+            state.Message = string.IsNullOrEmpty(status.Message) ? status.ProgressMessage : status.Message;
+            if (status.Phase == UpdatePhase.error)
+                EngineLogger.AddLog(ENUM_LogType.LOG_ERROR, "Software upgrade: " + state.Message);
+            SurfaceManager.Instance.InvokeMethod("SetUpdateState", state);
         }
 
         #endregion
@@ -418,7 +555,7 @@ namespace OxygenEngine
         private void Engine_EngineReinitRequest(object sender, EventArgs e)
         {
             this.SaveSettings();
-            this.LoadSettings();
+            this.LoadSettings(this.SettingsFile);
         }
 
         private void Synchronizer_SystemTimeSet()
@@ -488,6 +625,9 @@ namespace OxygenEngine
             this.SnapshotsFolder = Path.Combine(root, "snapshots");
             this.TemplatesFolder = Path.Combine(root, "templates");
             this.LogsFolder = Path.Combine(root, "logs");
+            this.UsbFolder = Path.Combine(root, "usb");
+            this.SdFolder = Path.Combine(root, "sd");
+            this.UpdateAddress = "ftp://127.0.0.1:2121/";
             this.MidiDevices = new List<MidiDeviceData>();
         }
 
@@ -527,6 +667,18 @@ namespace OxygenEngine
         public string TemplatesFolder { get; set; }
 
         public string LogsFolder { get; set; }
+
+        /// <summary>
+        /// Folders that stand for the USB stick and the micro-SD card of the SERVICE menu
+        /// </summary>
+        public string UsbFolder { get; set; }
+
+        public string SdFolder { get; set; }
+
+        /// <summary>
+        /// The software update server (folder URL, ends with /)
+        /// </summary>
+        public string UpdateAddress { get; set; }
 
         /// <summary>
         /// MIDI devices used as surfaces: "name[:starting channel];..."
@@ -617,6 +769,9 @@ namespace OxygenEngine
                 case "snapshots": this.SnapshotsFolder = Path.GetFullPath(value); break;
                 case "templates": this.TemplatesFolder = Path.GetFullPath(value); break;
                 case "logs": this.LogsFolder = Path.GetFullPath(value); break;
+                case "usb": this.UsbFolder = Path.GetFullPath(value); break;
+                case "sd": this.SdFolder = Path.GetFullPath(value); break;
+                case "update": this.UpdateAddress = value; break;
                 case "midi": this.MidiDevices = ParseMidiDevices(value); break;
                 default: throw new ArgumentException("Unknown setting " + key);
             }
