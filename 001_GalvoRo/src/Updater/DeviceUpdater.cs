@@ -487,7 +487,6 @@ namespace GalvoRo.Updater
             // Run firmware installer script, by its full path: under Mono a relative name is looked for in the
             // program's current folder, not in WorkingDirectory
 
-            string fename = fe;
             try
             {
                 Process.Start(new ProcessStartInfo
@@ -495,12 +494,12 @@ namespace GalvoRo.Updater
                     WorkingDirectory = UpdateTempPath,
                     UseShellExecute = true,
                     CreateNoWindow = true,
-                    FileName = fename
+                    FileName = fe
                 });
             }
             catch (Exception ex)
             {
-                FireUpdateChangeEvent(UpdatePhase.error, 0, "Error running updater script " + fename + ": " + ex.Message);
+                FireUpdateChangeEvent(UpdatePhase.error, 0, "Error running updater script " + fe + ": " + ex.Message);
             }
 
             FireUpdateChangeEvent(UpdatePhase.installing, 0, "Installing upgrade");
