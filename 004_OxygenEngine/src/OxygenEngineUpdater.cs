@@ -1,7 +1,7 @@
 /*
  * The engine's software updater: the version file and the update package on the update server named
- * by the engine's settings (the same names for the beta channel), the package's install script, and
- * the downloaded and unzipped files in folders beside the program.
+ * by the engine's settings (the same names for the beta channel), the package's install script, the
+ * downloaded and unzipped files in folders beside the program, and the program's own version file.
  */
 using GalvoRo.Updater;
 using System;
@@ -25,6 +25,7 @@ namespace OxygenEngine
 
             this.updateDestinationPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "download");
             this.updateTempPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update");
+            this.versionFileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "version.json");
             Directory.CreateDirectory(this.updateDestinationPath);
         }
     }

@@ -148,6 +148,9 @@ namespace OxygenEngine
             this.Engine = CreateEngine(s.Family, this.Udp);
             this.Mixer = new Mixer();
             this.Observer = new SurfaceObserver(this.Mixer);
+            // the mixer's own version, read before the surfaces, displays and discovery show it
+            this.Updater = new OxygenEngineUpdater(s.UpdateAddress);
+            this.ReadVersion();
 
             // 4. engine entities, handed to the mixer
             this.Engine.Initialize(Frequency, s.Channels, this.Observer, new EngineSettings(Path.Combine(s.SettingsFolder, EngineSettingsFileName)));
@@ -430,7 +433,6 @@ namespace OxygenEngine
             state.FactoryRestoreRequest += this.SystemState_FactoryRestoreRequest;
             state.LogsSaveRequest += this.SystemState_LogsSaveRequest;
 
-            this.Updater = new OxygenEngineUpdater(this.settings.UpdateAddress);
             this.Updater.UpdatePhaseProgressChange += this.Updater_UpdatePhaseProgressChange;
             state.UpdateCheckRequest += this.SystemState_UpdateCheckRequest;
             state.LocalUpdateCheckRequest += () => this.Updater.LocalUpdateFileCheck(this.settings.UsbFolder);
@@ -500,6 +502,19 @@ namespace OxygenEngine
             foreach (string file in Directory.GetFiles(this.settings.LogsFolder))
                 File.Copy(file, Path.Combine(this.settings.UsbFolder, Path.GetFileName(file)), true);
             EngineLogger.ShowMessageAndAddLog(MessageBoxType.info, "Logs saved");
+        }
+
+        /// <summary>
+        /// The mixer's own software version, from the version file beside the program; without the file the
+        /// defaults stay
+        /// </summary>
+        private void ReadVersion()
+        {
+            if (!File.Exists(this.Updater.VersionFileName))
+                return;
+            MixerVersion version = this.Mixer.SystemState.CurrentMixerVersion;
+            JsonConvert.PopulateObject(File.ReadAllText(this.Updater.VersionFileName), version);
+            version.version_type_enum = this.Updater.ParseReleaseVersionFile().ReleaseType;
         }
 
         private void SystemState_UpdateCheckRequest()

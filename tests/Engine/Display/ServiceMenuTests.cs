@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using GalvoRo.Updater;
 using ICSharpCode.SharpZipLib.Zip;
+using Newtonsoft.Json.Linq;
 using Oxygen.Tests.Engine.Start;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Sources;
@@ -107,6 +108,17 @@ namespace Oxygen.Tests.Engine.Display
 
             this.Open(4, 3, 1);
             Assert.Equal("log line", File.ReadAllText(Path.Combine(this.e.Usb, "test.log")));
+        }
+
+        [Fact]
+        public void VersionPage_ShowsTheVersionFileBesideTheProgram()
+        {
+            JObject file = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "version.json")));
+            this.e.Peer.Clear();
+
+            this.Open(4, 2, 2);
+            Assert.NotNull(this.e.Peer.WaitForDisplay(m => m.Contains("SOFTWARE " + file["version_number"] + " " + file["version_type"] + "\"")));
+            Assert.NotNull(this.e.Peer.WaitForDisplay(m => m.Contains("INTERFACE " + file["MixerInterfaceVersion"] + "\"")));
         }
 
         [Fact]

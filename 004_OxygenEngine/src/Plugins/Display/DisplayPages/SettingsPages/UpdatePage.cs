@@ -45,7 +45,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages
                     Mixer.SystemState.FireDownloadCancelEvent();
                 else
                 {
-                    if (this.Mixer.SystemState.CurrentMixerVersion.version_number.Equals(this.Mixer.SystemState.RemoteMixerVersion))
+                    if (this.Mixer.SystemState.CurrentMixerVersion.Equals(this.Mixer.SystemState.RemoteMixerVersion))
                         return;
                     Mixer.SystemState.FireDownloadRequestEvent();
                 }
