@@ -12,19 +12,24 @@ namespace GalvoRo.ActiveDirectory
         public List<string> GetDomains()
         {
             List<string> sDomains = new List<string>();
-            var domains = Forest.GetCurrentForest().Domains;
-            if (domains == null || domains.Count == 0) return sDomains;
-            foreach (Domain domain in domains)
+            using (Forest forest = Forest.GetCurrentForest())
             {
-                if (domain == null) continue;
-                string sName = domain.Name;
-                if (string.IsNullOrEmpty(sName)) continue;
-                var sNameSplitted = sName.Split(".".ToCharArray());
-                if (sNameSplitted == null || sNameSplitted.Length == 0) continue;
-                sDomains.Add(sNameSplitted[0]);
-                sNameSplitted = null;
+                var domains = forest.Domains;
+                if (domains == null || domains.Count == 0) return sDomains;
+                foreach (Domain domain in domains)
+                {
+                    if (domain == null) continue;
+                    string sName = domain.Name;
+                    if (string.IsNullOrEmpty(sName)) continue;
+                    var sNameSplitted = sName.Split(".".ToCharArray());
+                    if (sNameSplitted == null || sNameSplitted.Length == 0) continue;
+                    sDomains.Add(sNameSplitted[0]);
+                    sNameSplitted = null;
+                }
+                foreach (Domain domain in domains)
+                    if (domain != null) domain.Dispose();
+                domains = null;
             }
-            domains = null;
             return sDomains;
         }
 
@@ -40,6 +45,7 @@ namespace GalvoRo.ActiveDirectory
                     using (DirectorySearcher ds = new DirectorySearcher(entry))
                     {
                         ds.Filter = "(&(objectCategory=person)(objectClass=user))";
+                        ds.PageSize = 1000;
                         using (SearchResultCollection results = ds.FindAll())
                         {
                             foreach (SearchResult result in results)
