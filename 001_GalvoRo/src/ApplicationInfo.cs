@@ -115,10 +115,9 @@ namespace GalvoRo {
             catch (Exception e)
             {
                 System.Diagnostics.Debug.WriteLine(e.Message);
-                // A failure to create the folder returns an empty string rather than throwing, so
-                // when that result is the root of the next level, the next call throws "Root
-                // folder not set".
-                return String.Empty;
+                // A failure to create the folder is written to the debug output and passed on to
+                // the caller.
+                throw;
             }
 			return appDir;
 		}
