@@ -17,21 +17,28 @@ namespace GalvoRo.Logger
 
         private LoggerEngine() { }
         static LoggerEngine instance;
+        private static readonly Object objLockInstance = new Object();
 
         public static LoggerEngine Instance
         {
             get
             {
-                if (instance == null)
-                    instance = new LoggerEngine();
-                return instance;
+                lock (objLockInstance)
+                {
+                    if (instance == null)
+                        instance = new LoggerEngine();
+                    return instance;
+                }
             }
         }
 
         public void ClearAppenders()
         {
-            if (listDumpers != null)
-                listDumpers.Clear();
+            lock (objLockList)
+            {
+                if (listDumpers != null)
+                    listDumpers.Clear();
+            }
         }
 
         public void AddAppender(ILoggerAppender dumper)
@@ -99,8 +106,8 @@ namespace GalvoRo.Logger
             {
                 lock (objLockList)
                 {
-                    // This returns the internal list itself, not a copy.
-                    return listDumpers;
+                    // This returns a snapshot copy of the internal list.
+                    return new List<ILoggerAppender>(listDumpers);
                 }
             }
         }
