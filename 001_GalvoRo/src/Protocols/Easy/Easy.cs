@@ -219,7 +219,7 @@ namespace GalvoRo.Protocols.Easy
             EasyAction action = (command.Contains(Easy.kSetting) ? EasyAction.Set : command.Contains(Easy.kSubscribe) ? EasyAction.Subscribe : command.Contains(Easy.kUnsubscribe) ? EasyAction.Unsubscribe : EasyAction.Get);
             string[] recvCommands = null;
             if (action == EasyAction.Set)
-                recvCommands = command.Split(new String[] { Easy.kSetting }, StringSplitOptions.RemoveEmptyEntries);
+                recvCommands = command.Split(new String[] { Easy.kSetting }, 2, StringSplitOptions.RemoveEmptyEntries);
             else if (action == EasyAction.Subscribe)
                 recvCommands = command.Split(new String[] { Easy.kSubscribe }, StringSplitOptions.RemoveEmptyEntries);
             else if (action == EasyAction.Unsubscribe)
