@@ -83,7 +83,7 @@ namespace GalvoRo.Protocols.Easy
                     }
                     else if(cmd.Action == EasyAction.Unsubscribe)
                     {
-                        string unsubscribe = cmd.Command.Replace("-","").Trim();
+                        string unsubscribe = cmd.Command.Trim().Trim('-').Trim();
                         if(!this.subscribed.Exists(x=>string.Compare(x.Command.Replace("+","").Trim(), unsubscribe, true) == 0))
                             reply = this.Parent.Protocol?.GetErrorMessage(EasyCodes.UnsubscribeError, cmd.Command);
                         else
