@@ -59,6 +59,11 @@ namespace GalvoRo.Protocols.Easy
             {
 
             }
+            List<string> remotes;
+            lock(this.openSockets)
+                remotes = new List<string>(this.openSockets.Keys);
+            foreach(string remote in remotes)
+                this.DisposeClient(remote);
             this.Stop();
         }
 
@@ -285,7 +290,10 @@ namespace GalvoRo.Protocols.Easy
                     if(this.openSockets.Count <= 0)
                         continue;
 
-                    foreach (string remote in this.openSockets.Keys)
+                    List<string> remotes;
+                    lock(this.openSockets)
+                        remotes = new List<string>(this.openSockets.Keys);
+                    foreach (string remote in remotes)
                         this.TimerClient(remote);
                 }
                 catch(Exception e)
@@ -307,8 +315,8 @@ namespace GalvoRo.Protocols.Easy
             EasyServerCommunication.EasyTcpClient oetc = null;
             if(Monitor.TryEnter(this.openSockets, 1000))
             {
-                oetc = this.openSockets[remote];
-                this.openSockets.Remove(remote);
+                if(this.openSockets.TryGetValue(remote, out oetc))
+                    this.openSockets.Remove(remote);
                 Monitor.Exit(this.openSockets);
             }
 
@@ -382,12 +390,15 @@ namespace GalvoRo.Protocols.Easy
 
                 EasyServerCommunication.EasyTcpClient eTcp = new EasyServerCommunication.EasyTcpClient(easy, tcpClient);
 
-                if(!this.openSockets.ContainsKey(remote))
-                    this.openSockets.Add(remote, eTcp);
-                else
+                lock(this.openSockets)
                 {
-                    this.DisposeClient(remote);                    
-                    this.openSockets[remote] = eTcp;
+                    if(!this.openSockets.ContainsKey(remote))
+                        this.openSockets.Add(remote, eTcp);
+                    else
+                    {
+                        this.DisposeClient(remote);                    
+                        this.openSockets[remote] = eTcp;
+                    }
                 }
                 
                 this.Log(ENUM_LogType.DEBUG, "Easy response sent. Stream ready.");
@@ -461,7 +472,7 @@ namespace GalvoRo.Protocols.Easy
 
                 int len = await stream.ReadAsync(buffer, 0, EasyServerCommunication.BUFFER_SIZE);
                 if (len <= 0)
-                    continue;
+                    break;
 
                 if(len > EasyServerCommunication.BUFFER_SIZE)
                 {
