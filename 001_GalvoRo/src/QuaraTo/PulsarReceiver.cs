@@ -39,8 +39,10 @@ namespace QuaraTo
 
         public override void Start(object o)
         {
-            receiver = new UdpClient(PulsarPacket.Port, AddressFamily.InterNetwork);
+            if (tmrCleanup == null) tmrCleanup = new Timer(tmrCleanupCallback, null, 0, 2000);
+            receiver = new UdpClient(AddressFamily.InterNetwork);
             receiver.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            receiver.Client.Bind(new IPEndPoint(IPAddress.Any, PulsarPacket.Port));
             System.Net.NetworkInformation.NetworkInterface[] nets = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
             foreach (System.Net.NetworkInformation.NetworkInterface n in nets)
             {
@@ -73,6 +75,11 @@ namespace QuaraTo
                 receiver.Dispose();
                 // Setting the field to null makes ExecuteDoWork return at once.
                 receiver = null;
+            }
+            if (tmrCleanup != null)
+            {
+                tmrCleanup.Dispose();
+                tmrCleanup = null;
             }
             base.Stop();
         }
@@ -117,8 +124,7 @@ namespace QuaraTo
                 return;
             }
 
-            // Parse errors are logged, but the packet is still passed on with whatever was read
-            // before the failure.
+            // Parse errors are logged and the packet is dropped.
             PulsarPacket packet = new PulsarPacket(ip);
             try
             {
@@ -127,6 +133,7 @@ namespace QuaraTo
             catch (Exception e)
             {
                 LoggerEngine.Instance.AppendLog("Pulsar receiver - exception parsing data: " + e.Message, ENUM_LogType.ERROR);
+                return;
             }
             PulsarReceived(packet);
         }
@@ -159,22 +166,28 @@ namespace QuaraTo
             }
             else
             {
-                // This check skips entries that cleanup removed after the lock was released.
-                if (pulsarCache.Contains(n))
+                // This check skips entries that cleanup removed before the lock was taken.
+                PulsarPacket updated = null;
+                if (Monitor.TryEnter(pulsarCache, 2000))
                 {
                     int index = pulsarCache.IndexOf(n);
                     // If the data differs, the new packet replaces the cached entry, gets a fresh
                     // time and is reported through PulsarUpdated. Otherwise only the cached
                     // entry's time is refreshed and no event is raised.
-                    if (!n.CompareData(packet))
+                    if (index >= 0)
                     {
-                        if (Monitor.TryEnter(pulsarCache, 2000)) { pulsarCache[index] = packet; Monitor.Exit(pulsarCache); }
-                        pulsarCache[index].LastReceivedDate = DateTime.UtcNow;
-                        PulsarUpdated?.Invoke(pulsarCache[index]);
+                        if (!n.CompareData(packet))
+                        {
+                            pulsarCache[index] = packet;
+                            pulsarCache[index].LastReceivedDate = DateTime.UtcNow;
+                            updated = pulsarCache[index];
+                        }
+                        else
+                            n.LastReceivedDate = DateTime.UtcNow;
                     }
-                    else
-                        n.LastReceivedDate = DateTime.UtcNow;
+                    Monitor.Exit(pulsarCache);
                 }
+                if (updated != null) PulsarUpdated?.Invoke(updated);
             }
         }
 
