@@ -183,7 +183,7 @@ namespace QuaraTo {
 						{
 							lastJsonWriteDate = dt;
 							string json = File.ReadAllText(JsonPath);
-							var doc = JsonDocument.Parse(json);
+							using var doc = JsonDocument.Parse(json);
 							if ( doc.RootElement.TryGetProperty("InstanceName", out JsonElement name))
 								OutputPulsar.ProductName = name.GetString();
 							if ( doc.RootElement.TryGetProperty("Description", out JsonElement desc))
