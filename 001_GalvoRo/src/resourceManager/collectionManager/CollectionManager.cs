@@ -29,6 +29,8 @@ namespace GalvoRo.resourceManager.collectionManager
             this.dbStore = dbStore;
             if (!dbStore.Collections.Any())
                 AddCollection(rootName);
+            else
+                this.root = dbStore.Collections.FirstOrDefault(x => x.Parent == null);
         }
         public CollectionManager(string sRoot, IDBStore dbStore, ISerializer serializer)
             : this(sRoot, "ROOT", dbStore, serializer)
@@ -50,6 +52,7 @@ namespace GalvoRo.resourceManager.collectionManager
                 {
                     n = new CollectionNode(sName);
                     this.root = n;
+                    Directory.CreateDirectory(getPathFromNode(n));
                 }
                 else
                 {
