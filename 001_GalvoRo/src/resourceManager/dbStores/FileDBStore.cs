@@ -23,6 +23,7 @@ namespace GalvoRo.resourceManager.dbStores
         /// Stays null until Load or AddResource runs; GetResources returns null while it is unset.
         /// </summary>
         List<IResourceEntry> resourceList = null;
+        bool loadFailed = false;
 
         public IEnumerable<CollectionNode> Collections => collections;
         /// <summary>
@@ -142,8 +143,8 @@ namespace GalvoRo.resourceManager.dbStores
                     totalItems++;
                 }
             }
-            // Integer division plus one, computed from all matches.
-            totalPages =(totalItems/ count) + 1;
+            // Rounded up, at least one, computed from all matches.
+            totalPages = Math.Max(1, (totalItems / count) + (totalItems % count == 0 ? 0 : 1));
             return results;
         }
 
@@ -162,6 +163,11 @@ namespace GalvoRo.resourceManager.dbStores
         /// </summary>
         public void Save()
         {
+            if (loadFailed)
+            {
+                LoggerEngine.Instance.AppendError($"File {Filename} was not saved because it could not be loaded.");
+                return;
+            }
             var textFile = creator.FromList(serializer, resourceList);
             File.WriteAllText(Filename, textFile);
         }
@@ -182,9 +188,11 @@ namespace GalvoRo.resourceManager.dbStores
                     resourceList = new List<IResourceEntry>();
                 }
                 loadCollections();
+                loadFailed = false;
             }
             catch (Exception ex)
             {
+                loadFailed = true;
                 // On any failure the entries are reset to empty while collections keep whatever
                 // they held before.
                 LoggerEngine.Instance.AppendError($"Error loading file {Filename}. Message: {ex.Message}");
@@ -239,6 +247,11 @@ namespace GalvoRo.resourceManager.dbStores
 
         private void saveCollection()
         {
+            if (loadFailed)
+            {
+                LoggerEngine.Instance.AppendError($"File {CollectionFilename} was not saved because it could not be loaded.");
+                return;
+            }
             // Flattens every node to its GUID, title, parent GUID and resource IDs, writing an
             // empty parent for roots.
             var nodes = collections.Select(x=>new DBCollectionItem
