@@ -473,8 +473,6 @@ public class Button : TouchControl, IParentColor
 			return;
 		if (string.IsNullOrEmpty(this.Text))
 			return;
-		if (!this.Enabled)
-			return;
 		var foreColor = this.Enabled ? this.ForeColor : ControlPaint.Light(this.ForeColor);
 		using (var foreBrush = new SolidBrush(foreColor))
 		{
@@ -504,7 +502,7 @@ internal class ButtonDesigner : System.Windows.Forms.Design.ControlDesigner
 		properties.Remove("AllowDrop");
 		properties.Remove("AutoSize");
 		properties.Remove("AutoScroll");
-		properties.Remove("AutoScrollMagin");
+		properties.Remove("AutoScrollMargin");
 		properties.Remove("AutoScrollMinSize");
 		properties.Remove("AutoSizeMode");
 		properties.Remove("AutoValidate");
@@ -514,6 +512,5 @@ internal class ButtonDesigner : System.Windows.Forms.Design.ControlDesigner
 		properties.Remove("Margin");
 		properties.Remove("MinimumSize");
 		properties.Remove("Padding");
-		this.PreFilterProperties(properties);
 	}
 }
