@@ -41,8 +41,8 @@ namespace OxygenControlsLibrary.Controls {
         private Rectangle toggleArea = Rectangle.Empty;
         private Rectangle textArea = Rectangle.Empty;
         /// <summary>
-        /// Stays true after the pop-up closes itself, so the next mouse down reads it and closes
-        /// the control instead of reopening the list.
+        /// Stays true when the pop-up closes itself on a click over the control, so that mouse down
+        /// reads it and closes the control instead of reopening the list.
         /// </summary>
         private bool comboClicked = false;
         private bool _isDroppedDown = false;
@@ -179,11 +179,16 @@ namespace OxygenControlsLibrary.Controls {
                 return _listBox.DataSource;
             }
             // After the source is bound the first row is selected; if the new source is empty the
-            // SelectedIndex setter returns early and the old index stays.
+            // selection is cleared to -1 and the text emptied.
             set {
                 if (_listBox == null) return;
                 _listBox.DataSource = value;
                 SelectedIndex = 0;
+                if ((_listBox.Items == null || _listBox.Items.Count == 0) && _selectedIndex != -1) {
+                    _selectedIndex = -1;
+                    Text = string.Empty;
+                    OnSelectedIndexChanged(this, EventArgs.Empty);
+                }
                 OnDataSourceChanged(this, EventArgs.Empty);
             }
         }
@@ -426,6 +431,7 @@ namespace OxygenControlsLibrary.Controls {
         /// </summary>
         protected override void OnMouseDown(MouseEventArgs e) {
             Focus();
+            base.OnMouseDown(e);
 
             if (RectangleToScreen(rectBtn).Contains(MousePosition) || DropDownStyle == ComboBoxStyle.DropDownList) {
                 if (IsDroppedDown | comboClicked) {
@@ -522,6 +528,7 @@ namespace OxygenControlsLibrary.Controls {
         /// </summary>
         private void PopupControl_Closed(object? sender, ToolStripDropDownClosedEventArgs e) {
             _isDroppedDown = false;
+            comboClicked = comboClicked && e.CloseReason == ToolStripDropDownCloseReason.AppClicked && ClientRectangle.Contains(PointToClient(MousePosition)) && (RectangleToScreen(rectBtn).Contains(MousePosition) || DropDownStyle == ComboBoxStyle.DropDownList);
 
             Invalidate(true);
         }
@@ -639,7 +646,6 @@ namespace OxygenControlsLibrary.Controls {
             properties!.Remove("Margin");
             properties!.Remove("MinimumSize");
             properties!.Remove("Padding");
-            PreFilterProperties(properties);
         }
     }
 }
