@@ -847,7 +847,7 @@ namespace OxygenControlsLibrary.Controls {
             // The handle position is the value's fraction of the range times the track length,
             // measured from the bottom in vertical direction. Value 50 in 0..100 on a 360 track
             // gives ypos = 360 - 180 = 180.
-            int xpos = this.direction == SliderOrientation.Horizontal ? (int)(Math.Abs(this.fader - this.min) * 1.0 / Math.Abs(this.max - this.min) * this.toggleArea.Width) : 0;
+            int xpos = this.direction == SliderOrientation.Horizontal ? (int)(Math.Max(this.fader - this.min, 0) * 1.0 / Math.Abs(this.max - this.min) * this.toggleArea.Width) : 0;
             if (xpos > this.toggleArea.Width) {
                 xpos = this.toggleArea.Width;
             }
@@ -856,7 +856,7 @@ namespace OxygenControlsLibrary.Controls {
                 xpos = 0;
             }
 
-            int ypos = this.direction == SliderOrientation.Horizontal ? 0 : this.toggleArea.Height - (int)(Math.Abs(this.fader - this.min) * 1.0 / Math.Abs(this.max - this.min) * this.toggleArea.Height);
+            int ypos = this.direction == SliderOrientation.Horizontal ? 0 : this.toggleArea.Height - (int)(Math.Max(this.fader - this.min, 0) * 1.0 / Math.Abs(this.max - this.min) * this.toggleArea.Height);
             if (ypos > this.toggleArea.Height) {
                 ypos = this.toggleArea.Height;
             }
@@ -1149,7 +1149,7 @@ namespace OxygenControlsLibrary.Controls {
             properties.Remove("AutoSize");
             properties.Remove("AutoSizeMode");
             properties.Remove("AutoScroll");
-            properties.Remove("AutoScrollMagin");
+            properties.Remove("AutoScrollMargin");
             properties.Remove("AutoScrollMinSize");
             properties.Remove("AutoValidate");
             properties.Remove("BackgroundImage");
@@ -1159,7 +1159,6 @@ namespace OxygenControlsLibrary.Controls {
             properties.Remove("MinimumSize");
             properties.Remove("Padding");
             properties.Remove("Text");
-            this.PreFilterProperties(properties);
         }
     }
     #endregion
