@@ -177,12 +177,15 @@ namespace OxygenControlsLibrary.Controls
                     // The display property has to be found before the texts are filled, because
                     // FillDisplayValues reads it.
                     CalculateDisplayProperty();
+                    CalculateToolTipProperty();
                     FillDisplayValues();
                 }
                 catch { }
                 // Selects the first item. The setter ignores this for an empty or null list and
-                // raises SelectedIndexChanged only if the index was not already 0.
+                // otherwise raises SelectedIndexChanged, since the selection is cleared first.
+                _selectedIndex = -1;
                 SelectedIndex = 0;
+                Invalidate();
                 OnDataSourceChanged(this, EventArgs.Empty);
             }
         }
@@ -1103,8 +1106,6 @@ namespace OxygenControlsLibrary.Controls
             properties.Remove("Margin");
             properties.Remove("MinimumSize");
             properties.Remove("Padding");
-
-            base.PreFilterProperties(properties);
 
         }
     }
