@@ -293,8 +293,6 @@ namespace OxygenControlsLibrary.Controls
             properties.Remove("MinimumSize");
             properties.Remove("Padding");
             properties.Remove("Text");
-
-            base.PreFilterProperties(properties);
         }
     }
 }
