@@ -4,7 +4,7 @@
  * ResizeControl turns Minimum, Maximum, BarSize, Border, Gap and the single entry in Values into
  * the fields toggleArea, brickSize and brickLocation. OnPaint only reads those fields, so a change
  * to the value, bar size or control size must be followed by ResizeControl before painting.
- * SetValue caps incoming values at the span minus the bar size.
+ * SetValue caps incoming values at Minimum plus the span minus the bar size.
  */
 using OxygenControlsLibrary.Attributes;
 using System;
@@ -30,9 +30,13 @@ namespace OxygenControlsLibrary.Controls
       private Rectangle toggleArea = Rectangle.Empty;
       /// <summary>
       /// Top-left corner of the bar. It stays empty until ResizeControl computes it, and DrawBrick
-      /// draws nothing while it is empty.
+      /// draws nothing until then.
       /// </summary>
       private Point brickLocation = Point.Empty;
+      /// <summary>
+      /// Set once ResizeControl has computed brickLocation.
+      /// </summary>
+      private bool brickPlaced = false;
       /// <summary>
       /// Bar length in value units. The BarSize setter keeps it between 0 and the span of Maximum
       /// and Minimum.
@@ -89,7 +93,7 @@ namespace OxygenControlsLibrary.Controls
             return;
 
           // Values is replaced by a new single-element array rather than written in place.
-          // ResizeControl then moves the bar, but no repaint is requested here.
+          // ResizeControl then moves the bar before the repaint that the Values setter requested.
           this.Values = new int[] { value };
           this.ResizeControl();
         }
@@ -182,7 +186,7 @@ namespace OxygenControlsLibrary.Controls
         if (this.Maximum == this.Minimum)
           return;
 
-        // The largest value allowed is the span minus the bar size. Example: Minimum 0, Maximum
+        // The largest value allowed is Minimum plus the span minus the bar size. Example: Minimum 0, Maximum
         // 100 and bar size 10 give 90, so 95 is stored as 90. A bar as long as the range leaves no
         // room, and every value is then ignored.
         var diff = Math.Abs(this.Maximum - this.Minimum) - this.barSize;
@@ -194,8 +198,8 @@ namespace OxygenControlsLibrary.Controls
         if (value < this.Minimum)
           return;
 
-        if (value > diff)
-          value = diff;
+        if (value > this.Minimum + diff)
+          value = this.Minimum + diff;
 
         base.SetValue(index, value);
       }
@@ -227,7 +231,7 @@ namespace OxygenControlsLibrary.Controls
         // The bar's length is its share of the range applied to the inner length. Its thickness is
         // the inner size less the gap on both sides. Example: w 196, bar size 10 and range 100
         // give a bar 19 pixels long after truncation.
-        this.brickSize = (this.Direction == SliderOrientation.Horizontal) ? new Size((int)(w * 1d * this.barSize / diff), h - (int)Math.Ceiling((this.Gap * 2d)) - 1) : new Size(w - (int)Math.Ceiling((this.Gap * 2d - 1)), (int)(h * 1d * this.barSize / diff));
+        this.brickSize = (this.Direction == SliderOrientation.Horizontal) ? new Size((int)(w * 1d * this.barSize / diff), h - (int)Math.Ceiling((this.Gap * 2d)) - 1) : new Size(w - (int)Math.Ceiling((this.Gap * 2d)) - 1, (int)(h * 1d * this.barSize / diff));
 
         this.brickLocation = Point.Empty;
 
@@ -238,20 +242,21 @@ namespace OxygenControlsLibrary.Controls
         int posX = 0;
         // Horizontal position is the value's fraction of the range times the full width. Example:
         // Minimum 0, Maximum 100, value 45 and Width 200 give X 90.
-        posX = (this.Direction == SliderOrientation.Horizontal) ? (int)(Math.Abs(val - this.Minimum) * 1d / (Math.Abs(this.Maximum - this.Minimum)) * this.Width) : 0;
+        posX = (this.Direction == SliderOrientation.Horizontal) ? (int)(Math.Max(val - this.Minimum, 0) * 1d / (Math.Abs(this.Maximum - this.Minimum)) * this.Width) : 0;
         if (posX > this.Width)
           posX = this.Width;
 
         int posY = 0;
         // Vertical position is measured up from the bottom, so Minimum places the bar at the
         // bottom edge.
-        posY = (this.Direction == SliderOrientation.Horizontal) ? 0 : this.Height - (int)(Math.Abs(val - this.Minimum) * 1d / (Math.Abs(this.Maximum - this.Minimum)) * this.Height);
+        posY = (this.Direction == SliderOrientation.Horizontal) ? 0 : this.Height - this.brickSize.Height - (int)(Math.Max(val - this.Minimum, 0) * 1d / (Math.Abs(this.Maximum - this.Minimum)) * this.Height);
         if (posY > this.Height)
           posY = this.Height;
 
         // On the cross axis the bar is offset by Border plus Gap. On the main axis only the
         // computed position applies.
         this.brickLocation = new Point(posX + offsetX + ((this.Direction == SliderOrientation.Horizontal) ? 0 : this.Gap), posY + offsetY + ((this.Direction == SliderOrientation.Horizontal) ? this.Gap : 0));
+        this.brickPlaced = true;
       }
 
       private void DrawBackgroundBorder(ref Graphics g, int size)
@@ -283,9 +288,8 @@ namespace OxygenControlsLibrary.Controls
         if (g == null)
           return;
 
-        // Empty means ResizeControl has not placed the bar yet. A bar whose corner falls exactly
-        // at the origin is also skipped.
-        if (this.brickLocation.IsEmpty)
+        // Nothing is drawn until ResizeControl has placed the bar.
+        if (!this.brickPlaced)
           return;
 
         // A half-pixel shift is applied across the bar's thickness only: on Y for horizontal bars
@@ -334,7 +338,7 @@ namespace OxygenControlsLibrary.Controls
         properties.Remove("AutoSizeMode");
 
         properties.Remove("AutoScroll");
-        properties.Remove("AutoScrollMagin");
+        properties.Remove("AutoScrollMargin");
         properties.Remove("AutoScrollMinSize");
 
         properties.Remove("AutoValidate");
@@ -350,8 +354,6 @@ namespace OxygenControlsLibrary.Controls
         properties.Remove("Padding");
         properties.Remove("Text");
         properties.Remove("Values");
-
-        base.PreFilterProperties(properties);
       }
     }
 }
