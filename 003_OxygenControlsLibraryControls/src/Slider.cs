@@ -591,7 +591,11 @@ namespace OxygenControlsLibrary.Controls
 		private void ResizeControl()
 		{
 			if (values is null || values.Length == 0)
+			{
+				xBrick = new List<int>();
+				yBrick = new List<int>();
 				return;
+			}
 
 			int n = values.Length;
 
@@ -628,7 +632,7 @@ namespace OxygenControlsLibrary.Controls
 			// The band reference uses the size minus half the thickness, so it lines up with the
 			// middle of a thumb rather than its edge.
 			int shX = direction == SliderOrientation.Horizontal ?
-				(int)(Math.Abs(offset - min) * 1.0 / Math.Abs(max - min) * (Width - sliderThickness / 2)) :
+				(int)(Math.Max(offset - min, 0) * 1.0 / Math.Abs(max - min) * (Width - sliderThickness / 2)) :
 				0;
 
 			if (shX > Width - sliderThickness / 2)
@@ -638,7 +642,7 @@ namespace OxygenControlsLibrary.Controls
 
 			int shY = direction == SliderOrientation.Horizontal ?
 				0 :
-				(Height - sliderThickness / 2) - (int)(Math.Abs(offset - min) * 1.0 / Math.Abs(max - min) * (Height - sliderThickness / 2));
+				(Height - sliderThickness / 2) - (int)(Math.Max(offset - min, 0) * 1.0 / Math.Abs(max - min) * (Height - sliderThickness / 2));
 
 			if (ptShadowBrick.Y > Height - sliderThickness / 2)
 				shY = Height - sliderThickness / 2;
@@ -656,7 +660,7 @@ namespace OxygenControlsLibrary.Controls
 				// Horizontal position along the travel, clamped so that the thumb stays inside the
 				// control.
 				c = direction == SliderOrientation.Horizontal ?
-					(int)(Math.Abs(value - min) * 1.0 / Math.Abs(max - min) * (Width - sliderThickness)) :
+					(int)(Math.Max(value - min, 0) * 1.0 / Math.Abs(max - min) * (Width - sliderThickness)) :
 					0;
 
 				if (c > Width - sliderThickness)
@@ -670,7 +674,7 @@ namespace OxygenControlsLibrary.Controls
 				// 110, thickness 10, range 0..100, value 25 gives 100-25=75.
 				r = direction == SliderOrientation.Horizontal ?
 					0 :
-					(Height - sliderThickness) - (int)(Math.Abs(value - min) *
+					(Height - sliderThickness) - (int)(Math.Max(value - min, 0) *
 					1.0 / Math.Abs(max - min) *
 					(Height - sliderThickness));
 
@@ -990,7 +994,7 @@ namespace OxygenControlsLibrary.Controls
 			properties.Remove("AutoSize");
 			properties.Remove("AutoSizeMode");
 			properties.Remove("AutoScroll");
-			properties.Remove("AutoScrollMagin");
+			properties.Remove("AutoScrollMargin");
 			properties.Remove("AutoScrollMinSize");
 			properties.Remove("AutoValidate");
 			properties.Remove("BackgroundImage");
@@ -1001,8 +1005,6 @@ namespace OxygenControlsLibrary.Controls
 			properties.Remove("MinimumSize");
 			properties.Remove("Padding");
 			properties.Remove("Text");
-
-			base.PreFilterProperties(properties);
 		}
 	}
 
@@ -1018,7 +1020,7 @@ namespace OxygenControlsLibrary.Controls
 			properties.Remove("AutoSize");
 			properties.Remove("AutoSizeMode");
 			properties.Remove("AutoScroll");
-			properties.Remove("AutoScrollMagin");
+			properties.Remove("AutoScrollMargin");
 			properties.Remove("AutoScrollMinSize");
 			properties.Remove("AutoValidate");
 			properties.Remove("BackgroundImage");
@@ -1029,8 +1031,6 @@ namespace OxygenControlsLibrary.Controls
 			properties.Remove("Padding");
 			properties.Remove("Text");
 			properties.Remove("Values");
-
-			base.PreFilterProperties(properties);
 		}
 	}
 
