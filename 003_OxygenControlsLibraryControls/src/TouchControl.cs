@@ -62,8 +62,8 @@ namespace OxygenControlsLibrary.Controls
                     {
                         // The Int16 cast keeps negative screen coordinates: an LParam of
                         // 0xFFF60032 gives x = 50 and y = -10.
-                        int iX = (Int16)(m.LParam.ToInt32());
-                        int iY = (Int16)(m.LParam.ToInt32() >> 16);
+                        int iX = (Int16)(unchecked((int)m.LParam.ToInt64()));
+                        int iY = (Int16)(unchecked((int)m.LParam.ToInt64()) >> 16);
                         // Converts from screen to this control's client coordinates before raising
                         // the event.
                         Point tmpPoint = PointToClient(new Point(iX, iY));
@@ -73,8 +73,8 @@ namespace OxygenControlsLibrary.Controls
                     break;
                 case WM_POINTERUP:
                     {
-                        int iX = (Int16)(m.LParam.ToInt32());
-                        int iY = (Int16)(m.LParam.ToInt32() >> 16);
+                        int iX = (Int16)(unchecked((int)m.LParam.ToInt64()));
+                        int iY = (Int16)(unchecked((int)m.LParam.ToInt64()) >> 16);
                         Point tmpPoint = PointToClient(new Point(iX, iY));
                         if (TouchUp != null)
                             TouchUp(this, new WMTouchEventArgs() { LocationX = tmpPoint.X, LocationY = tmpPoint.Y });
@@ -85,8 +85,8 @@ namespace OxygenControlsLibrary.Controls
                         // Flags the move so the message is marked handled below and not passed to
                         // the base handler.
                         bTouchDown = true;
-                        int iX = (Int16)(m.LParam.ToInt32());
-                        int iY = (Int16)(m.LParam.ToInt32() >> 16);
+                        int iX = (Int16)(unchecked((int)m.LParam.ToInt64()));
+                        int iY = (Int16)(unchecked((int)m.LParam.ToInt64()) >> 16);
                         Point tmpPoint = PointToClient(new Point(iX, iY));
                         if (TouchMove != null)
                             TouchMove(this, new WMTouchEventArgs() { LocationX = tmpPoint.X, LocationY = tmpPoint.Y });
