@@ -53,8 +53,8 @@ namespace OxygenControlsLibrary.Controls
             {
                 case WM_POINTERDOWN:
                     {
-                        int iX = (Int16)(m.LParam.ToInt32());
-                        int iY = (Int16)(m.LParam.ToInt32() >> 16);
+                        int iX = (Int16)(m.LParam.ToInt64());
+                        int iY = (Int16)(m.LParam.ToInt64() >> 16);
 
                         // LocationX and LocationY here are screen coordinates; a subscriber needs
                         // PointToClient to get positions inside the label.
@@ -64,8 +64,8 @@ namespace OxygenControlsLibrary.Controls
                     break;
                 case WM_POINTERUP:
                     {
-                        int iX = (Int16)(m.LParam.ToInt32());
-                        int iY = (Int16)(m.LParam.ToInt32() >> 16);
+                        int iX = (Int16)(m.LParam.ToInt64());
+                        int iY = (Int16)(m.LParam.ToInt64() >> 16);
 
                         if (TouchUp != null)
                             TouchUp(this, new WMTouchEventArgs() { LocationX = iX, LocationY = iY });
@@ -76,8 +76,8 @@ namespace OxygenControlsLibrary.Controls
                         // Setting this makes the message return 1 below and skips the base
                         // handler.
                         bTouchDown = true;
-                        int iX = (Int16)(m.LParam.ToInt32());
-                        int iY = (Int16)(m.LParam.ToInt32() >> 16);
+                        int iX = (Int16)(m.LParam.ToInt64());
+                        int iY = (Int16)(m.LParam.ToInt64() >> 16);
 
                         if (TouchMove != null)
                             TouchMove(this, new WMTouchEventArgs() { LocationX = iX, LocationY = iY });
