@@ -146,6 +146,8 @@ namespace OxygenEngine
 
                 IDisplay display_off = menuOnHdmiOut ? Menu : HdmiOut;
                 IDisplay display_on = menuOnHdmiOut ? HdmiOut : Menu;
+                if (display_off == null || display_on == null)
+                    return;
                 // When the target display has not reported Active and no debugger is attached, the
                 // GUI process is restarted and this setter blocks. It polls every 500 ms until a
                 // 0x10 response marks the display Active, and after 10 seconds it logs and leaves
