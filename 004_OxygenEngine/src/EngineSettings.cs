@@ -30,7 +30,8 @@ namespace OxygenEngine
         public void SaveToFile()
         {
             // Saving is skipped when the file's directory does not exist.
-            if (!Directory.Exists(Path.GetDirectoryName(settingsFile)))
+            string directory = Path.GetDirectoryName(settingsFile);
+            if (string.IsNullOrEmpty(settingsFile) || (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory)))
                 return;
 
             // Only the public lists are serialized; the file path is a private field and is not
