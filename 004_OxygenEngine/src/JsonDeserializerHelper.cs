@@ -44,11 +44,16 @@ namespace OxygenEngine
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             JObject jsonObject = null;
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             try
             {
                 jsonObject = JObject.Load(reader);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                EngineLogger.AddLog(GalvoRo.ENUM_LogType.Error, "Exception in Json deserializer: " + ex.Message);
+            }
 
 
             if (jsonObject == null)
