@@ -36,7 +36,7 @@ namespace OxygenEngine.Model {
     public virtual bool CompareTo(Bus bus) {
       if(bus == null) return false;
       else if(this.Name != bus.Name) return false;
-      else if(this.VuMeterPostGain.Enable != bus.VuMeterPostGain.Enable) return false;
+      else if(this.VuMeterPostGain?.Enable != bus.VuMeterPostGain?.Enable) return false;
       return true;
     }
 
