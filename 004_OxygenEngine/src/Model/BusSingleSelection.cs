@@ -207,6 +207,7 @@ namespace OxygenEngine.Model
 
         public void RefreshSelectableSources()
         {
+            SelectableSourcesDesc.Clear();
             foreach (var entity in SelectableSources)
             {
                 var id = entity.Guid;
@@ -237,7 +238,7 @@ namespace OxygenEngine.Model
         public virtual bool CompareTo(BusSingleSelection settingsBus)
         {
             if (settingsBus == null) return false;
-            if (settingsBus.SelectedSource_guid != null)
+            if (!string.IsNullOrEmpty(settingsBus.SelectedSource_guid))
             {
                 if (SelectedSource == null) return false;
                 if (!settingsBus.SelectedSource_guid.Equals(SelectedSource.Guid)) return false;
