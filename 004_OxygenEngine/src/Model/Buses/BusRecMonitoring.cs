@@ -40,7 +40,7 @@ namespace OxygenEngine.Model.Buses
             if (!base.CompareTo(bus))
                 return false;
 
-            if (this.RecMonitoringInputMode != (bus as BusRecMonitoring).RecMonitoringInputMode)
+            if (bus is BusRecMonitoring && this.RecMonitoringInputMode != (bus as BusRecMonitoring).RecMonitoringInputMode)
                 return false;
 
             return true;
