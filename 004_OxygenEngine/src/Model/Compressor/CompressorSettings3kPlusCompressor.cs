@@ -76,6 +76,8 @@ namespace OxygenEngine.Model.Compressor
 
             this.Enable = compressor.Enable;
 
+            this.ApplyCompressorEngine(false);
+
             this.Refresh();
         }
 
