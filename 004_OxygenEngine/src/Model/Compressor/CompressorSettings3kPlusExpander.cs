@@ -71,6 +71,8 @@ namespace OxygenEngine.Model.Compressor
             this.Enable = expander.Enable;
 
             this.Refresh();
+
+            this.ApplyExpanderEngine(false);
         }
 
         internal bool CompareTo(CompressorSettings3kPlusExpander expander, bool checkEnable)
