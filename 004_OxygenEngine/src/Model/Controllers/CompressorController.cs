@@ -40,7 +40,7 @@ namespace OxygenEngine.Model.Controllers
 			int vcLen = 54; // lenght (items) of Compressor function
 			double OffCL = -12 + OffsetDbVolume; // OFFSET to position CL in 0dBFS (max)
 			double OffTH = 0 + OffsetDbVolume; // OFFSET to position zero point verus 0dBFS -24,5
-			double OffEX = -52 + OffsetDbVolume + (double)ReleaseSpeed / 2; // OFFSET to position CL in 0dBFS (max)
+			double OffEX = -52 + OffsetDbVolume; // OFFSET to position CL in 0dBFS (max)
 			double vStep = 0.1;
 			int vFRNumIn = (int)(prfxVolMaxdbVolume - outAMaxdbAIn) * 10;
 			double[] vRatioIn = new double[vFRNumIn]; // law to apply
@@ -78,6 +78,7 @@ namespace OxygenEngine.Model.Controllers
 				ReleaseSpeed = 5;
 				HoldTime = 3;
 			}
+			OffEX += (double)ReleaseSpeed / 2;
 
 			// #region Compressor
 			for (double idx = 0; (OffCL + (CompressionThr * vStep)) + idx < prfxVolMaxdbVolume; idx += vStep)
@@ -175,7 +176,7 @@ namespace OxygenEngine.Model.Controllers
 			double MicAtt = - ((double)MicAttenuation + (double)MicNumber * 0.5);
 			double OffCL = -12 + OffsetDbVolume; // OFFSET to position CL in 0dBFS (max)
 			double OffTH = 0 + OffsetDbVolume; // OFFSET to position zero point verus 0dBFS -24,5
-			double OffEX = -52 + OffsetDbVolume + (double)ReleaseSpeed / 2; // OFFSET to position CL in 0dBFS (max)
+			double OffEX = -52 + OffsetDbVolume; // OFFSET to position CL in 0dBFS (max)
 			double vStep = 0.1;
 			int vFRNumIn = (int)(prfxVolMaxdbVolume - outAMaxdbAIn) * 10;
 			double[] vRatioIn = new double[vFRNumIn]; // law to apply
@@ -197,6 +198,7 @@ namespace OxygenEngine.Model.Controllers
 			if (ReleaseSpeed > 10) ReleaseSpeed = 10;
 			if (HoldTime < 0) HoldTime = 0;
 			if (HoldTime > 10) HoldTime = 10;
+			OffEX += (double)ReleaseSpeed / 2;
 
 			if (Enable == true)
 			{
