@@ -43,7 +43,6 @@ namespace OxygenEngine.Model.Controllers
 
             TempK1 = -12.0 + Zoom;
             TempK2 = 0.0 + Zoom;
-            TempN1 = -52.0 + Zoom + ReleaseSpeed / 2.0;
             TempS = 0.1;
             int VETTDIM = (int)(Tmax - Tmin) * 10;                  // assign Size of Work Vector = 1560
             TempParVect = new double[VETTDIM];
@@ -77,6 +76,7 @@ namespace OxygenEngine.Model.Controllers
                 ReleaseSpeed = 5;
                 HoldTime = 3;
             }
+            TempN1 = -52.0 + Zoom + ReleaseSpeed / 2.0;
 
             for (double x = 0.0; TempK1 + K * TempS + x < Tmax; x = x + TempS)
             {
@@ -144,7 +144,6 @@ namespace OxygenEngine.Model.Controllers
 
             TempK1 = -12.0 + Zoom;
             TempK2 = 0.0 + Zoom;
-            TempN1 = -52.0 + Zoom + ReleaseSpeed / 2.0;
             TempS = 0.1;
             int VETTDIM = (int)(Tmax - Tmin) * 10;
             TempParVect = new double[VETTDIM];
@@ -178,6 +177,7 @@ namespace OxygenEngine.Model.Controllers
                 HoldTime = 4;
                 LimitingThr = 300;                              //30.0dB limiter
             }
+            TempN1 = -52.0 + Zoom + ReleaseSpeed / 2.0;
 
             for (double x = 0.0; TempK1 + CompressionThr * TempS + x < Tmax; x = x + TempS)
             {
@@ -249,7 +249,6 @@ namespace OxygenEngine.Model.Controllers
 
             TempK1 = -12.0 + Zoom;
             TempK2 = 0.0 + Zoom;
-            TempN1 = -52.0 + Zoom + ReleaseSpeed / 2.0;
             TempS = 0.1;
             int VETTDIM = (int)(Tmax - Tmin) * 10;
             TempParVect = new double[VETTDIM];  //assign Size of Work Vector = 1560
@@ -271,6 +270,7 @@ namespace OxygenEngine.Model.Controllers
             if (ReleaseSpeed > 10) ReleaseSpeed = 10;
             if (HoldTime < 0) HoldTime = 0;
             if (HoldTime > 10) HoldTime = 10;
+            TempN1 = -52.0 + Zoom + ReleaseSpeed / 2.0;
 
             if (Enable)
             {
