@@ -62,7 +62,7 @@ namespace OxygenEngine.Model.Controllers
             {
                 if (surfaceTest == value) return;
                 surfaceTest = value;
-                if (surfaceTest) surfaceTestStartDate = DateTime.UtcNow;
+                if (surfaceTest) surfaceTestStartDate = MonotonicClock.UtcNow;
                 else surfaceTestStartDate = DateTime.MinValue;
                 EngineLogger.ShowMessageAndAddLog(GalvoRo.MessageBoxType.Information, $"Surface test mode {(surfaceTest ? "started" : "stopped")}", surfaceTest ? -1 : 4000);
                 SurfaceManager.Instance.InvokeMethod("SetTestMode", surfaceTest);
