@@ -15,6 +15,7 @@ namespace OxygenEngine.Model.Controllers
         bool resettingTimes = false;
         double lastAppliedValue = 0;
         bool evaluating = false;
+        readonly object evaluatingLock = new object();
 
         public DuckingController(DuckingGlobalSettings duckingSettings)
         {
@@ -44,8 +45,13 @@ namespace OxygenEngine.Model.Controllers
 
         private void TimerDucking_Elapsed(object sender, ElapsedEventArgs e)
         {
-            if (evaluating) return;
-            evaluating = true;
+            lock (evaluatingLock)
+            {
+                if (evaluating) return;
+                evaluating = true;
+            }
+            try
+            {
 
             //get duck settings
             DuckingGlobalSettings duckingSettings = null;
@@ -88,7 +94,14 @@ namespace OxygenEngine.Model.Controllers
             }
             else resettingTimes = false;
             dtLastEvaluation = MonotonicClock.UtcNow;
-            evaluating = false;
+            }
+            finally
+            {
+                lock (evaluatingLock)
+                {
+                    evaluating = false;
+                }
+            }
         }
 
         DuckingStatus GetSourceStatus(Source s)
