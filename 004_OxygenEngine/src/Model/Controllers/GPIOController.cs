@@ -719,7 +719,7 @@ namespace OxygenEngine.Model.Controllers
             else
             {
                 Source source = GetHookSourceFromGPOEnum(oldValue);
-                SendOnairGPOCommand(source, false);
+                SendHookGPOCommand(source, false);
             }
         }
 
@@ -791,7 +791,7 @@ namespace OxygenEngine.Model.Controllers
                 var color = dicGpiState[src].FirstOrDefault(x => x.Category == category);
                 if (color != null)
                 {
-                    if (color.On) return;
+                    if (color.On) continue;
                     color.On = on;
                 }
                 else
@@ -1273,7 +1273,7 @@ namespace OxygenEngine.Model.Controllers
 
             else if (gate == GPOGate.mic2 || gate == GPOGate.mic3 || gate == GPOGate.mic4 || gate == GPOGate.mic5)
             {
-                int indexno = (int)gate + 3;
+                int indexno = (int)gate + 11;
                 if (dicGpoValues.TryGetValue(indexno, out value))
                 {
                     return true;
@@ -1474,9 +1474,13 @@ namespace OxygenEngine.Model.Controllers
             if (gpiOnOffToggleSources == null)
                 return null;
 
-            if (gpiTbSources.TryGetValue(gpi, out Source src)) category = GPIOModeCategory.tb;
-            if (gpiOnOffToggleSources.TryGetValue(gpi, out src))
+            if (gpiOnOffToggleSources.TryGetValue(gpi, out Source src))
                 return src;
+            else if (gpiTbSources.TryGetValue(gpi, out src))
+            {
+                category = GPIOModeCategory.tb;
+                return src;
+            }
             else if (gpiOnSources.TryGetValue(gpi, out src))
             {
                 category = GPIOModeCategory.on;
