@@ -18,6 +18,8 @@ namespace OxygenEngine.Model.Controllers
 
         Dictionary<Source, MrLightRgbSettingsDevice> dicOnairCache = new Dictionary<Source, MrLightRgbSettingsDevice>();
 
+        List<Source> lstOnairOrder = new List<Source>();
+
         public MrLightRgbController(MrLightRgbSettings settings)
         {
             this.settings = settings;
@@ -66,18 +68,20 @@ namespace OxygenEngine.Model.Controllers
             if (onair)
             {                
                 dicOnairCache[source] = device;
+                lstOnairOrder.Add(source);
             }
             else
             {
                 //rimuovo la source dalla cache
                 dicOnairCache.Remove(source);
+                lstOnairOrder.Remove(source);
 
                 //cerco l'ultima source che ha il mranager rgb in onair
                 SourceMicMono candidate = null;
-                foreach(var kvp in dicOnairCache)
+                foreach(var s in lstOnairOrder)
                 {
-                    if (kvp.Value == device)
-                        candidate = kvp.Key as SourceMicMono;
+                    if (dicOnairCache[s] == device)
+                        candidate = s as SourceMicMono;
                 }
 
                 if (candidate != null)//se trovo qualcosa
@@ -122,6 +126,7 @@ namespace OxygenEngine.Model.Controllers
         public void ClearCache()
         {
             dicOnairCache.Clear();
+            lstOnairOrder.Clear();
         }
 
 #pragma warning disable CA1721 // I nomi delle proprietà non devono corrispondere ai nomi del metodo di acquisizione.
