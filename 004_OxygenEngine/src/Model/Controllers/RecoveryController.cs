@@ -12,7 +12,10 @@ namespace OxygenEngine.Model.Controllers
         {
             try
             {
-                System.Diagnostics.Process.Start("touch", "/tmp/product/sync_request").WaitForExit();
+                using (System.Diagnostics.Process process = System.Diagnostics.Process.Start("touch", "/tmp/product/sync_request"))
+                {
+                    process.WaitForExit();
+                }
             }
             catch
             {
