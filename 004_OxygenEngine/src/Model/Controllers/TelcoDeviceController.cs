@@ -190,6 +190,8 @@ namespace OxygenEngine.Model.Controllers
                 {
                     if (((string)resp["infos"]["POTS_PSTN"]["PHONE_STATUS_RING"]["value"]).Equals("1") || ((string)resp["infos"]["BT_CALL"]["BT_CALL_STATUS_RING"]["value"]).Equals("1") || ((string)resp["infos"]["VOIP"]["VOIP_STATUS_RING"]["value"]).Equals("1"))
                         this.RingInstantValue = true;
+                    else
+                        this.RingInstantValue = false;
                 }
                 else if(resp.ContainsKey("ring"))
                     this.RingInstantValue = (bool)resp["ring"];
@@ -200,6 +202,8 @@ namespace OxygenEngine.Model.Controllers
                 {
                     if (!this.RingInstantValue && (((string)resp["infos"]["POTS_PSTN"]["PHONE_STATUS_HOOK"]["value"]).Equals("1") || ((string)resp["infos"]["BT_CALL"]["BT_CALL_STATUS_HOOK"]["value"]).Equals("1") || ((string)resp["infos"]["VOIP"]["VOIP_STATUS_HOOK"]["value"]).Equals("1")))
                         this.HookInstantValue = true;
+                    else
+                        this.HookInstantValue = false;
                 }
                 else if (resp.ContainsKey("hook"))
                     this.HookInstantValue = (bool)resp["hook"];
