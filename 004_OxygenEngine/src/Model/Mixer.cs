@@ -672,9 +672,14 @@ namespace OxygenEngine.Model
                     {
                         if (Monitor.TryEnter(snapshotLock))
                         {
-                            SaveSnapshotFaderChannels((int)value);
-
-                            Monitor.Exit(snapshotLock);
+                            try
+                            {
+                                SaveSnapshotFaderChannels((int)value);
+                            }
+                            finally
+                            {
+                                Monitor.Exit(snapshotLock);
+                            }
                         }
                     });
                 }
@@ -2718,8 +2723,14 @@ namespace OxygenEngine.Model
                 {
                     if (Monitor.TryEnter(snapshotLock))
                     {
-                        this.LoadSnapshotFaderChannels((int)snapshotIndex);
-                        Monitor.Exit(snapshotLock);
+                        try
+                        {
+                            this.LoadSnapshotFaderChannels((int)snapshotIndex);
+                        }
+                        finally
+                        {
+                            Monitor.Exit(snapshotLock);
+                        }
                     }
                 });
             }
