@@ -24,6 +24,7 @@ namespace OxygenEngine.Model
         private Node rMenuTree = null;
         private Node channelsNode = null;
         private string tmpStatesPath = ProxyHelper.GetTempRootFolder();
+        private readonly object apiLock = new object();
 
         public MixerPropertyInstance(Mixer mixer)
         {
@@ -225,10 +226,13 @@ namespace OxygenEngine.Model
 
         private void Mixer_AddFaderChannel(int id, FaderChannel ch)
         {
-            AddFaderChannelProperties(id, ch);
-            AddFaderChannelNodes(id, ch);
+            lock (apiLock)
+            {
+                AddFaderChannelProperties(id, ch);
+                AddFaderChannelNodes(id, ch);
 
-            InitializeAPIDumpTreeAndCommands();
+                InitializeAPIDumpTreeAndCommands();
+            }
         }
 
         private void AddFaderChannelNodes(int id, FaderChannel ch)
@@ -287,10 +291,13 @@ namespace OxygenEngine.Model
 
         private void Mixer_RemoveFaderChannel(int id, FaderChannel ch)
         {
-            RemoveFaderChannelProperties(id, ch);
-            RemoveFaderChannelNodes(id, ch);
+            lock (apiLock)
+            {
+                RemoveFaderChannelProperties(id, ch);
+                RemoveFaderChannelNodes(id, ch);
 
-            InitializeAPIDumpTreeAndCommands();
+                InitializeAPIDumpTreeAndCommands();
+            }
         }
 
         private void RemoveFaderChannelProperties(int id, FaderChannel ch)
@@ -490,7 +497,9 @@ namespace OxygenEngine.Model
 
             try
             {
-                string content = LoadAPI(formatting);
+                string content;
+                lock (apiLock)
+                    content = LoadAPI(formatting);
 
                 if (string.IsNullOrEmpty(content))
                     return;
