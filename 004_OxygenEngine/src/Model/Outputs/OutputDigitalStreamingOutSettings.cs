@@ -844,7 +844,8 @@ namespace OxygenEngine.Model.Outputs
                 if (parsed.ContainsKey("MulticastHost")) this.multicastHost = (string)parsed["MulticastHost"];
                 if (parsed.ContainsKey("MulticastTTL")) this.multicastTTL.SavedValue = (int)parsed["MulticastTTL"];
                 if (parsed.ContainsKey("UdpIpAddress")) this.udpIpAddress = (string)parsed["UdpIpAddress"];
-                if (parsed.ContainsKey("EncoderUdpPort")) this.encoderUdpPort = (int)parsed["EncoderUdpPort"];
+                if (parsed.ContainsKey("EncoderUdpPort")) { if (this.mode == EncoderMode.icecastSource_Opus || this.mode == EncoderMode.icecastSource_MP3) this.icePort = (int)parsed["EncoderUdpPort"]; else this.encoderUdpPort = (int)parsed["EncoderUdpPort"]; }
+                if (parsed.ContainsKey("IceLocation")) this.iceLocation = (string)parsed["IceLocation"];
 
                 // The single EncoderBitMode key is interpreted by the mode read above, so
                 // EncoderMode must be applied first. For example, mode rtp_opus sets only the Opus
@@ -857,16 +858,16 @@ namespace OxygenEngine.Model.Outputs
                     else if (this.mode == EncoderMode.rtp_opus || this.mode == EncoderMode.icecastSource_Opus || this.mode == EncoderMode.icecastServer_Opus)
                         this.encoderBitModeOpus = (StreamingOutBitrateOpus)(long)(int)parsed["EncoderBitMode"];
                     else if (this.mode == EncoderMode.rtp_aac)
-                        this.EncoderBitModeAac = (StreamingOutBitrateAac)(long)(int)parsed["EncoderBitMode"];
+                        this.encoderBitModeAac = (StreamingOutBitrateAac)(long)(int)parsed["EncoderBitMode"];
                 }
 
                 if (parsed.ContainsKey("EncoderMS")) this.encoderMonoStereo = (StreamingStereoMonoValue)(long)(int)parsed["EncoderMS"];
                 if (parsed.ContainsKey("IceUser")) this.iceUser = (string)parsed["IceUser"];
                 if (parsed.ContainsKey("IcePass")) this.icePass = (string)parsed["IcePass"];
                 // The file holds one mount point and one stream name; they load into the
-                // source-side fields only.
-                if (parsed.ContainsKey("IceMountPoint")) this.iceMountPointSource = (string)parsed["IceMountPoint"];
-                if (parsed.ContainsKey("IceStreamName")) this.iceStreamNameSource = (string)parsed["IceStreamName"];
+                // server-side fields in the Icecast server modes and the source-side fields otherwise.
+                if (parsed.ContainsKey("IceMountPoint")) { if (this.mode == EncoderMode.icecastServer_Opus || this.mode == EncoderMode.icecastServer_MP3) this.iceMountPointServer = (string)parsed["IceMountPoint"]; else this.iceMountPointSource = (string)parsed["IceMountPoint"]; }
+                if (parsed.ContainsKey("IceStreamName")) { if (this.mode == EncoderMode.icecastServer_Opus || this.mode == EncoderMode.icecastServer_MP3) this.iceStreamNameServer = (string)parsed["IceStreamName"]; else this.iceStreamNameSource = (string)parsed["IceStreamName"]; }
                 if (parsed.ContainsKey("TagEnable")) this.tagEnable = (bool)parsed["TagEnable"];
                 if (parsed.ContainsKey("TagTitle")) this.tagTitle = (string)parsed["TagTitle"];
                 if (parsed.ContainsKey("TagOrg")) this.tagOrg = (string)parsed["TagOrg"];
