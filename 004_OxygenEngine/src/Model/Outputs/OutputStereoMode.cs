@@ -42,7 +42,8 @@ namespace OxygenEngine.Model.Outputs
             if (!base.CompareTo(output))
                 return false;
 
-            if (this.Mode != (output as OutputStereoMode).Mode)
+            OutputStereoMode _output = output as OutputStereoMode;
+            if (_output == null || this.Mode != _output.Mode)
                 return false;
 
             return true;
