@@ -57,6 +57,9 @@ namespace OxygenEngine.Model.Outputs
 
             initializing = true;
 
+            if (WebStreamingSettings == null && streamInput.WebStreamingSettings != null)
+                WebStreamingSettings = new WebStreaming();
+
             if (WebStreamingSettings != null)
                 WebStreamingSettings.CopyFrom(streamInput.WebStreamingSettings);
         }
