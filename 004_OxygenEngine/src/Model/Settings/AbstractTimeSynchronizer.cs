@@ -120,6 +120,7 @@ namespace OxygenEngine.Model.Settings
       catch(Exception ex)
       {
         EngineLogger.AddLog(GalvoRo.ENUM_LogType.ERROR, "Error setting NTP Address " + ex.Message);
+        return false;
       }
       return true;
     }
@@ -173,7 +174,7 @@ namespace OxygenEngine.Model.Settings
       if (Math.Abs((MonotonicClock.UtcNow - lastNtpSyncCheck).TotalMilliseconds) > 1000)
       {
         lastNtpSyncCheck = MonotonicClock.UtcNow;
-        if (SystemHelper.GetNTPStatus(out var act, out var sync)) NTPStatusChanged?.Invoke(true, sync);
+        if (SystemHelper.GetNTPStatus(out var act, out var sync)) NTPStatusChanged?.Invoke(act, sync);
       }
 
       if (Math.Abs((MonotonicClock.UtcNow - lastCPUTempCheck).TotalMilliseconds) > 10000)
