@@ -65,9 +65,9 @@ namespace OxygenEngine.Model.Settings
             if (ep == null) return base.GetStandardValues(context);
 
             RangeValue rv = null;
-            if (context.PropertyDescriptor.Name == "ButtonDimmer") rv = ep.ButtonDimmer;
-            else if (context.PropertyDescriptor.Name == "VuMeterDimmer") rv = ep.VuMeterDimmer;
-            else if (context.PropertyDescriptor.Name == "FaderDimmer") rv = ep.FaderDimmer;
+            if (context.PropertyDescriptor.Name == "ButtonDimmer" || context.PropertyDescriptor.Name == "ButtonDimmerValue") rv = ep.ButtonDimmer;
+            else if (context.PropertyDescriptor.Name == "VuMeterDimmer" || context.PropertyDescriptor.Name == "VuMeterDimmerValue") rv = ep.VuMeterDimmer;
+            else if (context.PropertyDescriptor.Name == "FaderDimmer" || context.PropertyDescriptor.Name == "FaderDimmerValue") rv = ep.FaderDimmer;
             if (rv == null) return base.GetStandardValues(context);
             dt = null;
 
