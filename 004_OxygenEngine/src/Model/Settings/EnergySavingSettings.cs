@@ -49,6 +49,8 @@ namespace OxygenEngine.Model.Settings
             if (settings == null)
                 return false;
 
+            if (DisplayEnergySaving != settings.DisplayEnergySaving)
+                return false;
             if (EnergySavingButtonDimmingPercValue != settings.EnergySavingButtonDimmingPercValue)
                 return false;
             if (EnergySavingFaderDimmingPercValue != settings.EnergySavingFaderDimmingPercValue)
@@ -284,7 +286,7 @@ namespace OxygenEngine.Model.Settings
     public class GPIEnumDescConverter : EnumDescConverter
     {
         public GPIEnumDescConverter(Type type)
-            : base(type.GetType())
+            : base(type)
         {
             enumType = type;
         }
@@ -334,7 +336,7 @@ namespace OxygenEngine.Model.Settings
     public class GPOEnumDescConverter : EnumDescConverter
     {
         public GPOEnumDescConverter(Type type)
-            : base(type.GetType())
+            : base(type)
         {
             enumType = type;
         }
