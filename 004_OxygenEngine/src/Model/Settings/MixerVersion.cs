@@ -55,6 +55,8 @@ namespace OxygenEngine.Model.Settings
             this.version_type_enum = mixerVersion.version_type_enum;
             this.Error = mixerVersion.Error;
             this.Checking = mixerVersion.Checking;
+            this.MixerInterfaceVersion = mixerVersion.MixerInterfaceVersion;
+            this.rack_version = mixerVersion.rack_version;
         }
 
         public virtual bool CompareTo(MixerVersion mixerVersion)
@@ -71,7 +73,7 @@ namespace OxygenEngine.Model.Settings
             else return true;
         }
 
-        public string ToString()
+        public override string ToString()
         {
             string res = this.version_number;
             if (!string.IsNullOrEmpty(version_type))
