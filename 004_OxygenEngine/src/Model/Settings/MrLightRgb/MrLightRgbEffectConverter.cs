@@ -26,9 +26,9 @@ namespace OxygenEngine.Model.Settings.MrLightRgb
             DynamicTypeDescriptor target = context.Instance as DynamicTypeDescriptor;
             if (target == null || target.Component == null)
                 return base.GetStandardValues(context);
+            MrLightRgbSettingsDevice device = target.Component as MrLightRgbSettingsDevice;
             target = null;
 
-            MrLightRgbSettingsDevice device = context.Instance as MrLightRgbSettingsDevice;
             if (device == null)
                 return base.GetStandardValues(context);
 
