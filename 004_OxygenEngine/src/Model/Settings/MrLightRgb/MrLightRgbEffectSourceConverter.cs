@@ -26,9 +26,9 @@ namespace OxygenEngine.Model.Settings.MrLightRgb
             DynamicTypeDescriptor target = context.Instance as DynamicTypeDescriptor;
             if (target == null || target.Component == null)
                 return base.GetStandardValues(context);
+            MrLightRgbSettingsSource source = target.Component as MrLightRgbSettingsSource;
             target = null;
 
-            MrLightRgbSettingsSource source = context.Instance as MrLightRgbSettingsSource;
             if (source == null)
                 return base.GetStandardValues(context);
 
