@@ -216,7 +216,11 @@ namespace OxygenEngine.Model.Settings
 
                     process.Start();
 
-                    process.WaitForExit(1000);
+                    if (!process.WaitForExit(1000))
+                    {
+                        process.Kill();
+                        return -1;
+                    }
 
                     int exitCode = process.ExitCode;
                     if (exitCode < 0)
@@ -375,7 +379,7 @@ namespace OxygenEngine.Model.Settings
             
             try
             {
-                retTime = TimeZoneInfo.ConvertTimeToUtc(retTime);
+                retTime = tz != null ? TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(ltcTime, DateTimeKind.Unspecified), tz) : TimeZoneInfo.ConvertTimeToUtc(retTime);
             }
             catch (Exception ex)
             {
