@@ -42,6 +42,12 @@ namespace OxygenEngine.Model.Settings
                 if (selectableSources == null)
                     return;
 
+                if (!selectableSources.Any(x => x.Guid.Equals(ctrlSourceGuid)))
+                {
+                    CtrlSource = null;
+                    ctrlSourceGuid = string.Empty;
+                    return;
+                }
 
                 foreach (OxygenEngine.Model.Sources.Source sr in selectableSources)
                 {
@@ -89,6 +95,13 @@ namespace OxygenEngine.Model.Settings
 
                 if (selectableSources == null)
                     return;
+
+                if (!selectableSources.Any(x => x.Guid.Equals(source1Guid)))
+                {
+                    Source1 = null;
+                    source1Guid = string.Empty;
+                    return;
+                }
 
                 foreach (OxygenEngine.Model.Sources.Source sr in selectableSources)
                 {
@@ -138,6 +151,13 @@ namespace OxygenEngine.Model.Settings
 
                 if (selectableSources == null)
                     return;
+
+                if (!selectableSources.Any(x => x.Guid.Equals(source2Guid)))
+                {
+                    Source2 = null;
+                    source2Guid = string.Empty;
+                    return;
+                }
 
                 foreach (OxygenEngine.Model.Sources.Source sr in selectableSources)
                 {
