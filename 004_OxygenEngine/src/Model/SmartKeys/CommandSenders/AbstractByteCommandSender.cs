@@ -44,6 +44,12 @@ namespace OxygenEngine.Model.SmartKeys.CommandSenders
             while (value.Length > 0)
             {
                 countcom = value.IndexOf(",");
+                int quoteStart = value.IndexOf('"');
+                if (quoteStart >= 0 && quoteStart < countcom)
+                {
+                    int quoteEnd = value.IndexOf('"', quoteStart + 1);
+                    if (quoteEnd >= 0) countcom = value.IndexOf(",", quoteEnd);
+                }
 
                 // count all the command
                 int countstringcom = value.Count(x => x.Equals(','));
@@ -53,7 +59,7 @@ namespace OxygenEngine.Model.SmartKeys.CommandSenders
                 //il comando è da inserire singolarmente //
                 //scorpora Comando dalla stringa
                 string mycom;
-                if (countcom > 0)
+                if (countcom >= 0)
                 {
                     mycom = value.Substring(0, countcom).Trim();
                     value = value.Substring(countcom + 1);
@@ -85,13 +91,15 @@ namespace OxygenEngine.Model.SmartKeys.CommandSenders
                 }
 
                 // Comando esadecimale
-                else if (mycom.ToUpper().Contains("H") || mycom.ToUpper().Contains("X"))
+                else if ((mycom.ToUpper().Contains("H") || mycom.ToUpper().Contains("X")) && IsHexToken(mycom))
                 {
                     int hindex = mycom.ToUpper().IndexOf("H");
                     if (hindex < 0) hindex = mycom.ToUpper().IndexOf("X");
 
                     if (hindex == 0)
                         mycom = mycom.Substring(1, mycom.Length - 1);
+                    else if (hindex == 1 && mycom[0] == '0' && mycom.Length > 2)
+                        mycom = mycom.Substring(2);
                     else
                         mycom = mycom.Substring(0, mycom.Length - 1);
 
@@ -124,6 +132,23 @@ namespace OxygenEngine.Model.SmartKeys.CommandSenders
             byte[] list_asci = list_asci_bytes.ToArray();
 
             return list_asci;
+        }
+
+        private static bool IsHexToken(string token)
+        {
+            string upper = token.ToUpper();
+            int hindex = upper.IndexOf("H");
+            if (hindex < 0) hindex = upper.IndexOf("X");
+            if (hindex < 0) return false;
+
+            string digits;
+            if (hindex == 0) digits = token.Substring(1);
+            else if (hindex == 1 && token[0] == '0' && token.Length > 2) digits = token.Substring(2);
+            else if (hindex == token.Length - 1) digits = token.Substring(0, hindex);
+            else return false;
+
+            byte parsed;
+            return byte.TryParse(digits, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out parsed);
         }
     }
 }
