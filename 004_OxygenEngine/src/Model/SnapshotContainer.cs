@@ -341,8 +341,9 @@ namespace OxygenEngine.Model
 
                     this.FaderChannelSnapShots[i].CopyFrom(JsonConvert.DeserializeObject<FaderChannelSnapShotContainer>(json, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }));
                 }
-                catch
+                catch (Exception ex)
                 {
+                    EngineLogger.AddLog(ENUM_LogType.ERROR_, $"Error loading Snapshot {file} : {ex.Message}");
                 }
             }
         }
@@ -373,8 +374,9 @@ namespace OxygenEngine.Model
 
                     this.EqSnapShots[i].CopyFrom(JsonConvert.DeserializeObject<EqSnapShotContainer>(json, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }));
                 }
-                catch
+                catch (Exception ex)
                 {
+                    EngineLogger.AddLog(ENUM_LogType.ERROR_, $"Error loading Snapshot {file} : {ex.Message}");
                 }
             }
         }
@@ -405,8 +407,9 @@ namespace OxygenEngine.Model
 
                     this.CompressorSnapShots[i].CopyFrom(JsonConvert.DeserializeObject<CompressorSnapShotContainer>(json, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto }));
                 }
-                catch
+                catch (Exception ex)
                 {
+                    EngineLogger.AddLog(ENUM_LogType.ERROR_, $"Error loading Snapshot {file} : {ex.Message}");
                 }
             }
         }
@@ -520,8 +523,9 @@ namespace OxygenEngine.Model
                     sw.Close();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                EngineLogger.AddLog(ENUM_LogType.ERROR_, $"Error saving Snapshot {snapShotFilePath} : {ex.Message}");
             }
         }
     }
