@@ -246,7 +246,10 @@ namespace OxygenEngine.Model.Sources
 					this.Compressor.CopyFrom(source.Compressor);
 			}
 
-			foreach (var pluginItem in source.Plugins)
+			var sourcePlugins = source.Plugins.ToList();
+			foreach (var pluginItem in Plugins.ToList())
+				RemoveExternalPlugin(pluginItem);
+			foreach (var pluginItem in sourcePlugins)
 				AddExternalPlugin(pluginItem);
 			if (source.VuMeterPostGain != null)
 				VuMeterPostGain.Enable = source.VuMeterPostGain.Enable;
