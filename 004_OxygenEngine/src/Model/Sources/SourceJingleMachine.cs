@@ -121,13 +121,13 @@ namespace OxygenEngine.Model.Sources
                     return false;
                 else
                 {
-                    if (!((source as SourceJingleMachine).Jingles.Count == Jingles.Count))
+                    if (!((source as SourceJingleMachine).Jingles.Count == Jingles.Count) || (source as SourceJingleMachine).PlayMode != PlayMode)
                         return false;
                     else
                     {
                         foreach(var tmp in (source as SourceJingleMachine).Jingles)
                         {
-                            if (!Jingles.ContainsKey(tmp.Key))
+                            if (!Jingles.ContainsKey(tmp.Key) || Jingles[tmp.Key].Path != tmp.Value.Path)
                                 return false;
                         }
                         return true;
