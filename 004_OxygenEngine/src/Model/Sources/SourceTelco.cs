@@ -138,7 +138,7 @@ namespace OxygenEngine.Model.Sources
             }
             else
             {
-                if (F1Mode == F1ModesTelco.gpio)
+                if (fMode == (int)F1ModesTelco.gpio)
                     return;
                 base.FButtonPress(fMode);
             }
