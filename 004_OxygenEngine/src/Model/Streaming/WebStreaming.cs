@@ -172,7 +172,7 @@ namespace OxygenEngine.Model.Streaming
             get { return password; }
             set
             {
-                if (password.Equals(value))
+                if (password == value)
                     return;
                 password = value;
             }
@@ -183,7 +183,7 @@ namespace OxygenEngine.Model.Streaming
             get { return streamName; }
             set
             {
-                if (streamName.Equals(value))
+                if (streamName == value)
                     return;
                 streamName = value;
             }
@@ -194,7 +194,7 @@ namespace OxygenEngine.Model.Streaming
             get { return streamGenre; }
             set
             {
-                if (streamGenre.Equals(value))
+                if (streamGenre == value)
                     return;
                 streamGenre = value;
             }
@@ -205,7 +205,7 @@ namespace OxygenEngine.Model.Streaming
             get { return streamUrl; }
             set
             {
-                if (streamUrl.Equals(value))
+                if (streamUrl == value)
                     return;
                 streamUrl = value;
             }
@@ -216,7 +216,7 @@ namespace OxygenEngine.Model.Streaming
             get { return icecastMountPoint; }
             set
             {
-                if (icecastMountPoint.Equals(value))
+                if (icecastMountPoint == value)
                     return;
                 icecastMountPoint = value;
             }
