@@ -174,7 +174,7 @@ namespace OxygenEngine
 
 
         public EnumDescConverter(Type type)
-            : base(type.GetType())
+            : base(type)
         {
             enumType = type;
         }
