@@ -135,7 +135,7 @@ namespace OxygenEngine.Plugins.Communication
 
                 for (int i = 0; i < dataLen; i++)
                 {
-                    if (16 + startOffset + (i * 4) >= data.Length)
+                    if (16 + startOffset + (i * 4) + 4 > data.Length)
                     {
                         break;
                     }
@@ -188,7 +188,7 @@ namespace OxygenEngine.Plugins.Communication
 
             for (int i = 0; i < len; i++)
             {
-                if (16 + (i * 4) >= data.Length)
+                if (16 + (i * 4) + 4 > data.Length)
                 {
                     break;
                 }
