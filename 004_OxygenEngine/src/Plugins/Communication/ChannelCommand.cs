@@ -384,7 +384,8 @@ namespace OxygenEngine.Plugins.Communication
                 else if (String.Compare(this.prop, "F1", StringComparison.Ordinal) == 0)
                 {
                     int bt = 0;
-                    if (int.TryParse(this.Value, out bt)) s.ButtonFPress(null, this.index, bt);
+                    if (!int.TryParse(this.Value, out bt)) return retValue;
+                    s.ButtonFPress(null, this.index, bt);
                 }
 
                 retValue = true;
