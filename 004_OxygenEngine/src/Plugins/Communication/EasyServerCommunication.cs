@@ -149,7 +149,6 @@ namespace OxygenEngine.Plugins.Communication
                     var subscribeCommand = s as IEasyMixerCommand;
                     if (subscribeCommand == null || subscribeCommand.Keys == null || subscribeCommand.Action != EasyAction.SUBSCRIBE) continue;
 
-                    bool keyFound = false;
                     for (int i = 0; i < message.Body.Count; ++i)
                     {
                         if (disposing) break;
@@ -159,7 +158,6 @@ namespace OxygenEngine.Plugins.Communication
                         if (packet == null) continue;
 
                         if (!subscribeCommand.Keys.Contains(packet.Command)) continue;
-                        keyFound = true;
 
                         if (!subscribeCommand.TryFormatValue(packet.Command, packet.Value, out KeyValuePair<string, string> reply)) continue;
 
@@ -175,8 +173,6 @@ namespace OxygenEngine.Plugins.Communication
 
                         break;
                     }
-
-                    if (keyFound) break;
                 }
             }
             catch (System.Exception ex)
