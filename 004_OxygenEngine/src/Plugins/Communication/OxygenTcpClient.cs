@@ -66,8 +66,8 @@ namespace OxygenEngine.Plugins.Communication
 
             try
             {
-                client.ReceiveBufferSize = options.ReceiveBufferSize;
-                client.SendBufferSize = options.SendBufferSize;
+                if (options.ReceiveBufferSize > 0) client.ReceiveBufferSize = options.ReceiveBufferSize;
+                if (options.SendBufferSize > 0) client.SendBufferSize = options.SendBufferSize;
                 client.ReceiveTimeout = options.ReceiveTimeout;
                 client.SendTimeout = options.SendTimeout;
                 client.NoDelay = options.NoDelay;
