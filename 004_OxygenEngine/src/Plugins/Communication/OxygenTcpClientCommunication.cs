@@ -102,11 +102,12 @@ namespace OxygenEngine.Plugins.Communication
             try
             {
                 var stream = socket.GetStream();
-                if (stream != null) stream.WriteAsync(data, 0, data.Length);
+                if (stream != null) stream.Write(data, 0, data.Length);
             }
             catch (Exception ex)
             {
                 EngineLogger.AddLog(GalvoRo.ENUM_LogType.ERROR, $"OxygenTcpClientCommunication sent command exception: {ex.Message}");
+                return;
             }
 
             if (log) EngineLogger.AddLog(GalvoRo.ENUM_LogType.TRACE, $"OxygenTcpClientCommunication sent command: {BitConverter.ToString(data)}");
@@ -157,7 +158,11 @@ namespace OxygenEngine.Plugins.Communication
             {
                 var stream = socket.GetStream();
                 len = await stream.ReadAsync(buffer, 0, BUFFER_SIZE);
-                if (len <= 0) return;
+                if (len <= 0)
+                {
+                    socket.Close();
+                    return;
+                }
 
                 if (len > BUFFER_SIZE)
                 {
