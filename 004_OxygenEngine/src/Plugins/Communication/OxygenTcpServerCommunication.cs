@@ -97,7 +97,7 @@ namespace OxygenEngine.Plugins.Communication
 
         public override string EndPoint
         {
-            get { return listener?.ToString(); }
+            get { return listener?.LocalEndpoint?.ToString(); }
         }
 
         protected override async Task ExecuteDoWork()
@@ -120,15 +120,18 @@ namespace OxygenEngine.Plugins.Communication
                         if (currentWebSocketToken > 0)
                         {
                             NetworkStream stream = null;
-                            if (openSockets.TryGetValue(currentWebSocketToken, out stream) && stream != null) stream.WriteAsync(data, 0, data.Length);
+                            if (openSockets.TryGetValue(currentWebSocketToken, out stream) && stream != null) stream.Write(data, 0, data.Length);
                         }
                         else
                         {
                             foreach (var stream in openSockets.Values)
-                                if (stream != null) stream.WriteAsync(data, 0, data.Length);
+                                if (stream != null) stream.Write(data, 0, data.Length);
                         }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        EngineLogger.AddLog(GalvoRo.ENUM_LogType.ERROR, $"Error sending tcp data: {ex.Message}");
+                    }
                 }
                 finally { Monitor.Exit(openSockets); }
             }
@@ -158,6 +161,8 @@ namespace OxygenEngine.Plugins.Communication
 
             EndPoint ep = tcpClient.Client.RemoteEndPoint;
             int index = 1;
+            NetworkStream registeredStream = null;
+            bool accepted = false;
 
             try
             {
@@ -184,6 +189,7 @@ namespace OxygenEngine.Plugins.Communication
                         EngineLogger.AddLog(GalvoRo.ENUM_LogType.MESSAGE, $"{ep} connection refused: not logged");
                         return;
                     }
+                    accepted = true;
 
 
                     // lets echo the client token as response as an affirmation
@@ -198,12 +204,24 @@ namespace OxygenEngine.Plugins.Communication
 
                 if (Monitor.TryEnter(openSockets, 1000))
                 {
-                    if (!openSockets.ContainsKey(index)) openSockets.Add(index, stream);
-                    else openSockets[index] = stream;
-                    currentWebSocketToken = index;
-                    ClientConnected?.Invoke(ep, index, true);
-                    currentWebSocketToken = -1;
-                    Monitor.Exit(openSockets);
+                    try
+                    {
+                        if (!openSockets.ContainsKey(index)) openSockets.Add(index, stream);
+                        else openSockets[index] = stream;
+                        registeredStream = stream;
+                        currentWebSocketToken = index;
+                        ClientConnected?.Invoke(ep, index, true);
+                    }
+                    finally
+                    {
+                        currentWebSocketToken = -1;
+                        Monitor.Exit(openSockets);
+                    }
+                }
+                else
+                {
+                    EngineLogger.AddLog(GalvoRo.ENUM_LogType.ERROR, $"{ep} connection dropped: socket table busy");
+                    return;
                 }
 
 
@@ -229,11 +247,21 @@ namespace OxygenEngine.Plugins.Communication
             {
                 try
                 {
-                    if (Monitor.TryEnter(openSockets, 1000))
+                    if (accepted && Monitor.TryEnter(openSockets, 1000))
                     {
-                        openSockets.Remove(index);
-                        ClientConnected?.Invoke(ep, index, false);
-                        Monitor.Exit(openSockets);
+                        try
+                        {
+                            NetworkStream current;
+                            if (!openSockets.TryGetValue(index, out current) || current == registeredStream)
+                            {
+                                openSockets.Remove(index);
+                                ClientConnected?.Invoke(ep, index, false);
+                            }
+                        }
+                        finally
+                        {
+                            Monitor.Exit(openSockets);
+                        }
                     }
 
                     tcpClient.Client.Close();
@@ -258,7 +286,11 @@ namespace OxygenEngine.Plugins.Communication
 
                 await Task.Delay(1);
 
-                if (client.Available == 0) continue;
+                if (client.Available == 0)
+                {
+                    if (client.Client.Poll(0, SelectMode.SelectRead) && client.Available == 0) break;
+                    continue;
+                }
 
                 var stream = client.GetStream();
                 int len = await stream.ReadAsync(buffer, 0, BUFFER_SIZE);
