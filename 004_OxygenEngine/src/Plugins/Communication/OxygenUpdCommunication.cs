@@ -186,7 +186,7 @@ namespace OxygenEngine.Plugins.Communication
 
             if (udp == null) return;
             IPEndPoint remoteEP = surfaceEndpoint;
-            while (udp.Available > 0)
+            while (HasAvailable(udp))
             {
                 byte[] data;
                 try
@@ -272,6 +272,18 @@ namespace OxygenEngine.Plugins.Communication
                     lastSentCommand = MonotonicClock.UtcNow;
                 }
                 Monitor.Exit(instanceLock);
+            }
+        }
+
+        private static bool HasAvailable(UdpClient client)
+        {
+            try
+            {
+                return client != null && client.Available > 0;
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
 
