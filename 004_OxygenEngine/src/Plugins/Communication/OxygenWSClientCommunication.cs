@@ -136,26 +136,32 @@ namespace OxygenEngine.Plugins.Communication
             if (socket == null || socket.State != WebSocketState.Open) return;
 
             var buffer = WebSocket.CreateClientBuffer(64 * 1024, 64 * 1024);
+            byte[] received = new byte[buffer.Array.Length];
+            int receivedCount = 0;
             try
             {
                 WebSocketReceiveResult result;
                 while (true)
                 {
                     result = await socket.ReceiveAsync(buffer, default(System.Threading.CancellationToken));
-                    if (result.EndOfMessage)
-                        break;
                     if (result.MessageType == WebSocketMessageType.Close)
                     {
                         EngineLogger.AddLog(GalvoRo.ENUM_LogType.L_ERROR, string.Format("Client initiated close. Status: {0} Description: {1}", result.CloseStatus, result.CloseStatusDescription));
                         return;
                     }
+                    if (receivedCount + result.Count > BUFFER_SIZE)
+                    {
+                        EngineLogger.AddLog(GalvoRo.ENUM_LogType.L_ERROR, string.Format("Web socket frame cannot exceed buffer size of {0:#,##0} bytes. Send multiple frames instead.", BUFFER_SIZE));
+                        return;
+                    }
+                    if (receivedCount + result.Count > received.Length)
+                        Array.Resize(ref received, Math.Min(Math.Max(received.Length * 2, receivedCount + result.Count), BUFFER_SIZE));
+                    Array.Copy(buffer.Array, buffer.Offset, received, receivedCount, result.Count);
+                    receivedCount += result.Count;
+                    if (result.EndOfMessage)
+                        break;
                 }
-                if (result.Count > BUFFER_SIZE)
-                {
-                    EngineLogger.AddLog(GalvoRo.ENUM_LogType.L_ERROR, string.Format("Web socket frame cannot exceed buffer size of {0:#,##0} bytes. Send multiple frames instead.", BUFFER_SIZE));
-                    return;
-                }
-                totalCount += result.Count;
+                totalCount += receivedCount;
             }
             catch (Exception e)
             {
@@ -163,7 +169,7 @@ namespace OxygenEngine.Plugins.Communication
                 return;
             }
 
-            byte[] data = buffer.Array;
+            byte[] data = received;
             OxygenPacket packet;
             try {
                 packet = ParseReceivedData(data);
@@ -199,6 +205,8 @@ namespace OxygenEngine.Plugins.Communication
              
         }
 
+        readonly object sendLock = new object();
+
         protected override void Send(byte[] data, bool log)
         {
             if (socket == null) return;
@@ -208,7 +216,10 @@ namespace OxygenEngine.Plugins.Communication
             try
             {
                 ArraySegment<Byte> buffer = new ArraySegment<Byte>(data);
-                socket.SendAsync(buffer, WebSocketMessageType.Binary, true, default(System.Threading.CancellationToken));
+                lock (sendLock)
+                {
+                    socket.SendAsync(buffer, WebSocketMessageType.Binary, true, default(System.Threading.CancellationToken)).GetAwaiter().GetResult();
+                }
             }
             catch (Exception e)
             {
