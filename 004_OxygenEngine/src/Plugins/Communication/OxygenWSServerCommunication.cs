@@ -35,7 +35,7 @@ namespace OxygenEngine.Plugins.Communication
         
         bool disposed = false;
 
-        public override string EndPoint => listener?.ToString();
+        public override string EndPoint => listener?.LocalEndpoint?.ToString();
 
         int currentWebSocketToken = -1;
 
@@ -121,7 +121,7 @@ namespace OxygenEngine.Plugins.Communication
             {
                 try
                 {
-                    if (currentWebSocketToken > 0)
+                    if (currentWebSocketToken >= 0)
                     {
                         // The client may have disconnected in the meanwhile, so we need to try to get it
                         // and in the affirmative, send data
@@ -174,6 +174,8 @@ namespace OxygenEngine.Plugins.Communication
 
             EndPoint ep = tcpClient.Client.RemoteEndPoint;
             int index = -1;
+            WebSocket registeredSocket = null;
+            bool accepted = false;
             try
             {
                 if (disposed) return;
@@ -198,6 +200,7 @@ namespace OxygenEngine.Plugins.Communication
                         EngineLogger.AddLog(GalvoRo.ENUM_LogType.L_INFO, string.Format("{0} connection refused: not logged", ep));
                         return;
                     }
+                    accepted = true;
 
                     WebSocketServerOptions options = new WebSocketServerOptions()
                     {
@@ -207,13 +210,25 @@ namespace OxygenEngine.Plugins.Communication
                     WebSocket webSocket = await webSocketServerFactory.AcceptWebSocketAsync(context, options);
                     if (System.Threading.Monitor.TryEnter(openSockets, 1000))
                     {
-                        if (!openSockets.ContainsKey(index))
-                            openSockets.Add(index, webSocket);
-                        else openSockets[index] = webSocket;
-                        currentWebSocketToken = index;
-                        ClientConnected?.Invoke(ep, index, true);
-                        currentWebSocketToken = -1;
-                        System.Threading.Monitor.Exit(openSockets);
+                        try
+                        {
+                            if (!openSockets.ContainsKey(index))
+                                openSockets.Add(index, webSocket);
+                            else openSockets[index] = webSocket;
+                            registeredSocket = webSocket;
+                            currentWebSocketToken = index;
+                            ClientConnected?.Invoke(ep, index, true);
+                        }
+                        finally
+                        {
+                            currentWebSocketToken = -1;
+                            System.Threading.Monitor.Exit(openSockets);
+                        }
+                    }
+                    else
+                    {
+                        EngineLogger.AddLog(GalvoRo.ENUM_LogType.L_ERROR, string.Format("{0} connection dropped: socket table busy", ep));
+                        return;
                     }
                     EngineLogger.AddLog(GalvoRo.ENUM_LogType.L_VERBOSE, "Web Socket handshake response sent. Stream ready.");
                 #endregion
@@ -246,9 +261,19 @@ namespace OxygenEngine.Plugins.Communication
                 {
                     if (System.Threading.Monitor.TryEnter(openSockets, 1000))
                     {
-                        openSockets.Remove(index);
-                        ClientConnected?.Invoke(ep, index, false);
-                        System.Threading.Monitor.Exit(openSockets);
+                        try
+                        {
+                            WebSocket current;
+                            if (accepted && (!openSockets.TryGetValue(index, out current) || current == registeredSocket))
+                            {
+                                openSockets.Remove(index);
+                                ClientConnected?.Invoke(ep, index, false);
+                            }
+                        }
+                        finally
+                        {
+                            System.Threading.Monitor.Exit(openSockets);
+                        }
                     }
                     tcpClient.Client.Close();
                     tcpClient.Close();
@@ -265,10 +290,11 @@ namespace OxygenEngine.Plugins.Communication
         private async Task ManageWebSocketRequestAsync(WebSocket webSocket, EndPoint ep, int index, CancellationToken token)
         {
             ArraySegment<byte> buffer = new ArraySegment<byte>(new Byte[BUFFER_SIZE]);
+            int received = 0;
 
             while (true)
             {
-                WebSocketReceiveResult result = await webSocket.ReceiveAsync(buffer, token);
+                WebSocketReceiveResult result = await webSocket.ReceiveAsync(new ArraySegment<byte>(buffer.Array, received, BUFFER_SIZE - received), token);
 
                 if (result.MessageType == WebSocketMessageType.Close)
                 {
@@ -276,7 +302,8 @@ namespace OxygenEngine.Plugins.Communication
                     break;
                 }
 
-                if (result.Count > BUFFER_SIZE)
+                received += result.Count;
+                if (!result.EndOfMessage && received >= BUFFER_SIZE)
                 {
                     await webSocket.CloseAsync(
                         WebSocketCloseStatus.MessageTooBig,
@@ -284,6 +311,8 @@ namespace OxygenEngine.Plugins.Communication
                         token);
                     break;
                 }
+
+                if (!result.EndOfMessage) continue;
 
                 CancelEventArgs e = new CancelEventArgs();
                 ClientPacketReceived?.Invoke(ep, index, e);
@@ -293,7 +322,9 @@ namespace OxygenEngine.Plugins.Communication
                     break;
                 }
 
-                byte[] data = buffer.Array;
+                byte[] data = new byte[received];
+                Array.Copy(buffer.Array, data, received);
+                received = 0;
                 OxygenPacket packet;
                 try
                 {
