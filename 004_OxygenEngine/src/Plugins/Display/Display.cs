@@ -135,6 +135,7 @@ namespace OxygenEngine.Plugins.Display
                 {
                     try
                     {
+                        File.Delete(productDataDisplayPath + "/logo_taltavio.png");
                         File.Move("/mnt/p5/logo_taltavio.png", productDataDisplayPath + "/logo_taltavio.png");
                     }
                     catch
@@ -413,6 +414,8 @@ namespace OxygenEngine.Plugins.Display
             {
                 if (Monitor.TryEnter(showPageLock, 4000))
                 {
+                    try
+                    {
                     RefreshPending = false;
                     var refreshPage = true;
                     var pageChange = true;
@@ -458,15 +461,21 @@ namespace OxygenEngine.Plugins.Display
                                 }
                             }
 
-                            currentPage.Refresh();
-                            if (currentPage is IDisplayAwarePage)
-                                (currentPage as IDisplayAwarePage).Display = this;
+                            var refreshedPage = currentPage;
+                            if (refreshedPage != null)
+                                refreshedPage.Refresh();
+                            if (refreshedPage is IDisplayAwarePage)
+                                (refreshedPage as IDisplayAwarePage).Display = this;
                         }
 
                         EngineLogger.AddLog(ENUM_LogType.DEBUG, "Display: refresh page finished");
                     }
 
-                    Monitor.Exit(showPageLock);
+                    }
+                    finally
+                    {
+                        Monitor.Exit(showPageLock);
+                    }
                 }
             });
         }
@@ -510,6 +519,7 @@ namespace OxygenEngine.Plugins.Display
                 catch (Exception ex)
                 {
                     EngineLogger.AddLog(ENUM_LogType.ERROR, "Error showing menu page - " + ex.Message);
+                    return false;
                 }
             }
             EngineLogger.AddLog(ENUM_LogType.DEBUG, "Sent page " + page.TemplateName + " to " + rendererEndpoint.Address.ToString() + ":" + rendererEndpoint.Port.ToString());
@@ -538,6 +548,8 @@ namespace OxygenEngine.Plugins.Display
                 return;
             if (Monitor.TryEnter(outSocket, 2000))
             {
+                try
+                {
                 if (jsonData.Length < 55000)
                     outSocket.SendTo(jsonData, ep);
                 else
@@ -561,7 +573,11 @@ namespace OxygenEngine.Plugins.Display
                     if (size == 55000)
                         outSocket.SendTo(new byte[1], ep);
                 }
-                Monitor.Exit(outSocket);
+                }
+                finally
+                {
+                    Monitor.Exit(outSocket);
+                }
             }
         }
 
