@@ -25,6 +25,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages
     {
         private System.Timers.Timer timerCounter = null;
         protected bool timerRunning = false;
+        private readonly object counterLock = new object();
         
         public override string TemplateName
         {
@@ -70,7 +71,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages
 
         public override void Refresh()
         {
-            DisplayObserver.PageUpdateBeginCaching();
+            DisplayObserver?.PageUpdateBeginCaching();
             try
             {
                 base.Refresh();
@@ -104,12 +105,19 @@ namespace OxygenEngine.Plugins.Display.DisplayPages
             {
                 EngineLogger.AddLog(ENUM_LogType.Error, "Error refreshing ChannelStatus page: " + ex.Message);
             }
-            DisplayObserver.PageUpdateEndCachingAndSend();
-            if (!timerRunning)
+            DisplayObserver?.PageUpdateEndCachingAndSend();
+            if (Monitor.TryEnter(counterLock))
             {
-                timerRunning = true;
-                RefreshCounters();
-                timerRunning = false;
+                try
+                {
+                    timerRunning = true;
+                    RefreshCounters();
+                }
+                finally
+                {
+                    timerRunning = false;
+                    Monitor.Exit(counterLock);
+                }
             }
         }
 
@@ -460,11 +468,18 @@ namespace OxygenEngine.Plugins.Display.DisplayPages
 
         private void TimerCounter_Elapsed(object sender, ElapsedEventArgs e)
         {
-            if (timerRunning)
+            if (!Monitor.TryEnter(counterLock))
                 return;
-            timerRunning = true;
-            RefreshCounters();
-            timerRunning = false;
+            try
+            {
+                timerRunning = true;
+                RefreshCounters();
+            }
+            finally
+            {
+                timerRunning = false;
+                Monitor.Exit(counterLock);
+            }
         }
 
         protected virtual void RefreshCounters()
