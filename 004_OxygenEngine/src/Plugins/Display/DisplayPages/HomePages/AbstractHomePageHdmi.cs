@@ -36,6 +36,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.HomePages
         private Timer timerCounter = null;
         private IDisplay display = null;
         private Dictionary<int, MicStatus> dicMicStatusCache = new Dictionary<int, MicStatus>();
+        private readonly object micStatusLock = new object();
         #endregion
 
         #region Contructors & Destructors
@@ -129,7 +130,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.HomePages
             Mixer.VoltageStatus.Refresh(this);
             SystemHelper.Sleep(300);
 
-            RefreshMicStatus();
+            lock (micStatusLock) RefreshMicStatus();
 
             if (timerCounter == null)
             {
@@ -466,18 +467,26 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.HomePages
         private void TimerCounter_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (DisplayObserver == null) return;
-            if (timerRunning) return;
-            timerRunning = true;
-
-            if (micStatusRefreshPending)
+            if (!System.Threading.Monitor.TryEnter(micStatusLock)) return;
+            try
             {
-                micStatusRefreshPending = false;
-                RefreshMicStatus();
+                if (timerRunning) return;
+                timerRunning = true;
+
+                if (micStatusRefreshPending)
+                {
+                    micStatusRefreshPending = false;
+                    RefreshMicStatus();
+                }
+
+                RefreshCounters();
+
+                timerRunning = false;
             }
-
-            RefreshCounters();
-
-            timerRunning = false;
+            finally
+            {
+                System.Threading.Monitor.Exit(micStatusLock);
+            }
         }
 
         private void RefreshCounters()
