@@ -140,19 +140,20 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
             {
                 while (mainLoop)
                 {
-                    if (lastDraw != DateTime.MinValue)
+                    var currentPlayer = player;
+                    if (currentPlayer != null && lastDraw != DateTime.MinValue)
                     {
                         var now = MonotonicClock.UtcNow;
                         if ((now - lastDraw).TotalMilliseconds > 300)
                         {
-                            if (player.Playing)
-                                player.Stop();
+                            if (currentPlayer.Playing)
+                                currentPlayer.Stop();
                             lastDraw = DateTime.MinValue;
                         }
                         else
                         {
-                            if (!player.Playing)
-                                player.PlayMelody(playerDraw);
+                            if (!currentPlayer.Playing)
+                                currentPlayer.PlayMelody(playerDraw);
                         }
                     }
                     await Task.Delay(50);
