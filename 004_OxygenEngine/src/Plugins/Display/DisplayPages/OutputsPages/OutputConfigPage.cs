@@ -327,7 +327,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.OutputsPages
 
             // Add only page controllers
             int pageIndexOffset = (pageIndex - 1) * 4;
-            for (int i = pageIndexOffset; i < AllControllers.Count; i++)
+            for (int i = pageIndexOffset; i < AllControllers.Count && i < pageIndexOffset + 4; i++)
             {
                 int pageSlot = i % 4;
                 controllers.Add(i + 1, AllControllers[i]);
