@@ -118,7 +118,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.DateTimeSettin
                 wheelController3.WheelValues = dayValues;
                 wheelController3.SetIntValueDelegate = (int v) =>
                 {
-                    editTime = editTime.AddDays(v + 1 - editTime.Day);
+                    editTime = editTime.AddDays(Math.Min(v + 1, DateTime.DaysInMonth(editTime.Year, editTime.Month)) - editTime.Day);
                 };
 
 
