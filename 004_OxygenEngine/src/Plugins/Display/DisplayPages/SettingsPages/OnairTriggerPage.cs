@@ -34,7 +34,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages
             foreach (String triggerKey in Mixer.SmartKeys.TriggerSettings.Keys)
             {
                 Source src = Mixer.Sources.Where(s => s.Guid.Equals(triggerKey)).FirstOrDefault();
-                if (src == null) return;
+                if (src == null) continue;
                 wheelValues.Add(src.DisplayName);
                 dicSources.Add(wheelValues.Count - 1, src);
             }
