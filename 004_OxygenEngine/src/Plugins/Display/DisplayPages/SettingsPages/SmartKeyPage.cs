@@ -49,7 +49,10 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.SettingsPages
 
             int valueOff = 0;
             if (key.Mode == SmarKeyMode.pushmacro)
+            {
                 this.ctrlSlot3 = null;
+                this.macroOffController = null;
+            }
             else if (key.Mode == SmarKeyMode.switchmacro)
             {
                 this.macroOffController = new WheelWidgetController(DisplayObserver, WheelWidgetMode.singleSelection, "wheel3");
