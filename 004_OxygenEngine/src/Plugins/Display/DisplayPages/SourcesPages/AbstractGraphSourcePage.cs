@@ -164,7 +164,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.SourcesPages
         {
             if(Mode != GraphPageMode.eq) return;
 
-            if (!force && this.Source.Eq != eq) return;
+            if (!force && (this.Source == null || this.Source.Eq != eq)) return;
 
             if (this.DisplayObserver != null)
             {
