@@ -173,11 +173,6 @@ namespace OxygenEngine.Plugins.Display
 
         public void NavigateMonitoring(StudioControlRoomValue stcrm, OxygenProtocolOutputFunction hdpspk)
         {
-            if (currentPage == outputsPage1)
-            {
-                NavigateHome();
-                return;
-            }
             
             IDisplayPage page = null;
             if (stcrm == StudioControlRoomValue.cr && hdpspk == OxygenProtocolOutputFunction.enc_hdp_press)
@@ -191,6 +186,12 @@ namespace OxygenEngine.Plugins.Display
 
             if (page == null)
                 return;
+
+            if (currentPage == page)
+            {
+                NavigateHome();
+                return;
+            }
 
             pageStack.Clear();
             pageStack.Push(HomePageCurrent);
@@ -1431,7 +1432,7 @@ namespace OxygenEngine.Plugins.Display
             var inputAudioPage2 = new MainMenuPage()
             {
                 PageName = "AUDIO-2",
-                ImagePath = EnumHelper.GetDescription(MainMenuImage.audio_card1),
+                ImagePath = EnumHelper.GetDescription(MainMenuImage.audio_card2),
                 PageKnob1 = inputModeBoard2Page,
                 PageKnob2 = outputModeBoard2Page
             };
@@ -2031,7 +2032,7 @@ namespace OxygenEngine.Plugins.Display
                     ImagePath = EnumHelper.GetDescription(MainMenuImage.settings)
                 };
                 pageManager.Add(busSpeedPage);
-                mainPage3.PageKnob3 = busSpeedPage;
+                mainPage3.PageKnob4 = busSpeedPage;
             }
             mainPage2.PageRight = mainPage3;
 
