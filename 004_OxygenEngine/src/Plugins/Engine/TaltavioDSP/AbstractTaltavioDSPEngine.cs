@@ -246,10 +246,10 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
 
         public override void Dispose()
         {
+            Stop();
+
             if (udp != null)
                 udp.Dispose();
-
-            Stop();
         }
 
         #endregion
@@ -431,7 +431,8 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
                 if (cacheValue == value)
                     return;
             }
-            gpoValueCache[cacheKey] = value;
+            if (outputEnabled)
+                gpoValueCache[cacheKey] = value;
 
             OxygenProtocolHardwareFunction function = 0;
             if (index == GPOGate.gpo1 || index == GPOGate.gpo1_2)
@@ -955,7 +956,7 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
         public void SetOutputEnabled(bool enabled)
         {
             if(enabled)
-                generalStatusLastUpdateOk = DateTime.UtcNow;
+                generalStatusLastUpdateOk = MonotonicClock.UtcNow;
 
             outputEnabled = enabled;
         }
