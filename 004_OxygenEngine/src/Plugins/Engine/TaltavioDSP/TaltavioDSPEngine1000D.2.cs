@@ -218,7 +218,7 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
             this.sourceEqIndexes.Add(telephone, new MixerCommand(new MixerFunction(86, 1)));
             this.sourceEqIndexes.Add(dante1, new MixerCommand(new MixerFunction(164, 1), new MixerFunction(172, 1)));
             this.sourceEqIndexes.Add(dante2, new MixerCommand(new MixerFunction(154, 1)));
-            this.sourceEqIndexes.Add(dante3, new MixerCommand(new MixerFunction(66, 1), new MixerFunction(172, 1)));
+            this.sourceEqIndexes.Add(dante3, new MixerCommand(new MixerFunction(66, 1)));
             this.sourceEqIndexes.Add(dante4, new MixerCommand(new MixerFunction(45, 1)));
             this.sourceEqIndexes.Add(dante5, new MixerCommand(new MixerFunction(25, 1)));
             this.sourceEqIndexes.Add(dante6, new MixerCommand(new MixerFunction(35, 1)));
@@ -495,8 +495,8 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
                 { mono1, new MixerCommand(new MixerFunction(104, 3)) },
                 { mono2, new MixerCommand(new MixerFunction(104, 4)) },
                 { mono3, new MixerCommand(new MixerFunction(104, 5)) },
-                { telco2, new MixerCommand(new MixerFunction(104, 4)) },
-                { telco3, new MixerCommand(new MixerFunction(104, 5)) },
+                { telco2, new MixerCommand(new MixerFunction(104, 3)) },
+                { telco3, new MixerCommand(new MixerFunction(104, 4)) },
                 { mono4, new MixerCommand(new MixerFunction(104, 6)) },
                 { mono5, new MixerCommand(new MixerFunction(104, 7)) },
                 { mono6, new MixerCommand(new MixerFunction(104, 8)) },
