@@ -1367,7 +1367,7 @@ namespace OxygenEngine.Plugins.Engine.TaltavioDSP
             sourcePhaseIndexes.Add(usb1, new MixerCommand(new MixerFunction(130, 1), new MixerFunction(131, 1)));
             sourcePhaseIndexes.Add(usb2, new MixerCommand(new MixerFunction(140, 1), new MixerFunction(141, 1)));
             sourcePhaseIndexes.Add(aux_in, new MixerCommand(new MixerFunction(27, 1), new MixerFunction(28, 1)));
-            sourcePhaseIndexes.Add(digital, new MixerCommand(new MixerFunction(186, 1), new MixerFunction(187, 1)));
+            sourcePhaseIndexes.Add(digital, new MixerCommand(new MixerFunction(47, 1), new MixerFunction(48, 1)));
             sourcePhaseIndexes.Add(a20AnalogIn_dante1, new MixerCommand(new MixerFunction(59, 1), new MixerFunction(60, 1)));
             sourcePhaseIndexes.Add(aux_in_dante2, new MixerCommand(new MixerFunction(27, 1), new MixerFunction(28, 1)));
             sourcePhaseIndexes.Add(a20i2sIn, new MixerCommand(new MixerFunction(37, 1), new MixerFunction(38, 1)));
