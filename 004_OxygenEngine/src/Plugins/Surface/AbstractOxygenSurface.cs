@@ -616,6 +616,7 @@ namespace OxygenEngine.Plugins.Surface
 
         public override void Dispose()
         {
+            this.Stop();
             if (this.socket != null)
             {
                 try
@@ -625,7 +626,6 @@ namespace OxygenEngine.Plugins.Surface
                 catch { }
                 this.socket = null;
             }
-            this.Stop();
         }
 
         /// <summary>
@@ -726,7 +726,7 @@ namespace OxygenEngine.Plugins.Surface
 
                     this.SendPacket(packet);
 
-                    SystemHelper.Sleep(1000);
+                    SystemHelper.Sleep(3000);
 
                     if (ledState == ButtonLedState.blink_fast_3sec_off)
                         packet.Data[0] = 0;
