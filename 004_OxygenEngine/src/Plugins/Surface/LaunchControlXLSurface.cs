@@ -273,6 +273,9 @@ namespace OxygenEngine.Plugins.Surface
         public void SetBusButtonLed(int id, string busId, Color color, ButtonLedState ledState)
         {
             LedColor lc = LedColor.Green;
+            if (ledState == ButtonLedState.off) {
+                lc = LedColor.Off;
+            }
            
             if(!TryGetSurfaceChannelIdFromEngineId(id, out id)) 
             {
