@@ -52,7 +52,7 @@ namespace OxygenEngine.Plugins.Surface
             if (DSPVersion == null) return;
             if (DSPVersion.BridgeVersion.ChannelBoardsCount >= 2)
             {
-                this.enabledBoards.Add(OxygenSurfaceBoardO1k.channelBoard_2, true);
+                this.enabledBoards[OxygenSurfaceBoardO1k.channelBoard_2] = true;
                 this.channelCount = 12;
             }
         }
@@ -144,6 +144,7 @@ namespace OxygenEngine.Plugins.Surface
             {
                 cblState = new ChannelBusLedState();
                 this.channelStateCache.Add(id, cblState);
+                if (value != FaderChannelState.off) cblState.ActiveBuses.Add(bus);
             }
             else
             {
