@@ -414,7 +414,7 @@ namespace OxygenEngine.Plugins.Surface
                     packet.Data.Add(((blinkByte << 24) + (colorByte3 << 16) + (colorByte2 << 8) + colorByte1));
                     this.SendPacket(packet, false);
 
-                    SystemHelper.Sleep(1000);
+                    SystemHelper.Sleep(3000);
 
                     if (ledState == ButtonLedState.blink_fast_3sec_off)
                         packet.Data[0] = 0;
