@@ -84,10 +84,10 @@ namespace OxygenEngine.Plugins.Surface
             var taltavioDspBv3000plus = DSPVersion.BridgeVersion as TaltavioDSPBridgeVersion3000plus;
             if (taltavioDspBv3000plus == null) return;
 
-            if (taltavioDspBv3000plus.Channel1Presence) enabledBoards.Add(OxygenSurfaceBoard.channelBoard_1, true);
-            if (taltavioDspBv3000plus.Channel2Presence) enabledBoards.Add(OxygenSurfaceBoard.channelBoard_2, true);
-            if (taltavioDspBv3000plus.Channel3Presence) enabledBoards.Add(OxygenSurfaceBoard.channelBoard_3, true);
-            if (taltavioDspBv3000plus.Channel4Presence) enabledBoards.Add(OxygenSurfaceBoard.channelBoard_4, true);
+            if (taltavioDspBv3000plus.Channel1Presence) enabledBoards[OxygenSurfaceBoard.channelBoard_1] = true;
+            if (taltavioDspBv3000plus.Channel2Presence) enabledBoards[OxygenSurfaceBoard.channelBoard_2] = true;
+            if (taltavioDspBv3000plus.Channel3Presence) enabledBoards[OxygenSurfaceBoard.channelBoard_3] = true;
+            if (taltavioDspBv3000plus.Channel4Presence) enabledBoards[OxygenSurfaceBoard.channelBoard_4] = true;
 
             channelCount = taltavioDspBv3000plus.ChannelBoardsCount*4;
         }
@@ -611,7 +611,7 @@ namespace OxygenEngine.Plugins.Surface
             // get channel vumeter pre gain
             foreach (var source in channelSourceAssignment.Values)
             {
-                if (source.VuMeterPostGain == null) continue;
+                if (source.VuMeterPreGain == null) continue;
                 output.Add(new Tuple<VuMeter, OxygenProtocolMultiFunctionSignalsSampleMode>(source.VuMeterPreGain, OxygenProtocolMultiFunctionSignalsSampleMode.low));
             }
 
