@@ -195,7 +195,7 @@ namespace OxygenEngine.Plugins.Surface
 			OxygenPacket packet = new OxygenPacket();
 			packet.Command = OxygenProtocolCommand.event_;
 			packet.Category = OxygenProtocolCategory.surface_other;
-			packet.Function = (short)(OxygenProtocolOtherFunction.SnapshotTalkback1 + buttonIndex - 1);
+			packet.Function = (short)(OxygenProtocolOtherFunction.Snapshot1 + buttonIndex - 1);
 			packet.Subfunction = 0;
 			packet.PacketType = OxygenProtocolType.button;
 			packet.Data = new List<int>
