@@ -385,7 +385,7 @@ namespace OxygenEngine.Plugins.Surface
             if (source == null)
                 return;
 
-            base.SetChannelSourceA(channelID, source);
+            base.SetChannelSourceB(channelID, source);
 
             OxygenWebSurfaceStatusChannel channelStatus;
             if (!Status.GetChannel(channelID, out channelStatus))
