@@ -236,6 +236,8 @@ namespace OxygenEngine.Plugins.Surface
                     index = 2;
                 } else if (control == XTouchControl.Vpot_8_top) {
                     index = 3;
+                } else {
+                    return;
                 }
                 
                 // Make sure it is past bounds in either direction.
