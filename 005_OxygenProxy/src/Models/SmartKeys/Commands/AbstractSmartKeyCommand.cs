@@ -22,7 +22,9 @@ namespace OxygenProxy.Models.SmartKeys.Commands {
                     return;
                 }
                 device = value;
-                DeviceGuid = device.Guid;
+                if (device != null) {
+                    DeviceGuid = device.Guid;
+                }
             }
         }
 
