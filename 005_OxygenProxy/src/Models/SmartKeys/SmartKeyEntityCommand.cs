@@ -55,7 +55,7 @@ namespace OxygenProxy.Models.SmartKeys {
                 return new SmartKeyEntityCommand();
             }
             else {
-                return JsonConvert.DeserializeObject<SmartKeyEntityCommand>(reply.ToString(), new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.Auto });
+                return JsonConvert.DeserializeObject<SmartKeyEntityCommand>(reply.ToString(), new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.None });
             }
         }
     }
