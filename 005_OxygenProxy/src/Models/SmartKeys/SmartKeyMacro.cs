@@ -23,7 +23,7 @@ namespace OxygenProxy.Models.SmartKeys
                 Guid = macro.Guid;
 
             Name = macro.Name;
-            Commands = macro.Commands;
+            Commands = macro.Commands ?? new List<ISmartKeyCommand>();
             foreach (ISmartKeyCommand cmd in Commands)
                 cmd.Initialize(devices);
         }
