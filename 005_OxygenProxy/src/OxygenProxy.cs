@@ -22,6 +22,7 @@ namespace OxygenProxy
 
         
         bool disposing = false;
+        readonly object workSync = new object();
         PropertyChangedManager manager = null;
         WebAPIUpdCommunication udpWebApiComm = null;
         object mixer = null;
@@ -90,21 +91,27 @@ namespace OxygenProxy
         public override void Dispose()
         {
             disposing = true;
-            DeInitializeManager();
-            DeInitWebAPIComm();
+            lock (workSync)
+            {
+                DeInitializeManager();
+                DeInitWebAPIComm();
+            }
             base.Stop();
         }
         protected override void ExecuteDoWork(object o)
         {
-            if (disposing)
-                return;
+            lock (workSync)
+            {
+                if (disposing)
+                    return;
 
-            MixerTimer();
+                MixerTimer();
 
-            if (disposing)
-                return;
+                if (disposing)
+                    return;
 
-            ManagerTimer();
+                ManagerTimer();
+            }
         }
         void MixerTimer()
         {
