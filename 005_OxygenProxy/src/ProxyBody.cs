@@ -24,7 +24,7 @@ namespace OxygenProxy
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.Value == null ? 0 : this.Value.GetHashCode();
 		}
 	}
 }
