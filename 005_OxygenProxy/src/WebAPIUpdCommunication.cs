@@ -76,12 +76,13 @@ namespace OxygenProxy
 				}
 			}
 
-			if (udp == null) return;
-			if (udp.Available <= 0) return;
+			var client = udp;
+			if (client == null) return;
 			byte[] data;
 			try
 			{
-				data = udp.Receive(ref localEndpoint);
+				if (client.Available <= 0) return;
+				data = client.Receive(ref localEndpoint);
 			}
 			catch
 			{
