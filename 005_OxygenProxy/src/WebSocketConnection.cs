@@ -29,7 +29,10 @@ namespace OxygenProxy
 		{
 			WebSocketConnection r = null;
 			if (string.IsNullOrEmpty(webConnection)) return r;
-			var split = webConnection.Split(new string[] { WebSocketSeparator }, StringSplitOptions.RemoveEmptyEntries);
+			int first = webConnection.IndexOf(WebSocketSeparator, StringComparison.Ordinal);
+			int last = webConnection.LastIndexOf(WebSocketSeparator, StringComparison.Ordinal);
+			if (first < 0 || last <= first) return r;
+			var split = new string[] { webConnection.Substring(0, first), webConnection.Substring(first + WebSocketSeparator.Length, last - first - WebSocketSeparator.Length), webConnection.Substring(last + WebSocketSeparator.Length) };
 			if (split == null || split.Length != 3) return r;
 			int index = -1;
 			if (!int.TryParse(split[0].Trim(), out index)) return r;
