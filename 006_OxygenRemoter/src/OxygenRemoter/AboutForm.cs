@@ -301,7 +301,7 @@ namespace OxygenRemoter {
             // disposes the form, so every call builds a new one.
             using (AboutForm f = new AboutForm()) {
                 DateTime dt = DateTime.Now;
-                FirstYearRelease = "2017";
+                FirstYearRelease = FirstYearRelease ?? "2017";
                 f.Text = Title;
                 f.lblApplicationTitle.Text = ProcuctName;
                 f.lblCopyright.Text = String.Format(f.lblCopyright.Text, FirstYearRelease);
