@@ -17,9 +17,8 @@ namespace OxygenRemoter {
             // method exits, so a later cancel no longer affects it.
             using (ct.Register(() => request.Abort(), useSynchronizationContext: false)) {
                 try {
-                    using (var response = await request.GetResponseAsync()) {
-                        return (HttpWebResponse)response;
-                    }
+                    var response = await request.GetResponseAsync();
+                    return (HttpWebResponse)response;
                 }
                 catch (WebException ex) {
                     // An abort surfaces as WebException. It becomes OperationCanceledException
