@@ -230,6 +230,7 @@ namespace OxygenRemoter
 
             txtPassword.Text = current.Password;
             cboUsername.Text = current.Username;
+            chkFullBrightness.Checked = current.UseFullBrightness;
         }
 
         private void FrmConnection_Load(object sender, EventArgs e)
