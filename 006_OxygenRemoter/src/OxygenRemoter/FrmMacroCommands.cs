@@ -54,6 +54,7 @@ namespace OxygenRemoter
                 // The result is the object held by the hosted panel, not the previous field value,
                 // and device and name are read from the controls at this moment.
                 cmd = GetCurrentCommand();
+                if (cmd == null) return null;
                 cmd.Device = cboDevice.SelectedItem as IRemoteDevice;
                 cmd.Name = txtCommandName.Text;
                 return cmd;
