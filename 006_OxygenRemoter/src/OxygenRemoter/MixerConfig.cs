@@ -70,7 +70,7 @@ namespace OxygenRemoter
 
                     for (int i = 0; i < xmlFaderConfigs.ChildNodes.Count; i++)
                     {
-                        XmlElement paramNode = (XmlElement)xmlFaderConfigs.ChildNodes[i];
+                        XmlElement paramNode = xmlFaderConfigs.ChildNodes[i] as XmlElement;
 
                         if (paramNode == null) continue;
                         var parameter = new FaderConfig(i);
@@ -177,11 +177,19 @@ namespace OxygenRemoter
             Byte[] key = GetKey();
             if (key == null) return String.Empty;
 
-            var arrayVal = Enumerable.
-                Range(0, crypto.Length).
-                Where(x => x % 2 == 0).
-                Select(x => Convert.ToByte(crypto.Substring(x, 2), 16)).
-                ToArray();
+            Byte[] arrayVal;
+            try
+            {
+                arrayVal = Enumerable.
+                    Range(0, crypto.Length).
+                    Where(x => x % 2 == 0).
+                    Select(x => Convert.ToByte(crypto.Substring(x, 2), 16)).
+                    ToArray();
+            }
+            catch
+            {
+                return String.Empty;
+            }
 
             Byte[] outArrayVal = null;
 
