@@ -528,7 +528,7 @@ namespace GalvoRo.Updater
 
             try
             {
-                var jsonVersionSchema = System.Text.Json.JsonDocument.Parse(jsonObject);
+                using var jsonVersionSchema = System.Text.Json.JsonDocument.Parse(jsonObject);
                 var root = jsonVersionSchema.RootElement;
                 updateVersionInfo.Version = root.GetProperty("version_number").ToString();
                 if (root.GetProperty("version_type").ToString().Equals("beta")) updateVersionInfo.ReleaseType = UpdateReleaseType.beta;
