@@ -70,5 +70,25 @@ namespace Oxygen.Tests.GalvoRo
                 }
             }
         }
+
+        [Fact]
+        public void ServerClosesTheConnectionThatTheClientEnds()
+        {
+            using (TestServer server = new TestServer())
+            {
+                server.Start(null);
+                using (TcpClient client = new TcpClient())
+                {
+                    client.Connect("127.0.0.1", 93);
+                    NetworkStream stream = client.GetStream();
+                    Ask(stream, "HELP?\r\n", "CODES");
+
+                    // Answered well before the server's first connection check, 5 s after its start.
+                    stream.ReadTimeout = 2000;
+                    client.Client.Shutdown(SocketShutdown.Send);
+                    Assert.Equal(0, stream.Read(new byte[16], 0, 16));
+                }
+            }
+        }
     }
 }

@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using GalvoRo.resourceManager;
+using GalvoRo.resourceManager.collectionManager;
 using GalvoRo.resourceManager.dbStores;
 using GalvoRo.resourceManager.interfaces;
+using GalvoRo.resourceManager.serializers;
 using Xunit;
 
 namespace Oxygen.Tests.GalvoRo
@@ -36,6 +38,27 @@ namespace Oxygen.Tests.GalvoRo
             Assert.Equal(Path.Combine(folder, "jingle.wav"), ((ResourceEntry)loaded).CompletePath);
             CollectionNode collection = Assert.Single(reloaded.Collections);
             Assert.Equal(7, Assert.Single(collection.Resources).ID);
+        }
+
+        [Fact]
+        public void ResourceGoesToTheRootCollectionOnTheFirstAndTheNextStart()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "galvoro-db-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string db = Path.Combine(folder, "db.json");
+            ResourceEntry entry = new ResourceEntry { ID = 7, Root = folder, Filename = "jingle.wav", OriginalFilename = "jingle.wav", Title = "Jingle", Type = ResourceType.AUDIO };
+
+            FileDBStore store = new FileDBStore { Filename = db };
+            store.Load();
+            store.AddResource(entry);
+            new CollectionManager(folder, store, new StandardSerializer()).AddResourceToCollection(null, entry);
+
+            FileDBStore reloaded = new FileDBStore { Filename = db };
+            reloaded.Load();
+            CollectionNode root = new CollectionManager(folder, reloaded, new StandardSerializer()).AddResourceToCollection(null, entry);
+
+            Assert.Same(Assert.Single(reloaded.Collections), root);
+            Assert.Equal(7, Assert.Single(root.Resources).ID);
         }
     }
 }
