@@ -23,7 +23,6 @@ namespace OxygenControlsLibrary.Designers
             properties.Remove("BorderStyle");
             properties.Remove("Padding");
             properties.Remove("Text");
-            base.PreFilterProperties(properties);
         }
     }
 }
@@ -46,7 +45,6 @@ namespace OxygenControlsLibrary.Controls
             properties.Remove("BorderStyle");
             properties.Remove("Padding");
             properties.Remove("Text");
-            base.PreFilterProperties(properties);
         }
     }
 }

@@ -37,13 +37,15 @@ namespace OxygenProxy.Models
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             JObject jo = null;
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             try
             {
                 jo = JObject.Load(reader);
             }
-            catch
+            catch (Exception e)
             {
-
+                EngineLogger.AddLog(ENUM_LogType.Error, string.Format("Exception in Json deserializer: {0}", e.Message));
             }
 
             if (jo == null) return null;
