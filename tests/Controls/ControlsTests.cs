@@ -228,6 +228,30 @@ namespace Oxygen.Tests.Controls
         }
 
         [Fact]
+        public void SliderDrawsNoThumbOnceItsValuesAreEmptied()
+        {
+            var slider = new Slider { Size = new Size(40, 210), Values = new[] { 50 } };
+            using (Host(slider))
+            {
+                using (var bmp = Draw(slider))
+                    Assert.True(Same(Color.White, bmp.GetPixel(20, 105)));
+                slider.Values = new int[0];
+                using (var bmp = Draw(slider))
+                    Assert.True(Same(Color.Black, bmp.GetPixel(20, 105)));
+            }
+        }
+
+        [Fact]
+        public void ScrollDrawsItsBarAtMinimum()
+        {
+            // Vertical by default, the bar at Minimum sits at the bottom.
+            var scroll = new Scroll { Size = new Size(20, 200) };
+            using (Host(scroll))
+            using (var bmp = Draw(scroll))
+                Assert.True(Same(scroll.ForeColor, bmp.GetPixel(10, 190)));
+        }
+
+        [Fact]
         public void ClockFormatsTimeAsClockTimeFormatSays()
         {
             var clock = new DigitalTimeClock { Size = new Size(200, 200), BackColor = Color.Black, ColorSeconds = Color.Black, ColorFiveSeconds = Color.Black };
@@ -352,6 +376,9 @@ namespace Oxygen.Tests.Controls
                 combo.IsDroppedDown = true;
                 Assert.True(combo.IsDroppedDown);
                 combo.IsDroppedDown = false;
+                // An empty list leaves nothing selected.
+                combo.DataSource = new List<string>();
+                Assert.Equal(-1, combo.SelectedIndex);
             }
         }
 
