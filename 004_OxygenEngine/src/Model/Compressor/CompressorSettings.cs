@@ -62,6 +62,7 @@ namespace OxygenEngine.Model.Compressor {
             this.HoldTime.SavedValue = ssCompressor.HoldTimeValue;
             this.CompMode = ssCompressor.CompMode;
             this.Enable = ssCompressor.Enable;
+            this.ApplyCompressorEngine(false);
         }
 
         public bool CompareTo(ICompressorSettings compressor) {

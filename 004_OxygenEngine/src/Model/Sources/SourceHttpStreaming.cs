@@ -91,7 +91,8 @@ namespace OxygenEngine.Model.Sources
       if (!base.CompareTo(source))
         return false;
 
-      if (Url != (source as SourceHttpStreaming).Url)
+      SourceHttpStreaming src = source as SourceHttpStreaming;
+      if (src == null || Url != src.Url)
         return false;
 
       return true;
