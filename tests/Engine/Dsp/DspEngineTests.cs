@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using OxygenEngine;
+using OxygenEngine.Model.Compressor;
 using OxygenEngine.Model.Outputs;
 using OxygenEngine.Model.Sources;
 using OxygenEngine.Plugins.Communication;
@@ -132,6 +133,32 @@ namespace Oxygen.Tests.Engine.Dsp
                 Assert.NotNull(autogain);
                 Assert.Equal(new[] { 1, 0, 0, 0, 0 }, autogain.Data.Skip(4));
                 Assert.NotNull(peer.WaitFor(p => p.Command == Write && p.Category == AudioInput && p.Function == 99 && p.Subfunction == 1 && p.Data.Count == 54));
+            }
+        }
+
+        [Fact]
+        public void Compressor3000plus_SettingsCopiedIntoTheEnabledCompressor_ReachTheDsp()
+        {
+            using (var peer = new BridgePeer(1, VersionWords(3, 1, 0), Levels()))
+            using (AbstractTaltavioDSPEngine engine = Start("3500D", peer, new RecordingObserver()))
+            {
+                Assert.True(WaitUntil(() => engine.EngineLoaded), "engine did not load");
+                Source mic1 = engine.AvailableSources.Single(s => s.Name == "MIC 1");
+                var dynamics = new CompressorSettings3kPlus(mic1);
+                mic1.Compressor = dynamics;
+                var saved = new CompressorSettings3kPlus(null);
+                saved.Compressor.Enable = true;
+                saved.Compressor.CompressionRatioValue = 4;
+
+                // compressor curve of MIC 1 (fn 33, 54 coefficients), first at the default ratio
+                Func<WirePacket, bool> curve = p => p.Command == Write && p.Category == AudioInput && p.Function == 33 && p.Subfunction == 1 && p.Data.Count == 54;
+                dynamics.Compressor.Enable = true;
+                WirePacket enabled = peer.WaitFor(curve);
+                Assert.NotNull(enabled);
+
+                dynamics.CopyFrom(saved);
+
+                Assert.NotNull(peer.WaitFor(p => curve(p) && !p.Data.SequenceEqual(enabled.Data)));
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Buses;
 using Xunit;
@@ -36,6 +37,17 @@ namespace Oxygen.Tests.Engine.Model
             this.CrSpeaker.OverrideSourcePFL = this.Pfl;
 
             Assert.Same(this.Pgm, this.CrSpeaker.SelectedSource);
+        }
+
+        [Fact]
+        public void SettingsLoadedTwiceListEachSelectableSourceOnce()
+        {
+            var saved = new BusMonitoringControlRoomSpk("SPK CRM");
+
+            this.CrSpeaker.CopyFrom(saved, this.Mixer.MonitoringControlRoom);
+            this.CrSpeaker.CopyFrom(saved, this.Mixer.MonitoringControlRoom);
+
+            Assert.Equal(this.CrSpeaker.SelectableSources.Select(s => s.Guid), this.CrSpeaker.SelectableSourcesDesc.Select(d => d.Key));
         }
 
         [Fact]
