@@ -194,7 +194,7 @@ namespace OxygenEngine.Model.Settings.MrLightRgb
             get { return deviceIp; }
             set
             {
-                if (deviceIp.Equals(value)) return;
+                if (deviceIp == value) return;
                 deviceIp = value;
                 OnDeviceChanged?.Invoke(this);
                 // Notify Change
