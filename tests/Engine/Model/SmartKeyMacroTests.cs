@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using OxygenEngine.Model.SmartKeys.CommandSenders;
 using OxygenProxy.Models.SmartKeys;
 using OxygenProxy.Models.SmartKeys.Commands;
 using OxygenProxy.Models.SmartKeys.Devices;
@@ -77,6 +78,16 @@ namespace Oxygen.Tests.Engine.Model
             {
                 tcp.Stop();
                 udp.Close();
+            }
+        }
+
+        [Fact]
+        public void CommandTextTakesZeroXHexWordsAndQuotedCommas()
+        {
+            using (var sender = new UdpCommandSender())
+            {
+                Assert.Equal(new byte[] { 0x02, (byte)'a', (byte)',', (byte)'b', 0x0D }, sender.ParseCommand("0x02,\"a,b\",0DH"));
+                Assert.Equal(Encoding.UTF8.GetBytes("SHOW 1"), sender.ParseCommand("SHOW 1"));
             }
         }
     }
