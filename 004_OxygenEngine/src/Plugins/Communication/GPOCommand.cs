@@ -155,7 +155,11 @@ namespace OxygenEngine.Plugins.Communication
             else
             {
                 // Single gate
-                s.Mixer.GPIOController.GetEngineGpoValue(this.entity, this.index, this.subIndex, out gate);
+                if (!s.Mixer.GPIOController.GetEngineGpoValue(this.entity, this.index, this.subIndex, out gate))
+                {
+                    return retValue;
+                }
+
                 reply.Add(string.Empty, gate ? "1" : "0");
             }
 
