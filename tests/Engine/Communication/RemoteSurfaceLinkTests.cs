@@ -2,9 +2,13 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Net.WebSockets;
 using System.Threading;
+using GalvoRo;
+using Ninja.WebSockets;
 using OxygenEngine.Plugins;
 using OxygenEngine.Plugins.Communication;
 using Xunit;
@@ -14,7 +18,8 @@ namespace Oxygen.Tests.Engine.Communication
     /// <summary>
     /// The remote-surface links on loopback: a client with a token connects to the engine's server
     /// (TCP with a 4-byte token, WebSocket with the token header; on a free port instead of
-    /// 26001/26000), packets go both ways into the right queue, and a refused token gives no connection.
+    /// 26001/26000), packets go both ways into the right queue, a refused token gives no connection,
+    /// and a client that closes is dropped.
     /// </summary>
     public abstract class RemoteSurfaceLinkTests
     {
@@ -33,7 +38,7 @@ namespace Oxygen.Tests.Engine.Communication
             return port;
         }
 
-        private static bool WaitFor(Func<bool> condition)
+        protected static bool WaitFor(Func<bool> condition)
         {
             Stopwatch sw = Stopwatch.StartNew();
             while (!condition())
@@ -45,7 +50,7 @@ namespace Oxygen.Tests.Engine.Communication
             return true;
         }
 
-        private static OxygenPacket Packet(OxygenProtocolCategory category, int value)
+        protected static OxygenPacket Packet(OxygenProtocolCategory category, int value)
         {
             return new OxygenPacket
             {
@@ -115,6 +120,30 @@ namespace Oxygen.Tests.Engine.Communication
                 server.Dispose();
             }
         }
+
+        [Fact]
+        public void ClientThatClosesIsDropped()
+        {
+            AbstractOxygenCommunication server = this.CreateServer();
+            AbstractOxygenCommunication client = this.CreateClient(4711);
+            var server2 = (IOxygenServerCommunication)server;
+            var disconnected = new ConcurrentQueue<int>();
+            server2.ClientConnected += (ep, index, connect) => { if (!connect) disconnected.Enqueue(index); };
+            try
+            {
+                server.Start();
+                client.Start();
+                Assert.True(WaitFor(() => server2.ConnectedClientsCount == 1 && client.Status == SocketStatus.Open));
+
+                client.Dispose();
+                Assert.True(WaitFor(() => disconnected.Contains(4711) && server2.ConnectedClientsCount == 0));
+            }
+            finally
+            {
+                client.Dispose();
+                server.Dispose();
+            }
+        }
     }
 
     public class TcpRemoteSurfaceLinkTests : RemoteSurfaceLinkTests
@@ -129,5 +158,42 @@ namespace Oxygen.Tests.Engine.Communication
         protected override AbstractOxygenCommunication CreateServer() => new OxygenWSServerCommunication(IPAddress.Loopback, this.port);
 
         protected override AbstractOxygenCommunication CreateClient(int token) => new OxygenWSClientCommunication("127.0.0.1", token, this.port);
+
+        private class PacketBytes : AbstractOxygenCommunication
+        {
+            public byte[] Data { get; private set; }
+            public override ConcurrentQueue<OxygenPacket> AudioInputQueue { get; protected set; }
+            public override ConcurrentQueue<OxygenPacket> SurfaceInputQueue { get; protected set; }
+            public override string EndPoint => "bytes";
+            public override bool Reinitialize() => true;
+            public override void Start() { }
+            protected override void Send(byte[] data, bool log) => this.Data = data;
+        }
+
+        [Fact]
+        public void PacketSentInTwoFramesArrivesWhole()
+        {
+            var bytes = new PacketBytes();
+            bytes.Send(Packet(OxygenProtocolCategory.surface_channel, 2500), false);
+            AbstractOxygenCommunication server = this.CreateServer();
+            var options = new WebSocketClientOptions();
+            options.AdditionalHttpHeaders.Add(HttpHelper.TaltavioTokenKey, "4711");
+            try
+            {
+                server.Start();
+                using (WebSocket socket = new WebSocketClientFactory().ConnectAsync(new Uri("ws://127.0.0.1:" + this.port + "/"), options).Result)
+                {
+                    socket.SendAsync(new ArraySegment<byte>(bytes.Data, 0, 10), WebSocketMessageType.Binary, false, CancellationToken.None).Wait();
+                    socket.SendAsync(new ArraySegment<byte>(bytes.Data, 10, bytes.Data.Length - 10), WebSocketMessageType.Binary, true, CancellationToken.None).Wait();
+
+                    OxygenPacket packet;
+                    Assert.True(WaitFor(() => server.SurfaceInputQueue.TryDequeue(out packet) && packet.Data[0] == 2500));
+                }
+            }
+            finally
+            {
+                server.Dispose();
+            }
+        }
     }
 }
