@@ -308,7 +308,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
                 this.bar1.HasBall = true;
                 this.MoveBar(this.bar1, this.bar1.PosY);
                 this.DisplayObserver.PageUpdateRequest(DisplayHelper.GetPropertyUpdate("lblScore2", "textPrimary", this.score2.ToString()));
-                this.player.PlayMelody(this.score);
+                this.player?.PlayMelody(this.score);
             }
             else if (this.ball.PosX + this.ball.Size.Width > this.fieldMaxX)
             {
@@ -318,7 +318,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
 
                 this.MoveBar(this.bar2, this.bar2.PosY);
                 this.DisplayObserver.PageUpdateRequest(DisplayHelper.GetPropertyUpdate("lblScore1", "textPrimary", this.score1.ToString()));
-                this.player.PlayMelody(this.score);
+                this.player?.PlayMelody(this.score);
             }
         }
 
@@ -330,7 +330,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
             
             if(direction == BallDirection.right)
                 this.aiTargetBarY = new Random().Next(this.bar2.Size.Height - 1);
-            this.player.PlayMelody(this.playerBounce);
+            this.player?.PlayMelody(this.playerBounce);
         }
 
         //check if the ball has a collision with the bars <returns> true if a collision occurs
@@ -398,7 +398,7 @@ namespace OxygenEngine.Plugins.Display.DisplayPages.Misc
 
             this.ball.MovementStart = new Point(this.ball.PosX, this.ball.PosY);
             this.ball.MovementAngle = -this.ball.MovementAngle;
-            this.player.PlayMelody(this.wallBounce);
+            this.player?.PlayMelody(this.wallBounce);
         }
 
         public override void LeavePage()
