@@ -163,6 +163,38 @@ namespace Oxygen.Tests.Engine.Dsp
         }
 
         [Fact]
+        public void NMinusOne1000D_TelcoOnTelephoneBus_SwitchesTheSlotOfItsInput()
+        {
+            using (var peer = new BridgePeer(1, VersionWords(2, 1, 0), Levels()))
+            using (AbstractTaltavioDSPEngine engine = Start("1000D", peer, new RecordingObserver()))
+            {
+                OxygenEngine.Model.Bus telephone = engine.AvailableBusesNMinusOne.Single(b => b.Name == "N-1 TELEPHONE");
+                double offset;
+                engine.OffsetManager.OutGainOffsets.TryGetValue(telephone, out offset);
+
+                // TELCO 3 shares the input of MONO 2: slot 4 of the N-1 matrix (MONO 3 has slot 5)
+                engine.SetBusSource(telephone, engine.AvailableSources.Single(s => s.Guid == "TELCO 3"), -7);
+
+                Assert.NotNull(peer.WaitFor(p => p.Command == Write && p.Category == 0x09 && p.Function == 104 && p.Subfunction == 4
+                    && p.Data.Count == 1 && p.Data[0] == (int)((-7 + offset) * 1000)));
+            }
+        }
+
+        [Fact]
+        public void Phase3000D_DigitalInput_InvertsItsOwnChannels()
+        {
+            using (var peer = new BridgePeer(1, VersionWords(1, 1, 0), Levels()))
+            using (AbstractTaltavioDSPEngine engine = Start("3000D", peer, new RecordingObserver()))
+            {
+                engine.SetSourcePhase(engine.AvailableSources.Single(s => s.Guid == "AESEBU"), PhaseValue.deg180);
+
+                // the AES/EBU input's block: phase 47-48, eq 49, gain 50
+                Assert.NotNull(peer.WaitFor(p => p.Command == Write && p.Category == AudioInput && p.Function == 47 && p.Subfunction == 1
+                    && p.Data.Count == 1 && p.Data[0] == 1));
+            }
+        }
+
+        [Fact]
         public void BridgeNotReady_EngineStaysUnloaded()
         {
             using (var peer = new BridgePeer(0, VersionWords(2, 1, 0), Levels()))
