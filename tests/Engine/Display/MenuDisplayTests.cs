@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using MidiDevices.InterfaceWrapper;
 using OxygenEngine;
 using OxygenEngine.Model;
 using OxygenEngine.Model.Settings;
@@ -18,8 +19,11 @@ using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.AudioSettings;
 using OxygenEngine.Plugins.Display.DisplayPages.SettingsPages.LightAndDisplay;
 using OxygenEngine.Plugins.Display.DisplayPages.SourcesPages;
 using OxygenEngine.Plugins.Engine.TaltavioDSP;
+using OxygenEngine.Plugins.Surface;
+using OxygenEngine.Plugins.Surface.Midi;
 using OxygenProxy.Logger;
 using OxygenUpdater;
+using VirtualMidi;
 using Xunit;
 
 namespace Oxygen.Tests.Engine.Display
@@ -209,6 +213,27 @@ namespace Oxygen.Tests.Engine.Display
             this.observer.KnobPress(2);
             Assert.IsType<MainMenuRootPage>(this.menu.CurrentPage);
             Assert.False(this.mixer.AccessCode.IsTimeOutElapsed());
+        }
+
+        [Fact]
+        public void XTouchCompactTurnsMenuKnob1WithItsSecondTopEncoderOnly()
+        {
+            VirtualMidiDevice device = VirtualMidiDevices.Plug("X-TOUCH COMPACT " + Guid.NewGuid().ToString("N"));
+            using (XTouchCompactSurface surface = (XTouchCompactSurface)MidiSurfaceFactory.CreateMidiSurface(new MidiDeviceData() { Name = device.Name }))
+            {
+                surface.Initialize(this.observer);
+                this.OpenMainMenu();
+                this.observer.KnobPress(1);
+                this.observer.KnobPress(1);
+                this.observer.KnobPress(1);
+                Assert.IsType<InputModePage1000>(this.menu.CurrentPage);
+
+                // top encoder 1 (control 0x12) is no menu knob; top encoder 2 (0x13) turns knob 1 one step, button 2 (note 0x09) presses it
+                device.Feed(new byte[] { 0xB0, 0x12, 1 });
+                device.Feed(new byte[] { 0xB0, 0x13, 2 });
+                device.Feed(new byte[] { 0x90, 0x09, 0x7F });
+                Assert.Equal(InputModeStereo1_2Mono_2Telco_2Mic.twoMono, this.mixer.AudioSettings.Line1Mode_1k2k);
+            }
         }
     }
 }

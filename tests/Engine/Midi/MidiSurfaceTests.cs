@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using MidiDevices.InterfaceWrapper;
 using Oxygen.Tests.Engine.Start;
@@ -65,6 +66,20 @@ namespace Oxygen.Tests.Engine.Midi
                 device.Feed(new byte[] { 0xB0, 0x46, 100 });
                 int gain = (int)(EngineHelper.GetGaindBFromFaderMidiValue(100) * 1000);
                 Assert.NotNull(e.Peer.WaitFor(p => p.Command == 2 && p.Category >= (byte)OxygenProtocolCategory.audio_input && p.Category != 0xF0 && p.Data.Count == 1 && Math.Abs(p.Data[0] - gain) <= 1));
+            }
+        }
+
+        [Fact]
+        public void LaunchControlXL_BusKeyOffFromTheRemoter_TurnsItsKnobLedOff()
+        {
+            VirtualMidiDevice device = Plug("Launch Control XL");
+            using (LaunchControlXLSurface surface = (LaunchControlXLSurface)MidiSurfaceFactory.CreateMidiSurface(new MidiDeviceData() { Name = device.Name }))
+            {
+                // PGM of channel 1 on, then off: the LED of top knob 1 (slot 0) goes green (0x3C), then off (0x0C)
+                surface.SetBusButtonLed(1, "PGM", Color.Green, ButtonLedState.on);
+                Assert.Equal(0x3C, device.SentMessages.Last()[9]);
+                surface.SetBusButtonLed(1, "PGM", Color.Green, ButtonLedState.off);
+                Assert.Equal(new byte[] { 0xF0, 0x00, 0x20, 0x29, 0x02, 0x11, 0x78, 0x00, 0x00, 0x0C, 0xF7 }, device.SentMessages.Last());
             }
         }
     }
