@@ -63,7 +63,7 @@ namespace OxygenRemoter
 
                     for (Int32 i = 0; i < xmlSurfaces.ChildNodes.Count; i++)
                     {
-                        XmlElement paramNode = (XmlElement)xmlSurfaces.ChildNodes[i];
+                        XmlElement paramNode = xmlSurfaces.ChildNodes[i] as XmlElement;
 
                         if (paramNode == null) continue;
                         MidiSurface parameter = new MidiSurface();
