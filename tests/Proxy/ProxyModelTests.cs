@@ -40,6 +40,19 @@ namespace Oxygen.Tests.Proxy
         }
 
         [Fact]
+        public void SmartKeyMacroWithoutCommandsIsAddedAndADeviceCanStillBeDeleted()
+        {
+            SmartKeysManager manager = new SmartKeysManager();
+            manager.DevicesAdd = JsonConvert.SerializeObject(new NetworkRemoteDevice("Player", "127.0.0.1", 9000), typeof(IRemoteDevice), new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
+
+            manager.MacrosAdd = "{\"Name\":\"Empty\"}";
+            manager.DevicesDeleteByGuid = manager.TargetDevices.Single().Guid;
+
+            Assert.Empty(manager.Macros.Single().Commands);
+            Assert.Empty(manager.TargetDevices);
+        }
+
+        [Fact]
         public void SmartKeyDeviceOfAnOutsideTypeIsRefused()
         {
             SmartKeysManager manager = new SmartKeysManager();

@@ -78,5 +78,26 @@ namespace Oxygen.Tests.Remoter
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void CommentsInTheListsAndAStoredPasswordThatIsNotHexLoadTheRestOfTheSettings()
+        {
+            string file = NewFile();
+            File.WriteAllText(file, "<Settings><MixerIpAddress>1.2.3.4</MixerIpAddress><MixerConfigs><MixerConfig>" +
+                "<IpAddress>1.2.3.4</IpAddress><Password>ZZ</Password><FaderConfigs><!-- strips -->" +
+                "<FaderConfig><Index>2</Index><Name>Mic 2</Name></FaderConfig></FaderConfigs></MixerConfig></MixerConfigs>" +
+                "<SurfaceConfig><MidiSurfaces><!-- none yet --></MidiSurfaces></SurfaceConfig></Settings>");
+            try
+            {
+                Settings s = new Settings();
+                Assert.True(s.Load(file));
+                Assert.Equal(string.Empty, s.GetMixer().Password);
+                Assert.Equal("Mic 2", Assert.Single(s.GetMixer().Faders).Name);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
