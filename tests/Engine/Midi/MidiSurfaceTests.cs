@@ -14,7 +14,7 @@ using Xunit;
 namespace Oxygen.Tests.Engine.Midi
 {
     /// <summary>
-    /// MIDI surfaces: picked by device name, and joined to the engine by its start (issue 12).
+    /// MIDI surfaces: picked by device name, and joined to the engine by its start.
     /// </summary>
     [Collection("Engine")]
     public class MidiSurfaceTests
