@@ -395,7 +395,7 @@ namespace OxygenRemoter
             MessageResponse reply;
             if (Api == null || !Api.Send(url + "?token=" + Api.Token, "GET", null, out reply)) return null;
             JToken value = reply.Data == null ? null : JToken.FromObject(reply.Data)["Value"];
-            return value == null ? null : JsonConvert.DeserializeObject<List<T>>(value.ToString(), new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.None });
+            return value == null ? null : JsonConvert.DeserializeObject<List<T>>(value.ToString());
         }
 
         #endregion Macros

@@ -91,21 +91,11 @@ namespace OxygenEngine.Model.SmartKeys.CommandSenders
                 }
 
                 // Comando esadecimale
-                else if ((mycom.ToUpper().Contains("H") || mycom.ToUpper().Contains("X")) && IsHexToken(mycom))
+                else if (TryParseHexToken(mycom, out byte hexByte))
                 {
-                    int hindex = mycom.ToUpper().IndexOf("H");
-                    if (hindex < 0) hindex = mycom.ToUpper().IndexOf("X");
-
-                    if (hindex == 0)
-                        mycom = mycom.Substring(1, mycom.Length - 1);
-                    else if (hindex == 1 && mycom[0] == '0' && mycom.Length > 2)
-                        mycom = mycom.Substring(2);
-                    else
-                        mycom = mycom.Substring(0, mycom.Length - 1);
-
                     //Aggiungio il comando alla lista processata
 
-                    list_asci_bytes.Add(byte.Parse(mycom, System.Globalization.NumberStyles.HexNumber));
+                    list_asci_bytes.Add(hexByte);
                     // Questa è il singolo byte convertito da esadecimale
                 }
 
@@ -134,8 +124,9 @@ namespace OxygenEngine.Model.SmartKeys.CommandSenders
             return list_asci;
         }
 
-        private static bool IsHexToken(string token)
+        private static bool TryParseHexToken(string token, out byte parsed)
         {
+            parsed = 0;
             string upper = token.ToUpper();
             int hindex = upper.IndexOf("H");
             if (hindex < 0) hindex = upper.IndexOf("X");
@@ -147,7 +138,6 @@ namespace OxygenEngine.Model.SmartKeys.CommandSenders
             else if (hindex == token.Length - 1) digits = token.Substring(0, hindex);
             else return false;
 
-            byte parsed;
             return byte.TryParse(digits, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out parsed);
         }
     }
