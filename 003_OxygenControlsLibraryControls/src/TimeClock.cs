@@ -286,17 +286,17 @@ namespace OxygenControlsLibrary.Controls
                 return;
             _centerX = objLocation.X + (float)objSize.Width / 2;
             _centerY = objLocation.Y + (float)objSize.Height / 2;
-            STEP_SEPARATOR = _centerX / 175f;
-            // Picks the smaller centre coordinate so the outer ring fits inside the shorter side;
+            STEP_SEPARATOR = (_centerX - objLocation.X) / 175f;
+            // Picks the smaller half side so the outer ring fits inside the shorter side;
             // the 1.5-dot margin keeps whole dots inside the rectangle.
-            if (_centerX < _centerY)
+            if (_centerX - objLocation.X < _centerY - objLocation.Y)
             {
-                RADIUS_FIVE_SECONDS = _centerX / 30f;
+                RADIUS_FIVE_SECONDS = (_centerX - objLocation.X) / 30f;
                 _radiusFiveSeconds = _centerX - objLocation.X - 1.5 * RADIUS_FIVE_SECONDS;
             }
             else
             {
-                RADIUS_FIVE_SECONDS = _centerY / 34f;
+                RADIUS_FIVE_SECONDS = (_centerY - objLocation.Y) / 34f;
                 _radiusFiveSeconds = _centerY - objLocation.Y - 1.5 * RADIUS_FIVE_SECONDS;
             }
             RADIUS_SECONDS = RADIUS_FIVE_SECONDS * 0.9;
@@ -348,7 +348,7 @@ namespace OxygenControlsLibrary.Controls
 
             // Small pair is placed below the main digits and split roughly around the centre, with
             // the second digit nudged right by STEP_SEPARATOR.
-            SizeF szDigitSeconds = objGraphics.MeasureString("0", _fontTextSeconds);
+            SizeF szDigitSeconds = _fontTextSeconds != null ? objGraphics.MeasureString("0", _fontTextSeconds) : objSize;
             y = (int)(_centerY + (float)szDigitSeconds.Height / 2 - _TextSecondsHeight / 2);
             x = (int)(_centerX - (float)szDigitSeconds.Width * 3 / 4);
             _rectDigitSec1 = new Rectangle(x, y, (int)szDigitSeconds.Width, (int)szDigitSeconds.Height);
@@ -417,7 +417,7 @@ namespace OxygenControlsLibrary.Controls
                 return;
             if (_TextTimeHeight > 0)
             {
-                if (_fontTextTime != null)
+                if (_fontTextTime != null && _fontTextTime != _Font)
                     _fontTextTime.Dispose();
                 _fontTextTime = new Font(_Font.FontFamily, _TextTimeHeight, _Font.Style, _Font.Unit, _Font.GdiCharSet);
             }
@@ -427,7 +427,7 @@ namespace OxygenControlsLibrary.Controls
             }
             if (_TextSecondsHeight > 0)
             {
-                if (_fontTextSeconds != null)
+                if (_fontTextSeconds != null && _fontTextSeconds != _Font)
                     _fontTextSeconds.Dispose();
                 _fontTextSeconds = new Font(_Font.FontFamily, _TextSecondsHeight, _Font.Style, _Font.Unit, _Font.GdiCharSet);
             }

@@ -124,7 +124,7 @@ namespace OxygenProxy
             if (udpWebApiComm.InputQueue == null || udpWebApiComm.InputQueue.Count <= 0)
                 return;
 
-            string comm = udpWebApiComm.InputQueue.Dequeue();
+            udpWebApiComm.InputQueue.TryDequeue(out string comm);
 
             ProxyMessage message = GetProxyMessage(comm);
 
@@ -456,7 +456,7 @@ namespace OxygenProxy
 
 
 
-                string json = udpWebApiComm.InputQueue.Dequeue();
+                udpWebApiComm.InputQueue.TryDequeue(out string json);
             }
             catch
             {

@@ -4,7 +4,7 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Threading;
 
 namespace OxygenProxy
@@ -16,7 +16,7 @@ namespace OxygenProxy
 		private UdpClient udp;
 
 		public bool Started { get; private set; }
-		public Queue<string> InputQueue { get; private set; }
+		public ConcurrentQueue<string> InputQueue { get; private set; }
 
 		private object instanceLock = new object();
 
@@ -27,7 +27,7 @@ namespace OxygenProxy
 		{
 			webApiEndpoint = webApi;
 			localEndpoint = local;
-			InputQueue = new Queue<string>();
+			InputQueue = new ConcurrentQueue<string>();
 
 			InitUdpClient();
 			

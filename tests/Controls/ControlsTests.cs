@@ -286,6 +286,37 @@ namespace Oxygen.Tests.Controls
         }
 
         [Fact]
+        public void TimeClockLaysOutByItsOwnRectangleAndKeepsItsFont()
+        {
+            using (var measure = new Bitmap(1, 1))
+            using (var clock = new TimeClock(Graphics.FromImage(measure)))
+            {
+                clock.Resize(new Size(100, 100));
+                clock.Font = new Font(FontFamily.GenericSansSerif, 10f);
+            }
+
+            Bitmap PaintAt(int y)
+            {
+                var bmp = new Bitmap(100, 200);
+                using (var g = Graphics.FromImage(bmp))
+                using (var clock = new TimeClock(Graphics.FromImage(bmp)) { Font = new Font(FontFamily.GenericSansSerif, 10f), Time = new TimeSpan(1, 5, 42) })
+                {
+                    g.Clear(Color.Black);
+                    clock.Resize(new Point(0, y), new Size(100, 100));
+                    clock.Paint(g);
+                    Assert.True(clock.Font.GetHeight() > 0);
+                }
+                return bmp;
+            }
+
+            using (var origin = PaintAt(0))
+            using (var shifted = PaintAt(100))
+            using (var top = origin.Clone(new Rectangle(0, 0, 100, 100), origin.PixelFormat))
+            using (var bottom = shifted.Clone(new Rectangle(0, 100, 100, 100), shifted.PixelFormat))
+                Assert.True(Diff(top, bottom).IsEmpty, Diff(top, bottom).ToString());
+        }
+
+        [Fact]
         public void DateTimeClockWritesTheTimeByItsPattern()
         {
             var clock = new DigitalDateTimeClock { Size = new Size(200, 200), ColorSeconds = Color.Black, ColorFiveSeconds = Color.Black, ShortDatePattern = "yyyy" };

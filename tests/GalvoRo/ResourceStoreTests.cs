@@ -60,5 +60,24 @@ namespace Oxygen.Tests.GalvoRo
             Assert.Same(Assert.Single(reloaded.Collections), root);
             Assert.Equal(7, Assert.Single(root.Resources).ID);
         }
+
+        [Fact]
+        public void RemovedCollectionIsNoLongerAChildNorFound()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "galvoro-db-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            FileDBStore store = new FileDBStore { Filename = Path.Combine(folder, "db.json") };
+            store.Load();
+            CollectionManager manager = new CollectionManager(folder, store, new StandardSerializer());
+            CollectionNode root = store.Collections.Single();
+            CollectionNode jingles = manager.AddCollection(root, "JINGLES");
+            manager.AddCollection(jingles, "NEWS");
+
+            manager.RemoveCollection(jingles);
+
+            Assert.Empty(root.Children);
+            Assert.Null(root.FindTreeNode(n => n.Title == "JINGLES" || n.Title == "NEWS"));
+            Assert.Same(root, Assert.Single(store.Collections));
+        }
     }
 }

@@ -85,7 +85,7 @@ namespace GalvoRo.Updater
 
             if (release == UpdateReleaseType.beta)
             {
-                url = qaLocalAddress + updateFileName;
+                url = qaLocalAddress + updateFileNameBeta;
             }
             else
             {
@@ -592,9 +592,10 @@ namespace GalvoRo.Updater
 
                 long remote_file_size = 0;
 
-                WebRequest request = WebRequest.Create(ftpAddress + updateFileName);
+                string address = releaseType == UpdateReleaseType.beta ? qaLocalAddress : ftpAddress;
+                WebRequest request = WebRequest.Create(address + (releaseType == UpdateReleaseType.beta ? updateFileNameBeta : updateFileName));
 
-                if (ftpAddress.StartsWith("ftp:"))
+                if (address.StartsWith("ftp:"))
                     request.Credentials = networkCredential;
 
                 request.Method = "SIZE";
@@ -613,9 +614,9 @@ namespace GalvoRo.Updater
                 // Version check
                 string uri = string.Empty;
 
-                uri = ftpVersionFileName;
+                uri = releaseType == UpdateReleaseType.beta ? ftpVersionFileNameBeta : ftpVersionFileName;
 
-                FtpWebRequest clsRequest = WebRequest.Create(ftpAddress + uri) as FtpWebRequest;
+                FtpWebRequest clsRequest = WebRequest.Create(address + uri) as FtpWebRequest;
                 clsRequest.UsePassive = true;
                 clsRequest.Credentials = networkCredential;
                 clsRequest.Method = "RETR";

@@ -96,6 +96,16 @@ namespace GalvoRo.resourceManager
         }
 
         /// <summary>
+        /// Remove a child node, and it and its sub nodes from the search
+        /// </summary>
+        /// <param name="nodeToRemove">CollectionNode</param>
+        public void RemoveNode(CollectionNode nodeToRemove)
+        {
+            _children.Remove(nodeToRemove);
+            UnregisterChildForSearch(nodeToRemove);
+        }
+
+        /// <summary>
         /// Add a not already added Resource to list
         /// </summary>
         /// <param name="resourceEntry"></param>
@@ -130,6 +140,18 @@ namespace GalvoRo.resourceManager
             if (ElementsIndex == null) return;
             ElementsIndex.Add(node);
             Parent?.RegisterChildForSearch(node);
+        }
+
+        /// <summary>
+        /// Toglie il nodo e i suoi sottonodi dalla ricerca, fino al root node
+        /// </summary>
+        /// <param name="node"></param>
+        private void UnregisterChildForSearch(CollectionNode node)
+        {
+            if (ElementsIndex == null || node.ElementsIndex == null) return;
+            foreach (CollectionNode n in node.ElementsIndex)
+                ElementsIndex.Remove(n);
+            Parent?.UnregisterChildForSearch(node);
         }
 
         /// <summary>

@@ -327,11 +327,11 @@ namespace OxygenEngine.Model {
                 return;
 
             // Copies base settings first; Cut then goes through its setter so surfaces and
-            // listeners are informed.
+            // listeners are informed, with the CutLevel stored before it.
             this.CopyFrom( settingsBus );
 
-            this.Cut = settingsBus.Cut;
             this.CutLevel = settingsBus.CutLevel;
+            this.Cut = settingsBus.Cut;
 
             this.Gain.MaxValue = settingsBus.Gain.MaxValue;
 

@@ -82,6 +82,7 @@ namespace OxygenEngine.Model
 
             rv.SavedValue = this.SavedValue;
             rv.InstantValue = this.InstantValue;
+            rv.InstantSet = this.InstantSet;
             rv.MinValue = this.MinValue;
             rv.MaxValue = this.MaxValue;
             rv.Step = this.Step;

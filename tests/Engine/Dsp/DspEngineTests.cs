@@ -227,6 +227,18 @@ namespace Oxygen.Tests.Engine.Dsp
         }
 
         [Fact]
+        public void StreamIn3000plus_DecoderStartsOff()
+        {
+            using (var peer = new BridgePeer(1, VersionWords(3, 1, 0), Levels()))
+            using (AbstractTaltavioDSPEngine engine = Start("3500D", peer, new RecordingObserver()))
+            {
+                var streamer = (SourceStreamInO3kPlus)engine.AvailableSources.Single(s => s is SourceStreamInO3kPlus);
+                Assert.Equal(DecoderMode.off, streamer.StreamingSettings.Mode);
+                Assert.Equal(string.Empty, streamer.StreamingSettings.DecoderLocation);
+            }
+        }
+
+        [Fact]
         public void Version3000plus_ModulePresence_EnablesOnlyPresentModules()
         {
             // versions of DSP2 .. FPGA, then the module bits: audio module 1 and streaming out only

@@ -51,6 +51,16 @@ namespace Oxygen.Tests.Engine.Model
         }
 
         [Fact]
+        public void SettingsWithCutOnAttenuateByTheirCutLevel()
+        {
+            var saved = new BusMonitoringControlRoomSpk("SPK CRM") { CutLevel = CutAttLevel.att_20, Cut = true };
+
+            this.CrSpeaker.CopyFrom(saved, this.Mixer.MonitoringControlRoom);
+
+            Assert.Equal(this.CrSpeaker.GainValue - 20, this.Engine.LastBusGain(this.CrSpeaker, this.Pgm));
+        }
+
+        [Fact]
         public void StudioSpeakerModePicksItsFixedInput()
         {
             var speaker = new BusMonitoringStudioSpk("SPK STD");

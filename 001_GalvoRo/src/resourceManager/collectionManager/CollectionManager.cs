@@ -98,6 +98,7 @@ namespace GalvoRo.resourceManager.collectionManager
             DirectoryInfo info = new DirectoryInfo(path);
             info.EmptyFolder(true);
             dbStore.RemoveCollection(collection);
+            collection.Parent?.RemoveNode(collection);
             OnCollectionRemoved?.Invoke(collection);
         }
 

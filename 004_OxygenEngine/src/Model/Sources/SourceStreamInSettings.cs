@@ -75,11 +75,6 @@ namespace OxygenEngine.Model.Sources
             decoderSampleRate = StreamingSampleReteValue._48k;
             decoderMS = StreamingStereoMonoValue.stereo;
             multicastHost = string.Empty;
-
-            //debug
-            mode = DecoderMode.icecast;
-            decoderLocation = "http://icecast.unitedradio.it/Virgin.mp3";
-
         }
         /// <summary>
         /// Polling starts only here, not in the constructor. Each one-second tick runs on a
